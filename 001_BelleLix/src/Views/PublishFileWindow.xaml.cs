@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using DevComponents.Dotnetbar;
+using DevComponents.WpfRibbon;
+using DevComponents.WpfDock;
+
+using BelleLix.Model;
+
+namespace BelleLix.Views
+{
+    /// <summary>
+    /// Interaction logic for PublishFileWindow.xaml
+    /// </summary>
+    public partial class PublishDesignWindow : AdvWindow
+    {
+        /// <summary>
+        /// Internal, so only this assembly opens it. The given online designs view model becomes
+        /// the DataContext.
+        /// </summary>
+        internal PublishDesignWindow(ViewModels.OnlineDesignsViewModel onlineFilesViewModel)
+        {
+            InitializeComponent();
+
+            base.DataContext = onlineFilesViewModel;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Windows;
+
+namespace BelleLix.HomePopup
+{
+    /// <summary>
+    /// Base for all property popups: a borderless, transparent window that sizes to its content and
+    /// can be dragged from any point.
+    /// </summary>
+    public class HomePopupWin : Window
+    {
+        public static readonly DependencyProperty
+            MasterControlProperty = DependencyProperty.Register(
+                "MasterControl",
+                typeof(HomePopupMasterControl),
+                typeof(HomePopupWin),
+                new UIPropertyMetadata(null,
+                    (d, e) =>
+                    {
+                        var win = (HomePopupWin)d;
+                        var masterControl = (HomePopupMasterControl)e.NewValue;
+                        win.Content = masterControl;
+                    }));
+
+        public HomePopupMasterControl MasterControl
+        {
+            get { return (HomePopupMasterControl)GetValue(MasterControlProperty); }
+            set { SetValue(MasterControlProperty, value); }
+        }
+
+        public HomePopupWin()
+        {
+            SizeToContent = SizeToContent.WidthAndHeight;
+            // WPF requires WindowStyle.None whenever AllowsTransparency is true, so these two
+            // settings must stay together.
+            AllowsTransparency = true;
+            WindowStyle = WindowStyle.None;
+            Background = System.Windows.Media.Brushes.Transparent;
+            ShowInTaskbar = false;
+            // With no title bar, pressing the left button anywhere on the window drags it.
+            MouseLeftButtonDown += (sender, e1) => DragMove();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace BelleLix.HomePresenter2D.DrawModes
+{
+    /// <summary>
+    /// Interaction modes the viewport can switch between.
+    /// </summary>
+    public enum DrawMode
+    {
+        None,
+        Point,
+        Copy,
+        DrawWall,
+        DrawRoom,
+        DrawText,
+        DrawLine,
+        DrawEllipse,
+        DrawRectangle,
+        DrawRuler,
+        Pan,
+        Rotate,
+        Zoom
+    }
+
+    /// <summary>
+    /// The four screen directions, in clockwise order starting from up.
+    /// </summary>
+    public enum MotionDirection
+    {
+        Up,
+        Right,
+        Down,
+        Left
+    }
+}

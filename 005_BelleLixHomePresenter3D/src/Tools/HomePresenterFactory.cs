@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using BelleLix.HomeModel;
+using BelleLix.HomePresenter3D.Presenters;
+using System.Windows.Media.Media3D;
+
+namespace BelleLix.HomePresenter3D.Tools
+{
+	public static class HomePresenterFactory
+	{
+		static HomePresenterFactory()
+		{
+			_ho2presenter = new Dictionary<Type, Type>();
+		}
+
+		public static void RegisterPresenter(Type hoType, Type hopType)
+		{
+			_ho2presenter[hoType] = hopType;
+		}
+
+		public static HomeObjectPresenter CreatePresenter(HomeObject homeObject)
+		{
+			Type presenterType;
+
+			// Walks up to the nearest registered base type; the type or a base must be registered.
+			for (Type t = homeObject.GetType(); !_ho2presenter.TryGetValue(t, out presenterType); t = t.BaseType) ;
+
+			var constructor = presenterType.GetConstructor(new Type[] { typeof(HomeObject) });
+
+			try
+			{
+				var res = (HomeObjectPresenter)constructor.Invoke(new object[] { homeObject }); 
+
+				res.Initialize();
+				
+				return res;
+			}
+			catch (Exception)
+			{
+
+			}
+			// The presenter needs a HomeObject constructor; failures there or in Initialize yield
+			// null.
+			return null;
+		}
+
+		private static Dictionary<Type, Type> _ho2presenter;
+	}
+
+}

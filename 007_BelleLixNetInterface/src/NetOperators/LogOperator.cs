@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Reflection;
+using BelleLix.Utilities;
+
+namespace BelleLix.NetInterface.NetOperators
+{
+    public class LogOperator : NetOperator
+    {
+        /// <summary>
+        /// Closes log and sends
+        /// </summary>
+        public static void CloseAndSendReport()
+        {
+            var log = BelleLix.Utilities.Log.Current;
+            log.Close(false);
+            if (!log.Exists) return;
+
+            var parameters = new NameValueCollection();
+            parameters.Add("version", Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            parameters.Add("uuid", AppGuid.GetOrCreateAppGuid());
+            string content = File.ReadAllText(log.FullName);
+            parameters.Add("content", content);
+            var rsp = HttpWrapper.Post("/client/report/commit/", parameters);
+            ResponseTranslator.DidSucceed(rsp);
+
+            // delete all reported logs
+            BelleLix.Utilities.Log.CloseAndClean();
+        }
+    }
+}

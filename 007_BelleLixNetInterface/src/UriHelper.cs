@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Specialized;
+using System.Text;
+using System.Web;
+
+namespace BelleLix.NetInterface
+{
+    /// <summary>
+    /// Uri help class
+    /// </summary>
+    public static class UriHelper
+    {
+        /// <summary>
+        /// Gets or sets the server scheme
+        /// </summary>
+        public static string ServerScheme { get; set; }
+
+        /// <summary>
+        /// Gets or sets the server host
+        /// </summary>
+        public static string ServerHost { get; set; }
+
+        /// <summary>
+        /// Gets or sets the server port
+        /// </summary>
+        public static int ServerPort { get; set; }
+
+        /// <summary>
+        /// Initializes server informmation
+        /// </summary>
+        static UriHelper()
+        {
+            ServerScheme = Uri.UriSchemeHttp;
+            ServerPort = 80;
+        }
+
+        /// <summary>
+        /// Builds the uri with specified domain
+        /// </summary>
+        /// <param name="domain">The domain name</param>
+        /// <returns>The uri</returns>
+        public static Uri Create(string domain)
+        {
+            var uriBuilder = new UriBuilder(ServerScheme, domain);
+            return uriBuilder.Uri;
+        }
+
+        public static Uri GetRootUri(Uri uri)
+        {
+            return Create(uri.Host);
+        }
+
+        public static byte[] PackToUrl(NameValueCollection parameters)
+        {
+            return Encoding.UTF8.GetBytes(PackToUrlStr(parameters));
+        }
+
+        public static string PackToUrlStr(NameValueCollection parameters)
+        {
+            StringBuilder sb = new StringBuilder();
+            bool first = true;
+            foreach (string key in parameters)
+            {
+                if (first)
+                {
+                    first = false;
+                }
+                else
+                {
+                    sb.Append("&");
+                }
+                sb.Append(HttpUtility.UrlEncode(key));
+                sb.Append("=");
+                sb.Append(HttpUtility.UrlEncode(parameters[key]));
+            }
+
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Gets a uri of current host
+        /// </summary>
+        public static Uri CurrentHostUri
+        {
+            get
+            {
+                var uriBuilder = new UriBuilder(ServerScheme, ServerHost, ServerPort);
+                return uriBuilder.Uri;
+            }
+        }
+
+        public static Uri BuildUri(string path)
+        {
+            UriBuilder builder = new UriBuilder(ServerScheme, ServerHost, ServerPort, path);
+            return builder.Uri;
+        }
+
+        public static Uri BuildUri(string path, string extra)
+        {
+            UriBuilder builder = new UriBuilder(ServerScheme, ServerHost, ServerPort, path, extra);
+            return builder.Uri;
+        }
+    }
+}

@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
+using Cyvivia.Common.XamlWriter;
+
+using ICSharpCode.SharpZipLib.Zip;
+using Newtonsoft.Json;
+using System.Windows.Media.Media3D;
+using System.Windows;
+using System.Windows.Markup;
+using System.Windows.Media.Imaging;
+
+using System.Windows.Media;
+namespace BelleLix.DesignFileIO
+{
+    public class ProductModel
+    {
+	    public Dictionary<string, object> NamedObjects;
+
+	    public ProductMetadata Metadata { get; set; }
+        public Model3DGroup Model3D { get; set; }
+        public Dictionary<string,Drawing> Models2D { get; set; }
+        public Stream Decal2DStream { get; set; }
+        public BitmapImage Decal2D { get; set; }
+        public string Path2DFile { get; set; }
+        public Light Light { get; set; }
+
+        public ProductModel()
+        {
+	        NamedObjects = new Dictionary<string, object>();
+            Metadata = new ProductMetadata();
+            Models2D = new Dictionary<string, Drawing>();
+            Decal2D = new BitmapImage();
+        }
+        public void Save(Stream output)
+        {
+            WpfXamlWriter mpWriter = new WpfXamlWriter();
+	        mpWriter.NamedObjects = NamedObjects;
+            mpWriter.RootObject = "Window";
+	        mpWriter.StartComment = "Exported with Viewer3ds and Ab3d.Reader3ds. See www.wpf-graphics.com for more WPF tools.";
+			mpWriter.NumberFormatString = "0.000"; // Defines that when double numbers are written they will written with maximum 3 decimal numbers (this prevents very long lines when doubles are written)
+	        mpWriter.UseRelativePath = false;
+            mpWriter.OriginalFileName = "file.3ds";
+            mpWriter.XamlNamespace = "xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"";
+			// Save it to Zip OutputStream
+            ZipOutputStream output2 = new ZipOutputStream(output);
+            output2.SetLevel(6);
+
+            string designXaml = mpWriter.Save(Model3D);
+            Dictionary<string, string> imageMap = new Dictionary<string, string>();
+            
+            foreach (var path in mpWriter.Mh3dImageMap.Values)
+            {
+                if (!imageMap.ContainsKey(path))
+                {
+                    var key = Path.GetFileName(path);
+                    imageMap.Add(path, key);
+
+                    Uri path_uri = new Uri(path);
+                    var fs = File.OpenRead(path_uri.LocalPath);
+                    byte[] buffer = new byte[fs.Length];
+                    fs.Read(buffer, 0, buffer.Length);
+                    var entry = new ZipEntry(key);
+                    entry.Size = fs.Length;
+                    fs.Close();
+                    output2.PutNextEntry(entry);
+                    output2.Write(buffer, 0, buffer.Length);
+                }
+            }
+            foreach (var path in mpWriter.Mh3dImageMap.Values)
+            {
+                if (!imageMap.ContainsKey(path))
+                {
+                    var key = Path.GetFileName(path);
+                    imageMap.Add(path, key);
+
+                    Uri path_uri = new Uri(path);
+                    string path2 = path_uri.LocalPath.TrimStart('/', '\\');
+                    path2 = Path.Combine(Path2DFile, path2);
+                    var fs = File.OpenRead(path2);
+                    byte[] buffer = new byte[fs.Length];
+                    fs.Read(buffer, 0, buffer.Length);
+                    var entry = new ZipEntry(key);
+                    entry.Size = fs.Length;
+                    fs.Close();
+                    output2.PutNextEntry(entry);
+                    output2.Write(buffer, 0, buffer.Length);
+                }
+            }
+            Metadata.ImageMap.Clear();
+            foreach (var path in mpWriter.Mh3dImageMap.Keys)
+            {
+                Metadata.ImageMap.Add(path, imageMap[mpWriter.Mh3dImageMap[path]]);
+            }
+            var metaString = Newtonsoft.Json.JsonConvert.SerializeObject(Metadata);
+            {
+                var metaBuffer = Encoding.UTF8.GetBytes(metaString);
+                // write model metadata
+                var entry = new ZipEntry("metadata.json");
+                entry.Size = metaBuffer.Length;
+                output2.PutNextEntry(entry);
+                output2.Write(metaBuffer, 0, metaBuffer.Length);
+            }
+
+            {
+
+
+                // write 3d model data
+                var _3dBuffer = Encoding.UTF8.GetBytes(designXaml);
+                {
+                    var entry = new ZipEntry("3d_model.xaml");
+                    entry.Size = _3dBuffer.Length;
+                    output2.PutNextEntry(entry);
+                    output2.Write(_3dBuffer, 0, _3dBuffer.Length);
+                }
+
+                // write 2d thumbnail data
+                string _2dString=null;
+                if (!Models2D.ContainsKey("standard"))
+                {
+                    Decal2DStream.Seek(0, SeekOrigin.Begin);
+                    var entry = new ZipEntry("model_image.png");
+                    output2.PutNextEntry(entry);
+
+                    var buffer = new byte[1024];
+                    var count = 0;
+                    while ((count = Decal2DStream.Read(buffer, 0, buffer.Length)) != 0)
+                    {
+                        output2.Write(buffer, 0, count);
+                    }
+                }
+                else
+                {
+                    _2dString = mpWriter.Save(Models2D["standard"]);
+                    _3dBuffer = Encoding.UTF8.GetBytes(_2dString);
+                    var entry = new ZipEntry("2d_model.xaml");
+                    entry.Size = _3dBuffer.Length;
+                    output2.PutNextEntry(entry);
+                    output2.Write(_3dBuffer, 0, _3dBuffer.Length);
+                }
+                output2.Finish();
+                output2.Close();
+            }
+        }
+        public void Load(Stream input)
+        {
+            
+            var imageDict = new Dictionary<string, BitmapImage>();
+
+
+            Metadata = null;
+
+            Window _3dWindow = null, _2dWindow = null;
+
+            using (ZipInputStream s = new ZipInputStream(input))
+            {
+                ZipEntry theEntry;
+                while ((theEntry = s.GetNextEntry()) != null)
+                {
+                    var fileName = Path.GetFileName(theEntry.Name);
+                    var buffer = new byte[theEntry.Size];
+                    s.Read(buffer, 0, (int)theEntry.Size);
+                    switch (fileName)
+                    {
+                        case "metadata.json":
+                            var metastring = Encoding.UTF8.GetString(buffer);
+                            Metadata = JsonConvert.DeserializeObject<ProductMetadata>(metastring, new JsonSerializerSettings() { MissingMemberHandling = MissingMemberHandling.Ignore });
+                            break;
+                        case "3d_model.xaml":
+                            var _3dXamlString = Encoding.UTF8.GetString(buffer);
+                            _3dWindow = XamlReader.Parse(_3dXamlString) as Window;
+                            break;
+                        case "2d_model.xaml":
+                            var _2dXamlString = Encoding.UTF8.GetString(buffer);
+                            _2dWindow = XamlReader.Parse(_2dXamlString) as Window;
+                            break;
+                        case "model_image.png":
+                            {
+                                Decal2D.BeginInit();
+                                Decal2D.StreamSource = new MemoryStream(buffer);
+                                Decal2D.EndInit();
+                            }
+                            break;
+                        default:
+
+                            try
+                            {
+                                var image = new BitmapImage();
+                                image.BeginInit();
+                                image.StreamSource = new MemoryStream(buffer);
+                                image.EndInit();
+                                imageDict.Add(fileName, image);
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            
+
+                            break;
+                    }
+                }
+            }
+            foreach (var name in Metadata.ImageMap.Keys)
+            {
+                ImageBrush brush =null;
+                if (_3dWindow != null)
+                {
+                    brush = _3dWindow.FindName(name) as ImageBrush;
+                }
+                if (brush == null && _2dWindow != null)
+                {
+                    brush = _2dWindow.FindName(name) as ImageBrush;
+                }
+                if (brush != null)
+                {
+                    brush.ImageSource = imageDict[Metadata.ImageMap[name]];
+                }
+            }
+            if (_3dWindow != null)
+            {
+                Model3D = _3dWindow.Content as Model3DGroup;
+                Light = _3dWindow.FindName("fuwo_light") as Light;
+            }
+
+            if (_2dWindow != null)
+            {
+                Models2D["standard"] = _2dWindow.Content as Drawing;
+            }
+            
+        }
+    }
+}
