@@ -14,7 +14,8 @@ namespace BelleLix.MathEx
 	    {
 	        var radian = 0.0;
 	        var lengthOfSetup = Math.PI*2/countOfSteps;
-	        while (radian < Math.PI*2) 
+	        // Counting the steps keeps rounding from adding a last point that repeats the first.
+	        for (var step = 0; radian < Math.PI*2 && (step < countOfSteps || step == 0); step++) 
 	        {
 	            yield return new Point(radius*Math.Cos(radian)+centreOfCircle.X, radius * Math.Sin(radian)+ centreOfCircle.Y);
 	            radian += lengthOfSetup;

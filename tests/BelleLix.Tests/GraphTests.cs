@@ -1,0 +1,75 @@
+using System.Linq;
+using BelleLix.MathEx.GraphAlgorithms;
+using Xunit;
+
+namespace BelleLix.Tests
+{
+    /// <summary>
+    /// The route search the wiring runs: Dijkstra for one wire, Prim for a tree of wires.
+    /// </summary>
+    public class GraphTests
+    {
+        private static void Link(Node a, Node b, double weight)
+        {
+            a.AddNeighbour(b, new Cost(weight));
+            b.AddNeighbour(a, new Cost(weight));
+        }
+
+        // a -1- b -1- c -1- d, with a costly shortcut a -5- c and an island e.
+        private readonly Node a = new Node(), b = new Node(), c = new Node(), d = new Node(), e = new Node();
+
+        public GraphTests()
+        {
+            Link(a, b, 1);
+            Link(b, c, 1);
+            Link(a, c, 5);
+            Link(c, d, 1);
+        }
+
+        [Fact]
+        public void DijkstraFindsTheCheapestRouteInOrder()
+        {
+            Path<Edge> path = Graph.DijkstraSearch(a, d);
+
+            Assert.Equal(3, path.Cost, 6);
+            Assert.Equal(new INode[] { a, b, c }, path.Select(edge => edge.StartNode));
+            Assert.Equal(new INode[] { b, c, d }, path.Select(edge => edge.EndNode));
+        }
+
+        [Fact]
+        public void DijkstraGivesAnEmptyInfinitePathToAnUnreachableNode()
+        {
+            Path<Edge> path = Graph.DijkstraSearch(a, e);
+
+            Assert.Empty(path);
+            Assert.True(double.IsPositiveInfinity(path.Cost));
+        }
+
+        [Fact]
+        public void PrimJoinsEveryNodeThroughTheCheapestLinks()
+        {
+            var tree = Graph.PrimSearch(new INode[] { a, c, d });
+
+            Assert.Equal(2, tree.Count);
+            Assert.Equal(3, tree.Sum(p => p.Cost), 6);
+        }
+
+        [Fact]
+        public void PrimGrowsFromTheNodesAlreadyPresent()
+        {
+            var tree = Graph.PrimSearch(new INode[] { a, c, d }, new INode[] { c, d });
+
+            Assert.Single(tree);
+            Assert.Equal(2, tree[0].Cost, 6);
+        }
+
+        [Fact]
+        public void PrimLeavesOutWhatCannotBeReached()
+        {
+            var tree = Graph.PrimSearch(new INode[] { a, e, d });
+
+            Assert.Single(tree);
+            Assert.Equal(3, tree[0].Cost, 6);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.IO;
+using BelleLix.Utilities;
+using Xunit;
+
+namespace BelleLix.Tests
+{
+    /// <summary>
+    /// The crash log: what is written can be read back for the report, then the file goes.
+    /// </summary>
+    public class LogTests
+    {
+        [Fact]
+        public void LogWritesReadsBackClosesAndCleans()
+        {
+            Log.CloseAndClean();
+            Log.Notice("opened {0}", "design.mh3d");
+            Log.Error("failed: {0}", 42);
+            Log.Assert(true, "not written");
+            Log.Assert(false, "assertion written");
+            Log.Notice("unbalanced {braces");
+
+            string text = Log.Current.ReadAll();
+            string file = Log.Current.FullName;
+
+            Assert.Contains("opened design.mh3d", text);
+            Assert.Contains("failed: 42", text);
+            Assert.Contains("assertion written", text);
+            Assert.Contains("unbalanced {braces", text);
+            Assert.DoesNotContain("not written", text);
+            Assert.True(File.Exists(file));
+
+            Log.CloseAndClean();
+            Assert.False(File.Exists(file));
+            Assert.NotEqual(file, Log.Current.FullName);
+            Log.CloseAndClean();
+        }
+    }
+}
