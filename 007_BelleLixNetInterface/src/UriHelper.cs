@@ -35,13 +35,13 @@ namespace BelleLix.NetInterface
         }
 
         /// <summary>
-        /// Builds the uri with specified domain
+        /// Builds the uri with specified domain on the server port
         /// </summary>
         /// <param name="domain">The domain name</param>
         /// <returns>The uri</returns>
         public static Uri Create(string domain)
         {
-            var uriBuilder = new UriBuilder(ServerScheme, domain);
+            var uriBuilder = new UriBuilder(ServerScheme, domain, ServerPort);
             return uriBuilder.Uri;
         }
 

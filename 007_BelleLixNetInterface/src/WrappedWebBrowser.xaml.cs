@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using mshtml;
 using BelleLix.WebInterface;
 using System;
 using System.Net;
@@ -335,13 +334,12 @@ namespace BelleLix.NetInterface
         /// <summary>
         /// The document of current view
         /// </summary>
-        [CLSCompliant(false)]
-        public HTMLDocument Document
+        public HtmlDocument Document
         {
             get
             {
                 WaitStart();
-                return (HTMLDocument)_browser.Document.DomDocument;
+                return _browser.Document;
             }
         }
 
@@ -422,9 +420,9 @@ namespace BelleLix.NetInterface
                 {
                     if (e.Url == _browser.Url)
                     {
-                        if (Document.cookie != null)
+                        if (Document.Cookie != null)
                         {
-                            Match m = _sessionRegex.Match(Document.cookie);
+                            Match m = _sessionRegex.Match(Document.Cookie);
                             if (m.Success)
                             {
                                 SessionId = m.Groups[1].Value;
