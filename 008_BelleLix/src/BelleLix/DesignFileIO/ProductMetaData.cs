@@ -50,6 +50,7 @@ namespace BelleLix.DesignFileIO
         /// <summary>
         /// 壁紙や床材など、モデルとして表示できない製品であればtrue。
         /// </summary>
+        [JsonProperty(Required = Required.Default)]
         public Boolean IsMaterial { get; set; }
 
         //　ここから、条件付きプロパティ
@@ -62,11 +63,13 @@ namespace BelleLix.DesignFileIO
         /// <summary>
         /// 左右反転できればtrue （モデル）
         /// </summary>
+        [JsonProperty(Required = Required.Default)]
         public Boolean PermitMirror { get; set; }
 
         /// <summary>
         /// ドア、窓、入口など透明な穴を開けられるのであればtrue
         /// </summary>
+        [JsonProperty(Required = Required.Default)]
         public Boolean IsWindow { get; set; }
 
         /// <summary>
@@ -88,6 +91,7 @@ namespace BelleLix.DesignFileIO
         /// Keyed by plan-drawing variant; the packager looks up the "standard" key when writing the
         /// 2D XAML.
         /// </summary>
+        [JsonProperty(Required = Required.Default)]
         public Dictionary<String, FlatModel> FlatModels { get; set; }
 
         /// <summary>
