@@ -81,6 +81,24 @@ namespace BelleLix.MathEx
             return degree;
         }
 
+        public static double DegreesToRadians(double degree)
+        {
+            return degree * Math.PI / 180;
+        }
+
+        /// <summary>
+        /// Unit axes, as properties so that the planar members stay usable without PresentationCore.
+        /// </summary>
+        public static Vector3D XAxis
+        {
+            get { return new Vector3D(1, 0, 0); }
+        }
+
+        public static Vector3D ZAxis
+        {
+            get { return new Vector3D(0, 0, 1); }
+        }
+
         public static Point AdjustOrtho(Point refPoint, Point destPoint)
         {
             var diff = destPoint - refPoint;
