@@ -1,7 +1,6 @@
 using System.Windows;
 using DevComponents.WpfRibbon;
 using BelleLix.HomeModel;
-using BelleLix.HomeModel.Commands;
 using BelleLix.Utilities;
 
 namespace BelleLix.HomePopup.ViewModels

@@ -7,9 +7,10 @@ namespace BelleLix.HomePopup.ViewModels
 {
     /// <summary>
     /// Shared OK/Cancel logic for popup view models. Setting DialogResult closes the view and
-    /// throws on a window not shown with ShowDialog.
+    /// throws on a window not shown with ShowDialog. Each one is, from its construction on, the
+    /// IRule of the popups' range rules.
     /// </summary>
-    public abstract class ViewModelBase : DependencyObject
+    public abstract class ViewModelBase : DependencyObject, IRule
     {
         private readonly object _mainVM;
         private readonly Window _view;
@@ -20,12 +21,33 @@ namespace BelleLix.HomePopup.ViewModels
         {
             _mainVM = mainVM;
             _view = view;
+            NumberRangeRule.IRule = this;
         }
 
         public object MainVM { get { return _mainVM; } }
         protected Window View { get { return _view; } }
 
         protected bool IsDirty { get; set; }
+
+        public static readonly DependencyProperty ErrorMessageProperty =
+            DependencyProperty.Register("ErrorMessage", typeof(string), typeof(ViewModelBase), new UIPropertyMetadata(null));
+
+        /// <summary>
+        /// The message of the last failed NumberRangeRule; a value that reaches the view model
+        /// clears it.
+        /// </summary>
+        public string ErrorMessage
+        {
+            get { return (string)GetValue(ErrorMessageProperty); }
+            set { SetValue(ErrorMessageProperty, value); }
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property != ErrorMessageProperty)
+                ErrorMessage = null;
+        }
 
         public ICommand OKCommand
         {
