@@ -18,4 +18,15 @@ namespace BelleLix.HomePresenter2D
         Rotate = 10,
         Zoom = 11,
     }
+
+    /// <summary>
+    /// The four screen directions, in clockwise order starting from up.
+    /// </summary>
+    public enum MotionDirection
+    {
+        Up,
+        Right,
+        Down,
+        Left
+    }
 }

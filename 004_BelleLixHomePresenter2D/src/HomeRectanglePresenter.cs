@@ -68,12 +68,13 @@ namespace BelleLix.HomePresenter2D
         }
 
         /// <summary>
-        /// Only the hints listed here are handled. A change of StartPoint alone is not redrawn.
+        /// Only the hints listed here are handled.
         /// </summary>
         protected override void UpdateContentCore(string hint)
         {
             switch (hint)
             {
+                case "StartPoint":
                 case "EndPoint":
                     SetHomeRectangleLocalLocation();
                     break;

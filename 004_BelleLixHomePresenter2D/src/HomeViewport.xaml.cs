@@ -1764,7 +1764,7 @@ namespace BelleLix.HomePresenter2D
             {
                 var wall = HomeViewport.ObjectHovering as Wall;
                 var vec = wall.WallVector;
-                if (!DoubleEx.EqualsZero(vec.X) && !DoubleEx.EqualsZero(vec.Y))
+                if (!doubleEx.EqualsZero(vec.X) && !doubleEx.EqualsZero(vec.Y))
                 {
                     return;
                 }
@@ -1783,8 +1783,8 @@ namespace BelleLix.HomePresenter2D
                 // the cursor on the first move.
                 _vecOffset = _wjStartLocation - _locStart;
                 _wjEndLocation = _wjEnd.LocalLocation;
-                _wallIsVertical = DoubleEx.EqualsZero(_wall.WallVector.X);
-                _wallIsHorizontal = DoubleEx.EqualsZero(_wall.WallVector.Y);
+                _wallIsVertical = doubleEx.EqualsZero(_wall.WallVector.X);
+                _wallIsHorizontal = doubleEx.EqualsZero(_wall.WallVector.Y);
                 World world = _wall.World;
                 WallJunctionContainer wjc = world.WallJunctionContainer;
                 WallContainer wc = world.WallContainer;
@@ -1798,7 +1798,7 @@ namespace BelleLix.HomePresenter2D
                         if (w != _wall)
                         {
                             Vector3D w2 = w.WallVector;
-                            if (!DoubleEx.EqualsZero(w2.Y))
+                            if (!doubleEx.EqualsZero(w2.Y))
                             {
                                 _startHasOtherWall = true;
                                 break;
@@ -1810,7 +1810,7 @@ namespace BelleLix.HomePresenter2D
                         if (w != _wall)
                         {
                             Vector3D w2 = w.WallVector;
-                            if (!DoubleEx.EqualsZero(w2.Y))
+                            if (!doubleEx.EqualsZero(w2.Y))
                             {
                                 _endHasOtherWall = true;
                                 break;
@@ -1837,7 +1837,7 @@ namespace BelleLix.HomePresenter2D
                         if (w != _wall)
                         {
                             Vector3D w2 = w.WallVector;
-                            if (!DoubleEx.EqualsZero(w2.X))
+                            if (!doubleEx.EqualsZero(w2.X))
                             {
                                 _startHasOtherWall = true;
                                 break;
@@ -1848,7 +1848,7 @@ namespace BelleLix.HomePresenter2D
                     {
                         if (w != _wall)
                         {
-                            if (!DoubleEx.EqualsZero(w.WallVector.X))
+                            if (!doubleEx.EqualsZero(w.WallVector.X))
                             {
                                 _endHasOtherWall = true;
                                 break;
@@ -1882,7 +1882,7 @@ namespace BelleLix.HomePresenter2D
                 if (_wjStart2 != null)
                 {
                     var vec = _wjStart2.LocalLocation - _wjStart.LocalLocation;
-                    if (DoubleEx.EqualsZero(vec.Length))
+                    if (doubleEx.EqualsZero(vec.Length))
                     {
                         _wjStart.TargetWeld(_wjStart2);
                         _wjStart2 = null;
@@ -1890,7 +1890,7 @@ namespace BelleLix.HomePresenter2D
                 }
                 if (_wjEnd2 != null)
                 {
-                    if (DoubleEx.EqualsZero((_wjEnd2.LocalLocation - _wjEnd.LocalLocation).Length))
+                    if (doubleEx.EqualsZero((_wjEnd2.LocalLocation - _wjEnd.LocalLocation).Length))
                     {
                         _wjEnd.TargetWeld(_wjEnd2);
                         _wjEnd2 = null;
@@ -2222,7 +2222,7 @@ namespace BelleLix.HomePresenter2D
                 // A release at the start point is treated as a click. Capture is released without
                 // splitting walls or recording history. IsAborted stays true, so the capture-loss
                 // handler then restores the design.
-                if (DoubleEx.EqualsZero((HomeViewport.MouseProvider.MouseLocation - Point3DEx.ToPoint(_locStart)).Length))
+                if (doubleEx.EqualsZero((HomeViewport.MouseProvider.MouseLocation - Point3DEx.ToPoint(_locStart)).Length))
                 {
                     HomeViewport.MouseProvider.ReleaseMouse();
                     return;
@@ -2321,7 +2321,7 @@ namespace BelleLix.HomePresenter2D
                         MoveRoom(vecOffset);
 
                     }
-                    wp.ResetGridSnap();
+                    wp.SetGridSnap(gridDrag, Point3DEx.ToPoint(loc1));
                 }
             }
 
@@ -3010,7 +3010,7 @@ namespace BelleLix.HomePresenter2D
             {
                 if (Application.Current != null)
                 {
-                    HomeViewport.SizeHelperInfo = Properties.Resource.DrawWallModeMouseDown;
+                    HomeViewport.SizeHelperInfo = Properties.Resource.DrawRoomModeMouseDown;
                 }
                 World world = HomeViewport.World;
                 WallJunctionContainer wjc = world.WallJunctionContainer;
@@ -3082,10 +3082,9 @@ namespace BelleLix.HomePresenter2D
                 World world = HomeViewport.World;
                 var wc = world.WallContainer;
                 var rc = world.RoomContainer;
-                // This compares the location of wall 0 with that of wall 3, which sit on opposite
-                // sides of the rectangle. A distance under one unit is treated as too small, and
-                // the walls are removed instead of kept.
-                if ((_roomWalls[0].LocalLocation - _roomWalls[3].LocalLocation).Length < MinimalRoomSize)
+                // This compares the opposite corners 0 and 3 of the rectangle. A diagonal under one
+                // unit is treated as too small, and the walls are removed instead of kept.
+                if ((_roomWjs[0].LocalLocation - _roomWjs[3].LocalLocation).Length < MinimalRoomSize)
                 {
                     // remove the room
                     foreach (Wall w in _roomWalls)
@@ -3416,7 +3415,7 @@ namespace BelleLix.HomePresenter2D
             {
                 if (Application.Current != null)
                 {
-                    HomeViewport.SizeHelperInfo = Properties.Resource.DrawRoomModeMouseDown;
+                    HomeViewport.SizeHelperInfo = Properties.Resource.DrawWallModeMouseDown;
                 }
                 World world = HomeViewport.World;
                 WallJunctionContainer wjc = world.WallJunctionContainer;
@@ -3537,7 +3536,7 @@ namespace BelleLix.HomePresenter2D
                     var vecP3 = PointEx.ToPoint3D(HomeViewport.MouseLocation) - wjStart.LocalLocation;
                     // A zero vector cannot be normalized. The move is skipped while the mouse sits
                     // on the start junction.
-                    if (DoubleEx.EqualsZero(vecP3.Length))
+                    if (doubleEx.EqualsZero(vecP3.Length))
                         return;
                     vecP3.Normalize();
                     // The direction is scaled to the current wall length. For example, a 3-unit

@@ -9,6 +9,7 @@ namespace BelleLix.Wiring.Presenter2D
     /// <summary>
     ///   Light fixture presenter
     /// </summary>
+    [HomeObject(typeof (HighVoltage.LightFixture))]
     public class LightFixturePresenter : HomeObjectPresenter
     {
         private GeometryDrawing _drawBlack = new GeometryDrawing();

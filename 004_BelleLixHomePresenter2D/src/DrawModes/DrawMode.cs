@@ -19,15 +19,4 @@ namespace BelleLix.HomePresenter2D.DrawModes
         Rotate,
         Zoom
     }
-
-    /// <summary>
-    /// The four screen directions, in clockwise order starting from up.
-    /// </summary>
-    public enum MotionDirection
-    {
-        Up,
-        Right,
-        Down,
-        Left
-    }
 }

@@ -1,4 +1,3 @@
-using BelleLix.Geometry;
 using BelleLix.HomeModel;
 using BelleLix.HomePresenter2D.Tools;
 using System.Windows;

@@ -75,7 +75,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         }
         protected override void UpdateHomeObjectState()
         {
-            if((HomeObjectState & PresenterState.Hovering) != 0)
+            if((HomeObjectState & HomeObjectState.HighLight) != 0)
             {
                 _boundsDraw.Brush = _hoveringBrush;
                 _boundsDraw.Pen = _hoveringPen;
@@ -100,7 +100,7 @@ namespace BelleLix.HomePresenter2D.Presenters
                 // Removing first keeps the handle from being added twice when the state updates
                 // repeatedly while focused.
                 MouseHandleGroup.Children.Remove(MouseHandle.Group);
-                if((HomeObjectState & PresenterState.Focused) != 0)
+                if((HomeObjectState & HomeObjectState.IsActive) != 0)
                 {
                     MouseHandleGroup.Children.Add(MouseHandle.Group);
                 }

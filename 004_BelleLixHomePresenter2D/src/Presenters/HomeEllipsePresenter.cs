@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
 using BelleLix.HomeModel;
-using BelleLix.HomePresenter2D.Interfaces;
 using BelleLix.HomePresenter2D.Tools;
 using BelleLix.MathEx;
 

@@ -26,11 +26,12 @@ namespace BelleLix.HomePresenter2D.Presenters
         }
 
         /// <summary>
-        /// Left empty so the base never overwrites the transform set up in UpdateTransform.
+        /// Replaces the base body transform with the one built in UpdateTransform, so a change of
+        /// length or flip is redrawn.
         /// </summary>
         protected override void UpdateTransformCore()
         {
-            // !!!intentionally suppress base method from updating content transform
+            UpdateTransform();
         }
 
         private void UpdateTransform()

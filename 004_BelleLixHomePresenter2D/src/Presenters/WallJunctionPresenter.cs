@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
-using BelleLix.HomePresenter2D.CombinedShapes;
-using BelleLix.HomePresenter2D.Utilities;
 using BelleLix.MathEx;
-using BelleLix.HomeModel.DocProperties;
 
 namespace BelleLix.HomePresenter2D.Presenters
 {

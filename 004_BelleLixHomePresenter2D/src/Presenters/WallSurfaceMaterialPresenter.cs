@@ -12,7 +12,7 @@ namespace BelleLix.HomePresenter2D.Presenters {
 
 		public WallSurfaceMaterialPresenter(HomeObject homeObject, HomeViewport hv)
 			: base(homeObject, hv) {
-			_wallSurfMaterial = (WallSurfaceMaterial)_object;
+			_wallSurfMaterial = (WallSurfaceMaterial)homeObject;
 		}
 
 		#region Private

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 namespace BelleLix.HomePresenter2D.Tools {
-	public abstract class MouseHandle : IMouseHandle {
+	public abstract class MouseHandleBase : IMouseHandle {
 		/// <summary>
 		/// The attached property is registered with Drawing as owner, so a drawing can carry the
 		/// handle that receives its mouse events.

@@ -395,8 +395,9 @@ namespace BelleLix.HomePresenter2D.Tools
         {
             if (_isDragging)
             {
-                _isDragging = false;
+                // Released while still dragging, so the capture-loss handler resets the cursor.
                 ReleaseMouse();
+                _isDragging = false;
             }
         }
 

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel.Dimensioning;
 using BelleLix.HomePresenter2D.Presenters;
+using BelleLix.HomePresenter2D.Tools;
 
 namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 {
@@ -32,16 +33,16 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
         #region Update
 
         /// <summary>
-        /// Content is appended to DrawingGroup on every update without clearing, so repeated
-        /// updates add duplicate rulers.
+        /// DrawingGroup is cleared first, so each update draws the rulers once.
         /// </summary>
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
             DimensionLineGroup dlg = _dim.LineGroup;
             Point dimLoc = new Point(0, dlg.Position);
 
             DimensionContainer container = dlg.DimensionContainer;
-            Rect3D bounds = container.Bound;
+            Rect bounds = container.Bound;
 
             foreach (Wall w in dlg.Walls)
             {

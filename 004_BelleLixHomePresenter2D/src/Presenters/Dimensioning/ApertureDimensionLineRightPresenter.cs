@@ -26,6 +26,7 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
         /// </summary>
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
             var dLineGroup = _dim.LineGroup;
             Point start = new Point(dLineGroup.Position, 0);
             var dContainer = dLineGroup.DimensionContainer;

@@ -34,6 +34,8 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
         /// </summary>
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
+            DrawingGroup.Children.Add(_boneLine);
             var homeObj = (AxisDimensionLineBottom) HomeObject;
             DimensionLineGroup lineGroup = homeObj.LineGroup;
 

@@ -28,6 +28,8 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
+            DrawingGroup.Children.Add(_boneLine);
             var achs = (AxisDimensionLineLeft)HomeObject;
             var group = achs.LineGroup;
             var dc = group.DimensionContainer;

@@ -31,6 +31,8 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
+            DrawingGroup.Children.Add(_boneLine);
             var achs = (AxisDimensionLineRight)HomeObject;
             var group = achs.LineGroup;
             var dc = group.DimensionContainer;

@@ -25,6 +25,8 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
+            DrawingGroup.Children.Add(_boneLine);
             AxisDimensionLineTop dl = (AxisDimensionLineTop)HomeObject;
             DimensionLineGroup lineGroup = dl.LineGroup;
             DimensionContainer container = lineGroup.DimensionContainer;

@@ -29,6 +29,9 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 
         protected override void UpdateContentCore(string hint)
         {
+            DrawingGroup.Children.Clear();
+            DrawingGroup.Children.Add(_draw);
+            DrawingGroup.Children.Add(_textGroup);
             OverallDimensionLineLeft dl = (OverallDimensionLineLeft)HomeObject;
             DimensionLineGroup lineGroup = dl.LineGroup;
             DimensionContainer container = lineGroup.DimensionContainer;
