@@ -167,7 +167,7 @@ namespace BelleLix.HomeModel
 
         public Rect GetContentBounds2D()
         {
-            Rect bounds = new Rect();
+            Rect bounds = Rect.Empty;
 
             foreach (WallJunction wallUnit in World.WallJunctionContainer.Children)
             {
@@ -187,6 +187,11 @@ namespace BelleLix.HomeModel
                 bounds.Union(obj.Bounds2D);
             }
 
+            if (bounds.IsEmpty)
+            {
+                return new Rect();
+            }
+
             const double onepercentmore = 0.08;
             double extend = onepercentmore * Math.Max(bounds.Width, bounds.Height);
             return new Rect(bounds.X - extend, bounds.Y - extend, bounds.Width + extend * 2, bounds.Height + extend * 2);
@@ -194,11 +199,16 @@ namespace BelleLix.HomeModel
 
         public Rect GetContentBounds3D()
         {
-            Rect bounds = new Rect();
+            Rect bounds = Rect.Empty;
 
             foreach (WallJunction wallUnit in World.WallJunctionContainer.Children)
             {
                 bounds.Union(wallUnit.Bounds2D);
+            }
+
+            if (bounds.IsEmpty)
+            {
+                return new Rect();
             }
 
             const double onepercentmore = 0.08;

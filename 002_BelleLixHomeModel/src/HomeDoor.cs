@@ -4,7 +4,6 @@ using System.Windows.Media.Media3D;
 using BelleLix.MathEx;
 using BelleLix.Utilities;
 using BelleLix.DesignFileIO;
-using Model3DModifier = BelleLix.ProductModelPackager.Model3DModifier;
 
 namespace BelleLix.HomeModel
 {

@@ -27,6 +27,16 @@ namespace BelleLix.HomeModel
             _seq = seq;
         }
 
+        public HomeObjectContainerAttribute(HomeModelContainerType type)
+            : this((int)type)
+        {
+        }
+
+        public HomeObjectContainerAttribute(HomeObjectBasicType type)
+            : this((int)type)
+        {
+        }
+
         /// <summary>
         /// Register object types supported by the home object type.
         /// </summary>
@@ -40,5 +50,26 @@ namespace BelleLix.HomeModel
             // Always true; registration gives no failure result.
             return true;
         }
+    }
+
+    /// <summary>
+    /// Sequence numbers of the model's own containers.
+    /// </summary>
+    public enum HomeModelContainerType
+    {
+        RoomContainer = 0,
+        WallContainer = 1,
+        WallJunctionContainer = 2,
+        AnnotationContainer = 3,
+        TemporaryContainer = 4,
+        DimensionContainer = 5,
+    }
+
+    /// <summary>
+    /// Sequence numbers of containers that plug-in parts add after the model's own.
+    /// </summary>
+    public enum HomeObjectBasicType
+    {
+        High_Voltage = 6,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media;
+using BelleLix.Utilities.Surrogates;
 
 namespace BelleLix.HomeModel
 {
@@ -10,8 +11,10 @@ namespace BelleLix.HomeModel
     [ProductClassPath("/Product/WallSurfaceMaterial/HomePaint")]
     public class HomePaint : WallSurfaceMaterial
     {
+        private ColorSurrogate _color;
+
         public Double Area { set; get; }
-        public Color Color { set; get; }
+        public Color Color { set { _color = value; } get { return _color; } }
 
         public HomePaint(int productId)
             : base(productId)

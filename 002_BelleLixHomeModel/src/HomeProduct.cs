@@ -34,7 +34,7 @@ namespace BelleLix.HomeModel
         /// constructor and after deserialization.
         /// </summary>
         [NonSerialized()]
-        private JintEngine _modelScript;
+        private Engine _modelScript;
 
         private bool _flipX;
 
@@ -51,7 +51,7 @@ namespace BelleLix.HomeModel
         }
 
         [CLSCompliant(false)]
-        public JintEngine ModelScript
+        public Engine ModelScript
         {
             get { return _modelScript; }
         }
@@ -63,13 +63,13 @@ namespace BelleLix.HomeModel
         /// </summary>
         private void InitModelScript()
         {
-            _modelScript = new JintEngine();
+            _modelScript = new Engine();
             if (Product.ProductModel.Metadata.ModelScript != null)
             {
                 try
                 {
-                    _modelScript.SetParameter("HomeProduct", this);
-                    _modelScript.Run(Product.ProductModel.Metadata.ModelScript);
+                    _modelScript.SetValue("HomeProduct", this);
+                    _modelScript.Execute(Product.ProductModel.Metadata.ModelScript);
                 }
                 catch
                 {

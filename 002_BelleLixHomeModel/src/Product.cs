@@ -41,6 +41,16 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
+        /// The class path that picks the HomeProduct class (HomeProductFactory), e.g.
+        /// /Product/WallFixture/Door.
+        /// </summary>
+        public string ProductClass
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
         /// 产品名称
         /// </summary>
         public string Name
@@ -165,7 +175,7 @@ namespace BelleLix.HomeModel
             {
                 // Needs a non-null ProductUrl, because GetProductModelFileName has already
                 // dereferenced it.
-                bool result = NetOperators.ProductOperator.DownloadModel(ProductUrl,
+                bool result = NetInterface.NetOperators.ProductOperator.DownloadModel(ProductUrl,
                     filePath);
                 if (!result)
                 {

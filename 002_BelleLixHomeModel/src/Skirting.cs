@@ -36,7 +36,7 @@ namespace BelleLix.HomeModel
                     _material = value;
                     if (_material != null)
                     {
-                        AddChild(_material);
+                        InsertChild(_material);
                     }
                     NotifyPropertyChanged("Material");
                 }

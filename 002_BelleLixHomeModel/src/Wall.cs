@@ -489,12 +489,11 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
-        /// Direction pointing away from wj. The comparison is against Parent and not Start, so it
-        /// returns the forward vector only when wj is the parent object.
+        /// Direction pointing away from wj.
         /// </summary>
         public Vector3D GetWallVectorByWallJunction(WallJunction wj)
         {
-            if (wj == Parent)
+            if (wj == Start)
             {
                 return WallVector;
             }

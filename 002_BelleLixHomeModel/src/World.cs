@@ -151,9 +151,8 @@ namespace BelleLix.HomeModel
                     surface.AddChild(fixture);
 
                     Point3D localLocation = surface.TransformToLocal(worldLocation);
-                    // This changes only the local copy after localLocation was taken, so it has no
-                    // effect on the value assigned below.
-                    worldLocation.Z = 0;
+                    // Flattens the fixture onto the surface plane, as Wall.TryAttach does.
+                    localLocation.Z = 0;
 
                     fixture.LocalLocation = localLocation;
                 }

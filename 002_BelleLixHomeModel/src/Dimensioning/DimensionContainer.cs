@@ -161,6 +161,10 @@ namespace BelleLix.HomeModel.Dimensioning
         {
             _wjs.Clear();
             _walls.Clear();
+            while (Children.Count > 0)
+            {
+                RemoveChild(Children[0]);
+            }
         }
         #endregion
 
