@@ -124,24 +124,17 @@ namespace BelleLix.Wiring.Plumbing
             if (type.Equals(PipeType.Hot))
             {
                 Room Key = null;
-                int i = 1;
                 foreach (Room room in _hotWaterPipeCircuit.Keys)
                 {
                     Dictionary<int, List<PipeSegment>> hotDic =_hotWaterPipeCircuit[room].PipeSegmentList;
-                    foreach (int segmentId in dic.Keys)
+                    // The room whose circuit holds every segment id of the given circuit is removed.
+                    if (dic.Count > 0 && dic.Keys.All(hotDic.ContainsKey))
                     {
-                        if (hotDic.ContainsKey(segmentId))
-                        {
-                            Key = room;
-                            i++;
-                        }
-                        else
-                        {
-                            return;
-                        }
+                        Key = room;
+                        break;
                     }
                 }
-                if (i > 1)
+                if (Key == null)
                 {
                     return;
                 }

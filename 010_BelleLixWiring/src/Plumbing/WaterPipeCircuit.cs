@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-
+using BelleLix.HomeModel;
 using BelleLix.Wiring;
 using BelleLix.Wiring.Topologies;
 
@@ -8,12 +8,18 @@ namespace BelleLix.Wiring.Plumbing
     /// <summary>
     /// Pipe segments are grouped by segment id.
     /// </summary>
-    public class WaterPipeCircuit
+    public class WaterPipeCircuit : HomeObject
     {
         private Dictionary<int, List<PipeSegment>> _pipeSegmentList = new Dictionary<int, List<PipeSegment>>();
         public Dictionary<int, List<PipeSegment>> PipeSegmentList { get { return this._pipeSegmentList; } }
 
         public bool isHot;
+
+        public double PipeLength { get; private set; }
+
+        public double DiameterOfPipeOutwater;
+
+        public double pressureOfWater;
 
         private PipeType _type;
 
@@ -36,6 +42,7 @@ namespace BelleLix.Wiring.Plumbing
         public WaterPipeCircuit(PipeType type)
         {
             this._type = type;
+            PipeLength = 0.0;
         }
 
         public PipeSegment CreatePipeSegment()
@@ -45,18 +52,15 @@ namespace BelleLix.Wiring.Plumbing
         }
 
         /// <summary>
-        /// Adds only when the id is already a key; segments with a new id are dropped.
+        /// Adds the segment under its id, creating the entry for a new id.
         /// </summary>
         public void AddPipeSegment(PipeSegment pipeSegment)
         {
-            foreach (int id in _pipeSegmentList.Keys)
+            if (!_pipeSegmentList.ContainsKey(pipeSegment.Id))
             {
-                if (id == pipeSegment.Id)
-                {
-                    _pipeSegmentList[id].Add(pipeSegment);
-                    break;
-                }
+                _pipeSegmentList.Add(pipeSegment.Id, new List<PipeSegment>());
             }
+            _pipeSegmentList[pipeSegment.Id].Add(pipeSegment);
         }
 
         /// <summary>
