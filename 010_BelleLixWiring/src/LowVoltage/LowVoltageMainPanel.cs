@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
-using BelleLix.IdGenerator;
-using BelleLix.MathEx.Geometries;
-using BelleLix.Shapes;
 using BelleLix.MathEx;
 using BelleLix.Utilities;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
-using BelleLix.IdGenerator;
-using BelleLix.Shapes;
 using BelleLix.MathEx;
 
 namespace BelleLix.Wiring.LowVoltage

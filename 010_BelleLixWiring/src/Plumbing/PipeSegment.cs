@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BelleLix.HomeModel;
-using BelleLix.IdGenerator;
 using BelleLix.Utilities;
 
 namespace BelleLix.Wiring.Plumbing

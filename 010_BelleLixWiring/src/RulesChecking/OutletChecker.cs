@@ -5,8 +5,6 @@ using System.Windows.Media.Media3D;
 
 using BelleLix.HomeModel;
 using BelleLix.MathEx;
-using BelleLix.MathEx.Geometries;
-using BelleLix.Shapes;
 using BelleLix.Wiring.Searching;
 
 namespace BelleLix.Wiring.RulesChecking

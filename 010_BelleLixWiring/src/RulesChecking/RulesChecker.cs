@@ -6,8 +6,6 @@ using System.Windows.Media.Media3D;
 
 using BelleLix.HomeModel;
 using BelleLix.MathEx;
-using BelleLix.MathEx.Geometries;
-using BelleLix.Shapes;
 using System.Windows.Controls;
 using BelleLix.Utilities;
 using System.Runtime.Remoting.Messaging;

@@ -1,5 +1,4 @@
 using BelleLix.HomeModel;
-using BelleLix.IdGenerator;
 
 namespace BelleLix.Wiring.Searching
 {

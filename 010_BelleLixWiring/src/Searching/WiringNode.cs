@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
-using BelleLix.IdGenerator;
 using BelleLix.MathEx.GraphAlgorithms;
-using BelleLix.Serialization;
 
 namespace BelleLix.Wiring.Searching
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using BelleLix.Utilities;
 using System.Windows.Media.Media3D;
-using BelleLix.Serialization;
 using System.Xml.Linq;
 
 namespace BelleLix.HomeModel
