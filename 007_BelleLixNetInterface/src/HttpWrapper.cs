@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace BelleLix.NetInterface
@@ -18,6 +19,11 @@ namespace BelleLix.NetInterface
         /// The instances by base uri
         /// </summary>
         private static readonly Dictionary<Uri, HttpWrapper> _instances = new Dictionary<Uri, HttpWrapper>();
+
+        /// <summary>
+        /// The bodies read off the responses handed out, so that their connections are freed
+        /// </summary>
+        private static readonly ConditionalWeakTable<HttpWebResponse, byte[]> _bodies = new ConditionalWeakTable<HttpWebResponse, byte[]>();
 
         /// <summary>
         /// Gets the wrapper of the given base uri, creating it on first use
@@ -56,7 +62,7 @@ namespace BelleLix.NetInterface
         public CookieContainer Cookies { get; private set; }
 
         /// <summary>
-        /// Sends a GET request; the body is read, the status stays readable
+        /// Sends a GET request
         /// </summary>
         /// <param name="path">The path</param>
         /// <returns>The response, or null when the server cannot be reached</returns>
@@ -66,7 +72,7 @@ namespace BelleLix.NetInterface
         }
 
         /// <summary>
-        /// Posts a url-encoded form; the body is read, the status stays readable
+        /// Posts a url-encoded form
         /// </summary>
         /// <param name="path">The path</param>
         /// <param name="parameters">The form fields</param>
@@ -138,7 +144,7 @@ namespace BelleLix.NetInterface
                 throw new WebException("Cannot reach " + request.RequestUri);
             }
 
-            return response;
+            return Drain(response);
         }
 
         /// <summary>
@@ -179,6 +185,12 @@ namespace BelleLix.NetInterface
         /// <returns>The text</returns>
         public static string GetResponseString(HttpWebResponse response)
         {
+            byte[] body;
+            if (_bodies.TryGetValue(response, out body))
+            {
+                return Encoding.UTF8.GetString(body);
+            }
+
             using (response)
             using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
             {
@@ -227,13 +239,20 @@ namespace BelleLix.NetInterface
         }
 
         /// <summary>
-        /// Reads the body to its end so that the connection is freed
+        /// Reads and closes the body, so that the connection is freed while the response (its
+        /// status) stays open; GetResponseString gives the body read
         /// </summary>
         private static HttpWebResponse Drain(HttpWebResponse response)
         {
             if (response != null)
             {
-                response.GetResponseStream().CopyTo(Stream.Null);
+                var body = new MemoryStream();
+                using (var stream = response.GetResponseStream())
+                {
+                    stream.CopyTo(body);
+                }
+
+                _bodies.Add(response, body.ToArray());
             }
 
             return response;

@@ -52,7 +52,7 @@ namespace BelleLix.WebServer
         public StandInServer(int port, string dataFolder)
         {
             _data = Path.GetFullPath(dataFolder);
-            _seed = Path.Combine(Path.GetDirectoryName(typeof(StandInServer).Assembly.Location), "seed");
+            _seed = Path.Combine(Path.GetDirectoryName(new Uri(typeof(StandInServer).Assembly.CodeBase).LocalPath), "seed");
             foreach (var folder in new[] { "designs", "models", "reports" })
             {
                 Directory.CreateDirectory(Path.Combine(_data, folder));
