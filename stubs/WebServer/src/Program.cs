@@ -7,12 +7,12 @@ namespace BelleLix.WebServer
     public static class Program
     {
         /// <summary>
-        /// BelleLix.WebServer.exe [--port 8765] [--data folder]
+        /// BelleLix.WebServer.exe [--port 8765] [--data folder (default: data beside the exe)]
         /// </summary>
         public static int Main(string[] args)
         {
             int port = 8765;
-            string data = "webserver-data";
+            string data = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--port" && int.TryParse(args[i + 1], out port))

@@ -570,6 +570,7 @@ namespace BelleLix.WebServer
         {
             rs.StatusCode = status;
             rs.ContentType = contentType;
+            rs.AddHeader("Cache-Control", "no-cache");
             rs.ContentLength64 = body.Length;
             rs.OutputStream.Write(body, 0, body.Length);
             rs.Close();
