@@ -106,6 +106,7 @@ namespace BelleLix.HomePresenter3D.Presenters
             Visual3D.Transform = tg;
         }
 
+#if BOUNDING_BOX // uncalled, and needs BoxMesh, which the Petzold.Media3D stand-in lacks: out of the build (README)
         private GeometryModel3D GenerateBoundingBox(Point3D location, Size3D size)
         {
             GeometryModel3D model = new GeometryModel3D();
@@ -128,6 +129,7 @@ namespace BelleLix.HomePresenter3D.Presenters
             model.Transform = tg;
             return model;
         }
+#endif
 
         /// <summary>
         /// Only the "ProductModel" hint reloads the model. Other hints are left to the base class.

@@ -35,10 +35,8 @@ namespace BelleLix.HomePresenter3D.Presenters
             if (_roomSurf.Material != null)
             {
                 ImageBrush brush = GetRoomSurfaceMaterialBrush();
-                if (brush == null)
-                    return;
-
-                _brush = brush;
+                if (brush != null)
+                    _brush = brush;
             }
 
             _polygon.Material = new DiffuseMaterial(_brush);

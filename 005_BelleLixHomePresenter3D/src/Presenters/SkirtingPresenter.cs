@@ -91,6 +91,9 @@ namespace BelleLix.HomePresenter3D.Presenters
 
 			ImageBrush bgBrush = drawing.Brush as ImageBrush;
 
+			if (bgBrush == null)
+				return null;
+
 			// These settings change the product's own brush, so every user of that product shares
 			// them.
 			bgBrush.TileMode = TileMode.Tile;

@@ -139,7 +139,7 @@ namespace BelleLix.HomePresenter3D.Presenters {
       var wallLength = _wall.Length;
       // The side the surface lies on, seen from the wall start, decides whether fixture X is read
       // directly or mirrored from the wall length.
-      if (_wall.GetSideOfSurface(_wall.Start, ws) == SurfaceLocationEx.Front) {
+      if (_wall.GetSideOfSurface(_wall.Start, ws) == Side.Right) {
         // Fixtures are sorted by their centre's X along the wall so each fixture's two columns
         // follow those of the fixture before it.
         wfs = wfs.OrderBy(wf=> {
@@ -159,16 +159,18 @@ namespace BelleLix.HomePresenter3D.Presenters {
           var wfCenterLocal = _wall.TransformToLocal(wfCenter);
           if (wf is HomeWin) {
             x = wfCenterLocal.X + wfBounds.X;
-            // A window whose top reaches the wall height gets no head point, so the column drops
-            // from the top straight to the sill.
+            // A window whose top reaches the wall height gets its head at the top (the top point
+            // twice), so the strip leaves the window open and fills the wall below the sill.
             if (wfCenterLocal.Z + wfBounds.Z + wfBounds.SizeZ >= wallHeight) {
               points3d[i++] = new Point3D[] {
+                new Point3D(x, wallHeight, 0),
                 new Point3D(x, wallHeight, 0),
                 new Point3D(x, wfCenterLocal.Z+wfBounds.Z, 0),
                 new Point3D(x, 0, 0)
               };
               x = wfCenterLocal.X + wfBounds.X + wfBounds.SizeX;
               points3d[i++] = new Point3D[] {
+                new Point3D(x, wallHeight, 0),
                 new Point3D(x, wallHeight, 0),
                 new Point3D(x, wfCenterLocal.Z+wfBounds.Z, 0),
                 new Point3D(x, 0, 0)
@@ -251,11 +253,13 @@ namespace BelleLix.HomePresenter3D.Presenters {
             if (wfCenterLocal.Z + wfBounds.Z + wfBounds.SizeZ >= wallHeight) {
               points3d[i++] = new Point3D[] {
                 new Point3D(x, wallHeight, 0),
+                new Point3D(x, wallHeight, 0),
                 new Point3D(x, wfCenterLocal.Z+wfBounds.Z, 0),
                 new Point3D(x, 0, 0)
               };
               x = wallLength - wfCenterLocal.X - wfBounds.X;
               points3d[i++] = new Point3D[] {
+                new Point3D(x, wallHeight, 0),
                 new Point3D(x, wallHeight, 0),
                 new Point3D(x, wfCenterLocal.Z+wfBounds.Z, 0),
                 new Point3D(x, 0, 0)
@@ -450,7 +454,7 @@ namespace BelleLix.HomePresenter3D.Presenters {
       var height = .15;
       var bottom = .01;
       var wallLength = _wall.Length;
-      if (_wall.GetSideOfSurface(_wall.Start, ws) == SurfaceLocationEx.Front) {
+      if (_wall.GetSideOfSurface(_wall.Start, ws) == Side.Right) {
         wfs = wfs.OrderBy(wf=> {
           var p = wf.TransformToWorld(new Point3D());
           var pLocal = _wall.TransformToLocal(p);

@@ -134,6 +134,9 @@ namespace BelleLix.HomePresenter3D.Presenters
 
 			ImageBrush bgBrush = drawing.Brush as ImageBrush;
 
+			if (bgBrush == null)
+				return null;
+
 			// Tiling with absolute viewport units repeats the image instead of stretching it over
 			// the surface. These settings go onto the product's own brush, so every surface using
 			// that product shares them.

@@ -103,13 +103,13 @@ namespace BelleLix.HomePresenter3D.Tools
 				pitchAngle = 89;
 			}
 
-			_pitch = new Quaternion(MathUtils.XAxis, pitchAngle);
+			_pitch = new Quaternion(MathUtil.XAxis, pitchAngle);
 
 			double rollAngle = _roll.Angle - offset.X * 0.3;
 			// Adding a full turn keeps the angle positive (180..540) without changing the
 			// rotation.
 			rollAngle = Math.IEEERemainder(rollAngle, 360) + 360;
-			_roll = new Quaternion(MathUtils.ZAxis, rollAngle);
+			_roll = new Quaternion(MathUtil.ZAxis, rollAngle);
 
 			Quaternion total = _roll * _pitch;
 			_rotation.Angle = total.Angle;
@@ -138,7 +138,7 @@ namespace BelleLix.HomePresenter3D.Tools
 
 			// This distance makes 90% of the half-diagonal fill half the field of view. For
 			// example, diagonal 20 at 90 degrees gives 9. It is not clamped like Zoom.
-			_translate.OffsetZ = maxDimension / 2 * 0.9 / Math.Tan(MathUtils.DegreesToRadians(CurrentCamera.FieldOfView) / 2);
+			_translate.OffsetZ = maxDimension / 2 * 0.9 / Math.Tan(MathUtil.DegreesToRadians(CurrentCamera.FieldOfView) / 2);
 			_translate.OffsetX = center.X;
 			_translate.OffsetY = center.Y;
 		}

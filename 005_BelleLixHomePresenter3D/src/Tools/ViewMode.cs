@@ -10,6 +10,6 @@ namespace BelleLix.HomePresenter3D.Tools
 
     public enum CameraViewMode
     {
-        BirdView, Walk
+        Bird, FirstPerson
     }
 }

@@ -139,14 +139,14 @@ namespace BelleLix.HomePresenter3D.Tools
             {
                 // Dragging up (negative Y) gives a positive offset, which moves the camera
                 // forward.
-                double offset = -currentToStart.Y.Bound(Threshold) * TranslateSpeed * 0.05;
+                double offset = -MathUtil.Bound(currentToStart.Y, Threshold) * TranslateSpeed * 0.05;
                 TranslateForward(offset);
             }
 
             if (Math.Abs(currentToStart.X) < Threshold) return;
 
             // Dragging right gives a negative angle, which turns the view clockwise about Z.
-            double angle = -currentToStart.X.Bound(Threshold) * PanSpeed * 0.02;
+            double angle = -MathUtil.Bound(currentToStart.X, Threshold) * PanSpeed * 0.02;
             Pan(angle);
         }
 
@@ -167,7 +167,7 @@ namespace BelleLix.HomePresenter3D.Tools
 
         private void Pan(double angle)
         {
-            Quaternion q = new Quaternion(MathUtils.ZAxis, angle);
+            Quaternion q = new Quaternion(MathUtil.ZAxis, angle);
             CurrentCamera.LookDirection = Vector3DEx.Rotate(CurrentCamera.LookDirection, q);
         }
 
