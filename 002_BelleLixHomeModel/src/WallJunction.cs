@@ -28,10 +28,6 @@ namespace BelleLix.HomeModel
         [NonSerialized]
         private Wall _extensionWall;
 
-        public WallJunction()
-        {
-        }
-
         public WallJunction(Point3D location)
         {
             LocalLocation = location;
