@@ -20,14 +20,15 @@ namespace BelleLix.HomeModel
     public class Wall : HomeObject
     {
         /// <summary>
-        /// Which junction moves when Length is set. None makes the Length setter throw, so a wall
-        /// must pick a side before its length is assigned.
+        /// Which junction moves when Length is set; DoubleSide moves both about the middle. None
+        /// makes the Length setter throw, so a wall must pick a side before its length is assigned.
         /// </summary>
         public enum ExtendSideType
         {
             None,
             Start,
-            End
+            End,
+            DoubleSide
         }
 
         /// <summary>
@@ -61,7 +62,7 @@ namespace BelleLix.HomeModel
         /// <summary>
         /// Only one wall is registered as the ExtensionWall of a junction through this property.
         /// Changing the side first clears the old junction's link, then sets the new one, so a wall
-        /// never stays linked on both ends.
+        /// stays linked on both ends only as DoubleSide.
         /// </summary>
         public ExtendSideType ExtendSide
         {
@@ -81,6 +82,10 @@ namespace BelleLix.HomeModel
                         case ExtendSideType.End:
                             End.ExtensionWall = null;
                             break;
+                        case ExtendSideType.DoubleSide:
+                            Start.ExtensionWall = null;
+                            End.ExtensionWall = null;
+                            break;
                     }
                     _extendSide = value;
                     switch (_extendSide)
@@ -89,6 +94,10 @@ namespace BelleLix.HomeModel
                             Start.ExtensionWall = this;
                             break;
                         case ExtendSideType.End:
+                            End.ExtensionWall = this;
+                            break;
+                        case ExtendSideType.DoubleSide:
+                            Start.ExtensionWall = this;
                             End.ExtensionWall = this;
                             break;
                     }
@@ -526,7 +535,7 @@ namespace BelleLix.HomeModel
                         wallVector = new Vector3D(value, 0, 0);
                     }
 
-                    // Moves only the junction on ExtendSide. With ExtendSide None, any change in
+                    // Moves only the junction(s) on ExtendSide. With ExtendSide None, any change in
                     // value throws.
                     switch (ExtendSide)
                     {
@@ -535,6 +544,11 @@ namespace BelleLix.HomeModel
                             break;
                         case ExtendSideType.End:
                             End.LocalLocation = Start.LocalLocation + wallVector;
+                            break;
+                        case ExtendSideType.DoubleSide:
+                            Point3D middle = Start.LocalLocation + (End.LocalLocation - Start.LocalLocation) / 2;
+                            Start.LocalLocation = middle - wallVector / 2;
+                            End.LocalLocation = middle + wallVector / 2;
                             break;
                         default:
                             throw new System.ArgumentException("wallEnd");
