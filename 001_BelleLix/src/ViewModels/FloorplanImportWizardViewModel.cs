@@ -6,7 +6,6 @@ using System.Windows.Input;
 using BelleLix.Utilities;
 using System.Windows.Controls;
 using BelleLix.Views;
-using BelleLix.ObjectModel3D;
 
 namespace BelleLix.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System.Windows;
 using System.ComponentModel;
 using System.Collections.Generic;
-using BelleLix.ObjectModel3D;
 using BelleLix.Utilities;
 using BelleLix.Views;
 using System.Windows.Forms;
@@ -11,8 +10,6 @@ using System.IO;
 using BelleLix.NetInterface.NetOperators;
 using BelleLix;
 using BelleLix.NetInterface;
-using BelleLix.ObjectModel;
-using BelleLix.Drawing2D;
 using LocResources = BelleLix.LocResources;
 
 namespace BelleLix.ViewModels

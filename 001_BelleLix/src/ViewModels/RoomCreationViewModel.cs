@@ -7,9 +7,7 @@ using BelleLix.Utilities;
 using BelleLix.NetInterface;
 
 
-using DevComponents.Dotnetbar;
 
-using BelleLix.Model;
 
 namespace BelleLix.ViewModels
 {

@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using DevComponents.Dotnetbar;
 using DevComponents.WpfRibbon;
 using DevComponents.WpfDock;
 
-using BelleLix.Model;
 
 namespace BelleLix.Views
 {

@@ -2,11 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using DevComponents.Dotnetbar;
 using DevComponents.WpfRibbon;
 using DevComponents.WpfDock;
 
-using BelleLix.Model;
 using System.Windows.Media.Animation;
 
 namespace BelleLix.Views
