@@ -100,7 +100,8 @@ namespace BelleLix
             UnhandledExceptionEventArgs e)
         {
             Exception exception = e.ExceptionObject as Exception;
-            SendCrashReport(exception);
+            // The report touches the main window and shows a dialog, so it runs on the UI thread.
+            Dispatcher.Invoke(new Action(() => SendCrashReport(exception)));
         }
 
         /// <summary>
@@ -245,7 +246,7 @@ namespace BelleLix
             {
                 if (process.Id != current.Id)
                 {
-                    if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName)
+                    if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)
                     {
                         return process;
                     }

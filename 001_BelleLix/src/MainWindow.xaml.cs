@@ -126,8 +126,8 @@ namespace BelleLix
         {
             var world = HomeDesign.Instance.World;
 
-            //For BOM statistics
-            System.Collections.Specialized.CollectionChangedEventManager.AddListener(HomeDesign.Instance.World, VM.BOM);
+            // The BOM follows the world itself (MainViewModel hands it the new world); a second
+            // listener here counted every change twice.
 
             //For scaling, delay the computation of size helper info until world needed to be updated.
             var presenterWorld = HomeObjectPresenter.GetHomePresenter(world) as WorldPresenter;
@@ -412,7 +412,7 @@ namespace BelleLix
         {
             if (SelectedElement != null)
             {
-                OutputHelper.OutputAsImage(this, SelectedElement);
+                OutputHelper.OutputAsImage(this, (FrameworkElement)SelectedElement);
             }
         }
 
@@ -458,42 +458,42 @@ namespace BelleLix
             var viewport = View2D;
             if (command == MainCommands.DrawWall)
             {
-                viewport.DrawMode = DrawMode.Wall;
+                viewport.DrawMode = DrawMode.DrawWall;
                 UpdateStatusCommandHelperInfo("DrawWallCmdHelperInfo");
             }
             else if (command == MainCommands.Point)
             {
-                viewport.DrawMode = DrawMode.Select;
+                viewport.DrawMode = DrawMode.Point;
                 UpdateStatusCommandHelperInfo("PointCmdHelperInfo");
             }
             else if (command == MainCommands.DrawRoom)
             {
-                viewport.DrawMode = DrawMode.Room;
+                viewport.DrawMode = DrawMode.DrawRoom;
                 UpdateStatusCommandHelperInfo("DrawRoomCmdHelperInfo");
             }
             else if (command == MainCommands.DrawText)
             {
-                viewport.DrawMode = DrawMode.Text;
+                viewport.DrawMode = DrawMode.DrawText;
                 UpdateStatusCommandHelperInfo("DrawTextCmdHelperInfo");
             }
             else if (command == MainCommands.DrawLine)
             {
-                viewport.DrawMode = DrawMode.Line;
+                viewport.DrawMode = DrawMode.DrawLine;
                 UpdateStatusCommandHelperInfo("DrawLineCmdHelperInfo");
             }
             else if (command == MainCommands.DrawEllipse)
             {
-                viewport.DrawMode = DrawMode.Ellipse;
+                viewport.DrawMode = DrawMode.DrawEllipse;
                 UpdateStatusCommandHelperInfo("DrawEllipseCmdHelperInfo");
             }
             else if (command == MainCommands.DrawRectangle)
             {
-                viewport.DrawMode = DrawMode.Rect;
+                viewport.DrawMode = DrawMode.DrawRectangle;
                 UpdateStatusCommandHelperInfo("DrawRectangleCmdHelperInfo");
             }
             else if (command == MainCommands.DrawRuler)
             {
-                viewport.DrawMode = DrawMode.Ruler;
+                viewport.DrawMode = DrawMode.DrawRuler;
                 UpdateStatusCommandHelperInfo("DrawRulerCmdHelperInfo");
             }
             else if (command == MainCommands.Pan)
@@ -549,42 +549,42 @@ namespace BelleLix
             // state.
             if (command == MainCommands.DrawWall)
             {
-                parameter.IsChecked = View2D.DrawMode == DrawMode.Wall;
+                parameter.IsChecked = View2D.DrawMode == DrawMode.DrawWall;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.Point)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Select;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.Point;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawRoom)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Room;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawRoom;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawEllipse)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Ellipse;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawEllipse;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawRectangle)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Rect;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawRectangle;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawLine)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Line;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawLine;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawText)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Text;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawText;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.DrawRuler)
             {
-                parameter.IsChecked = viewport.DrawMode == DrawMode.Ruler;
+                parameter.IsChecked = viewport.DrawMode == DrawMode.DrawRuler;
                 parameter.ValueChanged = true;
             }
             else if (command == MainCommands.Pan)
@@ -673,12 +673,12 @@ namespace BelleLix
             var dataObject = e.Data;
             var formats = dataObject.GetFormats();
             if (formats is null || formats.Length == 0) return;
-            // Only the first data format offered by the drop is read, and its data must be a
-            // HomeObject. The ribbon drag supplies the HomeProduct itself.
-            var productSrc = (HomeObject)dataObject.GetData(formats[0]);
+            // Only the first data format offered by the drop is read; anything but a HomeObject is
+            // ignored. The ribbon drag supplies the HomeProduct itself.
+            var productSrc = dataObject.GetData(formats[0]) as HomeObject;
             // Each drop adds a clone, so dropping the same dragged product again never inserts the
             // same instance twice.
-            var product = (HomeObject)productSrc.Clone();
+            var product = (HomeObject)productSrc?.Clone();
 
             if (product is null) return;
 
@@ -718,10 +718,6 @@ namespace BelleLix
 
         private void ButtonDropDown_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // With the 2D tab selected, the second call overwrites the first, so the door/window
-            // hint is what remains shown.
-            UpdateStatusCommandHelperInfo("MaterialDragCmdHelperInfo");
-            UpdateStatusCommandHelperInfo("DoorWindowDragCmdHelperInfo");
             var sourceElement = (ButtonDropDown)sender;
             e.GetPosition(View2D);
 
@@ -755,6 +751,8 @@ namespace BelleLix
             }
 
             Cursor = Cursors.Arrow;
+            // With the 2D tab selected, the hint follows what is dragged.
+            UpdateStatusCommandHelperInfo(product is HomeMaterial ? "MaterialDragCmdHelperInfo" : "DoorWindowDragCmdHelperInfo");
 
             if (product is WiringFixture)
             {
@@ -1166,7 +1164,7 @@ namespace BelleLix
             }
             else if (command == MainCommands.ShowHomePage)
             {
-                SetDockWindow(MainWindowLoc.ShowHomePage, UriHelper.ServerHost, _homePageDockWindow);
+                SetDockWindow(MainWindowLoc.ShowHomePage, UriHelper.CurrentHostUri.Authority, _homePageDockWindow);
             }
             else if (command == MainCommands.ContactUs)
             {
@@ -1377,6 +1375,8 @@ namespace BelleLix
             CommandBindings.Add(new CommandBinding(MainCommands.ShowHomePage, ExecuteHelpCommand));
             CommandBindings.Add(new CommandBinding(MainCommands.ContactUs, ExecuteHelpCommand));
             CommandBindings.Add(new CommandBinding(MainCommands.AboutApp, ExecuteHelpCommand));
+            CommandBindings.Add(new CommandBinding(MainCommands.CrashApp, ExecuteHelpCommand));
+            CommandBindings.Add(new CommandBinding(MainCommands.UploadModel, ExecuteHelpCommand));
         }
 
         private void CanExecuteChangeRibbonColor(object sender, CanExecuteRoutedEventArgs e)
