@@ -243,8 +243,8 @@ namespace BelleLix.ViewModels
         }
 
         /// <summary>
-        /// Saves the design to the file and returns a PNG snapshot of the 3D view (null if it
-        /// cannot be drawn).
+        /// Saves the design to the file and returns a PNG snapshot of the 3D view when it is the
+        /// tab shown, else of the 2D view (null if it cannot be drawn).
         /// </summary>
         public Stream FileSaveWithSnapshot(string file)
         {
@@ -252,7 +252,8 @@ namespace BelleLix.ViewModels
             try
             {
                 var stream = new MemoryStream();
-                OutputHelper.OutputAsImage((FrameworkElement)View.View3D, stream, "png");
+                var view = View.SelectedTab == View.View3DTab ? View.View3D : View.View2D;
+                OutputHelper.OutputAsImage((FrameworkElement)view, stream, "png");
                 stream.Position = 0;
                 return stream;
             }
