@@ -39,6 +39,10 @@ namespace BelleLix
             }
 
             string webServerSchema = ConfigurationManager.AppSettings["WebServerSchema"];
+            if (!string.IsNullOrEmpty(webServerSchema))
+            {
+                UriHelper.ServerScheme = webServerSchema;
+            }
             string webServerPort = ConfigurationManager.AppSettings["WebServerPort"];
             if (webServerPort != null)
             {
