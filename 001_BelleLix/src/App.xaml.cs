@@ -217,7 +217,9 @@ namespace BelleLix
             FileInfo[] dlls = dirInfo.GetFiles("*.dll");
             foreach (FileInfo dll in dlls)
             {
-                Assembly assembly = Assembly.LoadFile(dll.FullName);
+                // LoadFrom hands back a part the exe has already loaded, so each part registers
+                // into the one copy the program uses.
+                Assembly assembly = Assembly.LoadFrom(dll.FullName);
                 result.Add(assembly);
             }
 
