@@ -157,6 +157,9 @@ namespace BelleLix
 
         protected override void OnStartup(StartupEventArgs e)
         {
+            // A restart after a crash is not refused for the instance that is closing.
+            WaitForRestartedFrom();
+
             //Gets whether the program is already running.
             Process instance = App.RunningInstance();
 
@@ -239,6 +242,33 @@ namespace BelleLix
         }
 
         #region private methods
+
+        /// <summary>
+        /// Names the environment variable holding the id of the crashed instance that started
+        /// this one (UnhandledExceptionDialog's restart).
+        /// </summary>
+        internal const string RestartedFromVariable = "BELLELIX_RESTARTED_FROM";
+
+        /// <summary>
+        /// Waits (at most half a minute) until the instance that restarted this one has exited.
+        /// </summary>
+        private static void WaitForRestartedFrom()
+        {
+            int id;
+            if (!int.TryParse(Environment.GetEnvironmentVariable(RestartedFromVariable), out id))
+            {
+                return;
+            }
+            Environment.SetEnvironmentVariable(RestartedFromVariable, null);
+            try
+            {
+                Process.GetProcessById(id).WaitForExit(30000);
+            }
+            catch (ArgumentException)
+            {
+                // it has already exited
+            }
+        }
 
         /// <summary>
         /// Return the running instance of the same exe and do not self

@@ -13,7 +13,8 @@ namespace BelleLix
         {
             var properties = typeof(ViewModels.ProductViewModel).GetProperties()
                 .Where(p => p.GetCustomAttributes(typeof(TableAttribute), true).Length > 0).ToList();
-            var sb = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>BOM</title></head><body><table border=\"1\"><tr>");
+            // The page is saved in Encoding.Default (MainWindow), so it declares that charset.
+            var sb = new StringBuilder(string.Format("<html><head><meta charset=\"{0}\"><title>BOM</title></head><body><table border=\"1\"><tr>", Encoding.Default.WebName));
             foreach (var p in properties)
                 sb.AppendFormat("<th>{0}</th>", WebUtility.HtmlEncode(((TableAttribute)p.GetCustomAttributes(typeof(TableAttribute), true)[0]).Header));
             sb.Append("</tr>");

@@ -838,7 +838,8 @@ namespace BelleLix
 
         private void ExecuteCheckModelUpdateCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var ids = VM.Products.Select(product => product.ProductId).ToArray();
+            // The two fixed rows (wires and pipes, ProductId Int32.MaxValue) are no products.
+            var ids = VM.Products.Select(product => product.ProductId).Where(id => id != Int32.MaxValue).ToArray();
             var productIdNetVerMap = new Dictionary<int, string>();
             var productIdUrlMap = ProductOperator.GetModelUrls(ids);
             var updatedProducs = ProductManager.GetUpdatedProducts(productIdUrlMap);
@@ -1099,13 +1100,11 @@ namespace BelleLix
 
         private void DockWindow_Selected(object sender, RoutedEventArgs e)
         {
+            // Selected also bubbles up from elements nested inside a dock window (e.g. a row of
+            // the BOM grid); only a dock window's own selection changes the selected tab.
+            if (!(e.OriginalSource is DockWindow)) return;
             VM.CommandHelperInformation = "";
-            // OriginalSource can be an element nested inside a dock window. In that case
-            // SelectedDockWindow becomes null, and printing and status hints stay disabled until a
-            // dock window itself raises Selected.
             SelectedDockWindow = e.OriginalSource as DockWindow;
-
-            if (SelectedDockWindow is null) return;
 
             if (SelectedDockWindow == View2DDockWin)
             {
@@ -1177,7 +1176,7 @@ namespace BelleLix
                 {
                     about.VM.Version = _assemblyVersion.ToString();
                     about.VM.PublishDate = _todayDate;
-                    about.VM.HomePageUrl = UriHelper.ServerHost;
+                    about.VM.HomePageUrl = UriHelper.CurrentHostUri.ToString();
                     about.Owner = this;
                     about.ShowDialog();
                 }

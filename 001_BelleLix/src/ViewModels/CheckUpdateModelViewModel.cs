@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Windows.Input;
 using BelleLix.NetInterface.NetOperators;
 using BelleLix.Utilities;
 using BelleLix.Views;
@@ -24,6 +25,14 @@ namespace BelleLix.ViewModels
         }
 
         public bool Canceled { get; set; }
+
+        /// <summary>
+        /// Closes the dialog, which cancels the downloads still to come.
+        /// </summary>
+        public ICommand CancelCommand
+        {
+            get { return new RelayCommand(p => _host.Close()); }
+        }
 
         public void UpdateProgress(double progress)
         {

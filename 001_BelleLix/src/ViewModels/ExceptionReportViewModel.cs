@@ -1,10 +1,26 @@
+using System.ComponentModel;
+
 namespace BelleLix.ViewModels
 {
     /// <summary>
-    /// The log text the exception report dialog shows.
+    /// The log text the exception report dialog shows; set once the dialog is built.
     /// </summary>
-    public class ExceptionReportViewModel
+    public class ExceptionReportViewModel : INotifyPropertyChanged
     {
-        public string ReportText { get; set; }
+        private string _reportText;
+
+        public string ReportText
+        {
+            get { return _reportText; }
+            set
+            {
+                _reportText = value;
+                var handler = PropertyChanged;
+                if (handler != null)
+                    handler(this, new PropertyChangedEventArgs("ReportText"));
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

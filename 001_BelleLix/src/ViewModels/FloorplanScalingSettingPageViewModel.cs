@@ -83,7 +83,7 @@ namespace BelleLix.ViewModels
                 // of 5 gives a scale of 80. Every read builds a new BitmapImage from
                 // Owner.ImagePath.
                 var bitmap = new BitmapImage(new Uri(Owner.ImagePath));
-                var scale = LineLength * (bitmap.Width / ScalingImage.ActualWidth) / ActualLength;
+                var scale = LineLength * (bitmap.PixelWidth / ScalingImage.ActualWidth) / ActualLength;
                 bitmap = null;
                 return scale;
             }

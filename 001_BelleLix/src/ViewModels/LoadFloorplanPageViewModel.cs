@@ -1,4 +1,5 @@
 using System.IO;
+using System.Windows;
 
 namespace BelleLix.ViewModels
 {
@@ -7,7 +8,9 @@ namespace BelleLix.ViewModels
     /// </summary>
     public class LoadFloorplanPageViewModel : ImportWizardPageViewModelBase
     {
-        private string _floorplanPath;
+        public static readonly DependencyProperty FloorplanPathProperty = DependencyProperty.Register("FloorplanPath",
+            typeof(string), typeof(LoadFloorplanPageViewModel),
+            new UIPropertyMetadata(null, (d, e) => ((LoadFloorplanPageViewModel)d).Owner.ImagePath = (string)e.NewValue));
 
         public LoadFloorplanPageViewModel(FloorplanImportWizardViewModel owner)
             : base(owner)
@@ -16,12 +19,8 @@ namespace BelleLix.ViewModels
 
         public string FloorplanPath
         {
-            get { return _floorplanPath; }
-            set
-            {
-                _floorplanPath = value;
-                Owner.ImagePath = value;
-            }
+            get { return (string)GetValue(FloorplanPathProperty); }
+            set { SetValue(FloorplanPathProperty, value); }
         }
 
         public override string DisplayName

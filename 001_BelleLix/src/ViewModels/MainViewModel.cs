@@ -10,6 +10,7 @@ using BelleLix.HomeModel;
 using BelleLix.HomePopup;
 using BelleLix.NetInterface;
 using BelleLix.Utilities;
+using BelleLix.Utilities.Parsers;
 using BelleLix.Wiring;
 using BelleLix.Wiring.HighVoltage;
 using BelleLix.Wiring.LowVoltage;
@@ -76,13 +77,24 @@ namespace BelleLix.ViewModels
 
         /// <summary>
         /// What the catalogue page calls with the drag string of a product, e.g. "Product(201)".
+        /// The views take the product itself, as from the ribbon; the drag runs on the UI thread,
+        /// as the page may call from the browser's own thread.
         /// </summary>
         public ScriptBridge ScriptBridge
         {
             get
             {
-                return _scriptBridge ?? (_scriptBridge = new ScriptBridge(dragData =>
-                    DragDrop.DoDragDrop(View.ProductWebBrowser, dragData, DragDropEffects.Copy)));
+                return _scriptBridge ?? (_scriptBridge = new ScriptBridge(dragData => Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    int productId;
+                    var product = int.TryParse(StringParser.GetHandleString(dragData as string), out productId)
+                        ? HomeProductFactory.CreateProduct(productId) : null;
+                    if (product == null || product.Product == null || product.Product.ProductUrl == null)
+                        return;
+                    if (product is WiringFixture)
+                        product.IsNew = IsNew;
+                    DragDrop.DoDragDrop(View.ProductWebBrowser, product, DragDropEffects.Copy);
+                }))));
             }
         }
 

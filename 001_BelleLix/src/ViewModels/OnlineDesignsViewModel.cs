@@ -224,7 +224,10 @@ namespace BelleLix.ViewModels
             {
                 // Closes the dialog with the upload outcome, which is how
                 // _lastUploadingIsSuccessful is set for the Show method's return value.
-                return _uploadDesignCommand = _uploadDesignCommand ?? new RelayCommand(param => CloseCommand.Execute(UploadDesign() ? CloseWhen.DesignUploaded : CloseWhen.DesignFailedToUpload));
+                // Only with a title: without one, UploadDesign would open a second management
+                // dialog over this one.
+                return _uploadDesignCommand = _uploadDesignCommand ?? new RelayCommand(param => CloseCommand.Execute(UploadDesign() ? CloseWhen.DesignUploaded : CloseWhen.DesignFailedToUpload),
+                    param => !String.IsNullOrEmpty(Title));
             }
         }
 
@@ -282,22 +285,27 @@ namespace BelleLix.ViewModels
             {
                 _vm = onlineDesignsViewModel;
             }
+            // The page may call from the browser's own thread: both run on the view model's.
             public void Open(string url)
             {
+                _vm.Dispatcher.Invoke(new Action(() => {
                 // One operator instance is reused. Open only replaces its Url and keeps the title
                 // and description from the last Select.
                 _operator.Url = url;
                 _vm.OpenOnlineDesign(_operator);
                 // The dialog closes whether or not the design opened.
                 _vm.CloseCommand.Execute(CloseWhen.DesignOpening);
+                }));
             }
             public void Select(string title, string description)
             {
+                _vm.Dispatcher.Invoke(new Action(() => {
                 // Replaces the operator, so a later Open carries this title and description. The
                 // same values also fill the upload fields.
                 _operator = DesignOperator.Create(title, description);
                 _vm.Title = title;
                 _vm.Description = description;
+                }));
             }
         }
     }

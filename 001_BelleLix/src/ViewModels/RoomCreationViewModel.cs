@@ -42,9 +42,10 @@ namespace BelleLix.ViewModels
                 {
                     // The page script calls this bridge with drag data. The bridge then starts a
                     // copy-only drag from the browser, and the call blocks until the drop ends.
+                    // The drag runs on the UI thread, as the page may call from the browser's own.
                     _dragRoom = new ScriptBridge(dragData =>
                     {
-                        DragDrop.DoDragDrop(_browser, dragData, DragDropEffects.Copy);
+                        Dispatcher.Invoke(new System.Action(() => DragDrop.DoDragDrop(_browser, dragData, DragDropEffects.Copy)));
                     });
                 }
                 return _dragRoom;

@@ -22,7 +22,7 @@ namespace BelleLix.Views
             string jpgImageFilter = LocResources.MainWindow.JPGImageFilter;
             string s = string.Format("{0}(*.jpg, *.jpeg)", jpgImageFilter);
             filterStringBuilder.Append(s);
-            filterStringBuilder.Append("|*.jpg|");
+            filterStringBuilder.Append("|*.jpg;*.jpeg|");
             string pngImageFilter = LocResources.MainWindow.PNGImageFilter;
             s = string.Format("{0}(*.png)", pngImageFilter);
             filterStringBuilder.Append(s);

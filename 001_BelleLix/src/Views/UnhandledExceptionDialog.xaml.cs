@@ -106,7 +106,10 @@ namespace BelleLix.Views
             // caught, so the new instance still starts even when sending fails.
             this.HandleSendingReport();
 
-            // This relaunches the same executable that is running this dialog.
+            // This relaunches the same executable that is running this dialog. The new instance
+            // inherits this process's id and waits for it to close before its single-instance
+            // check (App.OnStartup).
+            System.Environment.SetEnvironmentVariable(App.RestartedFromVariable, Process.GetCurrentProcess().Id.ToString());
             var belleLixPath = Assembly.GetExecutingAssembly().Location;
             if (File.Exists(PathConstants.RecoveryFileName))
             {
