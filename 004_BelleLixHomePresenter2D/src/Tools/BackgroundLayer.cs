@@ -56,10 +56,10 @@ namespace BelleLix.HomePresenter2D.Tools
             {
                 return;
             }
-            // For example, a 1000-unit-wide bitmap at ScaleValue 100 spans 10 world units, from -5
+            // For example, a 1000-pixel-wide bitmap at ScaleValue 100 spans 10 world units, from -5
             // to 5.
-            double realWidth = tb.Width / ScaleValue;
-            double realHeight = tb.Height / ScaleValue;
+            double realWidth = tb.PixelWidth / ScaleValue;
+            double realHeight = tb.PixelHeight / ScaleValue;
 
             Rect rect = new Rect(-realWidth / 2, -realHeight / 2, realWidth, realHeight);
             _drawing.Children.Add(CreateImageDrawing(tb, Opacity, rect));
