@@ -18,11 +18,14 @@ namespace BelleLix.NetInterface.NetOperators
             if (!log.Exists) return;
 
             var parameters = new NameValueCollection();
-            parameters.Add("version", Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            // the program's version (this assembly's when there is no program, as under tests)
+            parameters.Add("version", (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version.ToString());
             parameters.Add("uuid", AppGuid.GetOrCreateAppGuid());
             string content = File.ReadAllText(log.FullName);
             parameters.Add("content", content);
-            var rsp = HttpWrapper.Post("/client/report/commit/", parameters);
+            // before any page has set the session, the configured server
+            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
+            var rsp = httpWrapper.Post("/client/report/commit/", parameters);
             ResponseTranslator.DidSucceed(rsp);
 
             // delete all reported logs
