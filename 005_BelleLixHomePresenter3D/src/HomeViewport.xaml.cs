@@ -81,9 +81,12 @@ namespace BelleLix.HomePresenter3D
             var hit = VisualTreeHelper.HitTest(_trackport.Viewport, position) as RayMeshGeometry3DHitTestResult;
             if (hit != null)
             {
-                // Each presenter's Content visual carries the presenter; the hit point is in its space.
+                // Each presenter's Content visual carries the presenter. The hit point is in that
+                // visual's space (a product's is scaled), so it goes through the scene, which is
+                // the world, into the object's own frame.
                 presenter = HomeObjectPresenter.GetObjectPresenter(hit.VisualHit);
-                PointHit = hit.PointHit;
+                if (presenter != null)
+                    PointHit = presenter.HomeObject.TransformToLocal(hit.VisualHit.TransformToAncestor(_trackport.Scene).Transform(hit.PointHit));
             }
             if (presenter == LastMouseObject)
                 return;
@@ -97,13 +100,6 @@ namespace BelleLix.HomePresenter3D
         #endregion
 
         #region Popup
-
-        protected override void OnMouseRightButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnMouseRightButtonUp(e);
-            if (LastMouseObject != null)
-                Popup = HomePopupFactory.CreatePopup(DataContext, LastMouseObject.HomeObject);
-        }
 
         /// <summary>
         /// Assigning a new window closes the old one first. The dialog is shown through the

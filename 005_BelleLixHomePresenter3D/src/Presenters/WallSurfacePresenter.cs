@@ -48,8 +48,9 @@ namespace BelleLix.HomePresenter3D.Presenters
 		{
 			ImageBrush iImg;
 
-			// Material and Color only swap the material on the model built by an earlier full
-			// update. Any other hint except Room rebuilds the mesh and its area.
+			// Color only swaps the material on the model built by an earlier full update. A new
+			// material rebuilds the mesh too, so its area reaches the BOM. Any other hint except
+			// Room rebuilds the mesh and its area.
 			switch (hint)
 			{
 				case "Room":
@@ -58,8 +59,7 @@ namespace BelleLix.HomePresenter3D.Presenters
 					iImg = GetSurfaceMaterialBrush();
 					if (iImg == null) return;
 					_brush = iImg;
-					_model.Material = new DiffuseMaterial(_brush);
-					return;
+					break;
 				case "Color":
 					_brush = new SolidColorBrush(_wallSurf.Color);
 					_model.Material = new DiffuseMaterial(_brush);
