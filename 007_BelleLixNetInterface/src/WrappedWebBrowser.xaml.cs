@@ -383,6 +383,9 @@ namespace BelleLix.NetInterface
             _browser.Navigating += new WebBrowserNavigatingEventHandler(_browser_Navigating);
             _browser.ProgressChanged += new WebBrowserProgressChangedEventHandler(_browser_ProgressChanged);
             _browser.DocumentTitleChanged += new EventHandler(_browser_DocumentTitleChanged);
+            // The handle is made on this thread, so the other threads' BeginInvoke calls reach it
+            // even before the host shows the browser.
+            _browser.CreateControl();
 
             // allows other thread to use this object
             _webStart.Set();
