@@ -127,6 +127,9 @@ namespace BelleLix
                 // A new row starts with a count of 1 and a total of one unit price.
                 ProductList.Add(new ProductViewModel {ProductId = product_id, ProductName = hp.Product.Name, Count = 1,FJPrice = hp.Product.FjPrice,Model = hp.Product.Model,TotalPrice = hp.Product.FjPrice});
             }
+
+            // A material whose area the 3D view measured before the BOM listened shows it now.
+            UpdateMesh(hp);
         }
 
         /// <summary>
