@@ -173,7 +173,7 @@ namespace BelleLix.HomeModel
             {
                 bounds.Union(wallUnit.Bounds2D);
             }
-            if (World.DimensionContainer.Children.Count > 0)
+            if (World.DimensionContainer.Children.Count > 0 && !bounds.IsEmpty)
             {
                 Thickness thickness = World.DimensionContainer.DimensionThickness;
                 double left = bounds.Left - thickness.Left;

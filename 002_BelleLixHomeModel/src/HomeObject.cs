@@ -209,7 +209,7 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
-        /// Adding to or removing from the collection links or unlinks the child's Parent and World.
+        /// Adding to the collection links the child to this parent and its World; removing unlinks Parent.
         /// </summary>
         public ObservableCollection<HomeObject> Children
         {
@@ -258,12 +258,12 @@ namespace BelleLix.HomeModel
         {
             if (e.OldItems != null)
             {
+                // A removed child keeps its World: Wall.InteractiveRemove reads it after Remove.
                 foreach (HomeObject child in e.OldItems)
                 {
                     if (child.Parent == this)
                     {
                         child.Parent = null;
-                        child.World = null;
                     }
                 }
             }
