@@ -64,8 +64,9 @@ namespace BelleLix.Wiring.Searching
 
             WallSurface surf = wiringFixture.Surface;
 
-            //  Create center node
-            nodeSet[RelationShip.Self] = new WiringNode(wiringFixture.WorldLocation, wiringFixture, NodeType.Self);
+            //  Create center node, at the wire's depth zOffset like the top and bottom nodes, so the
+            //  wall surface (which links only nodes straight above each other) joins them.
+            nodeSet[RelationShip.Self] = new WiringNode(surf.TransformToWorld(new Point3D(wfLocationWet.X, wfLocationWet.Y, wfLocationWet.Z + zOffset)), wiringFixture, NodeType.Self);
 
             // Create bound nodes
             //  Left bound node;
