@@ -1,4 +1,8 @@
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using BelleLix.HomePopup.ViewModels;
 
 namespace BelleLix.HomePopup
 {
@@ -38,6 +42,22 @@ namespace BelleLix.HomePopup
             ShowInTaskbar = false;
             // With no title bar, pressing the left button anywhere on the window drags it.
             MouseLeftButtonDown += (sender, e1) => DragMove();
+            // A typed field reaches the view model only when it loses focus. Typing already counts
+            // as an edit, so OK is enabled at once; Enter (OK's key, which moves no focus) first
+            // hands the field's text on.
+            AddHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler((sender, e1) =>
+            {
+                var vm = DataContext as ViewModelBase;
+                if (vm != null && ((UIElement)e1.OriginalSource).IsKeyboardFocused)
+                    vm.IsDirty = true;
+            }));
+            PreviewKeyDown += (sender, e1) =>
+            {
+                var textBox = e1.OriginalSource as TextBox;
+                var binding = textBox == null ? null : textBox.GetBindingExpression(TextBox.TextProperty);
+                if (e1.Key == Key.Enter && binding != null)
+                    binding.UpdateSource();
+            };
         }
     }
 }

@@ -27,7 +27,7 @@ namespace BelleLix.HomePopup.ViewModels
         public object MainVM { get { return _mainVM; } }
         protected Window View { get { return _view; } }
 
-        protected bool IsDirty { get; set; }
+        protected internal bool IsDirty { get; set; }
 
         public static readonly DependencyProperty ErrorMessageProperty =
             DependencyProperty.Register("ErrorMessage", typeof(string), typeof(ViewModelBase), new UIPropertyMetadata(null));
