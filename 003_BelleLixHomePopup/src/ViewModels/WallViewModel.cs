@@ -174,6 +174,14 @@ namespace BelleLix.HomePopup.ViewModels
             // The length moves the junction on the extension side (set above as it was chosen).
             if (LengthIsDirty)
                 _wall.Length = Length;
+            // The rooms follow the moved walls as after a drag in the 2D view.
+            if (LengthIsDirty || ThicknessIsDirty)
+            {
+                World world = HomeDesign.Instance.World;
+                world.WallContainer.SplitWalls();
+                world.RoomContainer.UpdateRooms();
+                world.RoomContainer.UpdateRoomsShape();
+            }
         }
     }
 }
