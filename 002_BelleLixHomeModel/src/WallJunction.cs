@@ -82,22 +82,26 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
-        /// The wall after the given one in WallSequence (counter-clockwise), wrapping around.
+        /// The wall after the given one in WallSequence (counter-clockwise), wrapping around. A wall
+        /// that is not (or no longer) here is its own neighbour, so the surfaces of a removed wall
+        /// no longer chain into a room (RoomContainer.UpdateRooms drops such rooms).
         /// </summary>
         public Wall GetNextWall(Wall wall)
         {
             List<Wall> sequence = WallSequence;
-            return sequence[(sequence.IndexOf(wall) + 1) % sequence.Count];
+            int index = sequence.IndexOf(wall);
+            return index < 0 ? wall : sequence[(index + 1) % sequence.Count];
         }
 
         /// <summary>
-        /// The wall before the given one in WallSequence (clockwise), wrapping around; a lone wall
-        /// is its own neighbour.
+        /// The wall before the given one in WallSequence (clockwise), wrapping around; a lone wall,
+        /// or one not here, is its own neighbour.
         /// </summary>
         public Wall GetPreviousWall(Wall wall)
         {
             List<Wall> sequence = WallSequence;
-            return sequence[(sequence.IndexOf(wall) + sequence.Count - 1) % sequence.Count];
+            int index = sequence.IndexOf(wall);
+            return index < 0 ? wall : sequence[(index + sequence.Count - 1) % sequence.Count];
         }
 
         /// <summary>
