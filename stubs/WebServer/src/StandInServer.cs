@@ -528,7 +528,8 @@ namespace BelleLix.WebServer
                     SendPage(rs, "BelleLix", "<p>Design your home: draw walls and rooms, furnish them from the <a href=\"/client/page/login\">catalogue</a>, keep your designs online.</p>");
                     break;
                 case "rooms":
-                    var shapes = new[] { "[[0,0],[388,0],[388,586],[0,586]]", "[[0,0],[400,0],[400,400],[0,400]]", "[[0,0],[600,0],[600,300],[300,300],[300,500],[0,500]]" };
+                    // In metres, the plan's unit.
+                    var shapes = new[] { "[[0,0],[3.88,0],[3.88,5.86],[0,5.86]]", "[[0,0],[4,0],[4,4],[0,4]]", "[[0,0],[6,0],[6,3],[3,3],[3,5],[0,5]]" };
                     SendPage(rs, "Room shapes", "<p>Drag a room shape into the plan.</p>" + string.Concat(shapes.Select(s => "<div class=\"item\" onmousedown=\"drag('RoomPoly(" + s + ")')\">" + s + "</div>")));
                     break;
                 case "ads":
