@@ -270,6 +270,8 @@ namespace BelleLix
         {
             var product = View2D.ActiveObject;
             Clipboard.SetDataObject(product);
+            // The copy follows the mouse in the 2D view until a click places it.
+            View2D.CopyObject(product);
         }
 
         private void CanExecuteCopyCommand(object sender, CanExecuteRoutedEventArgs e)
