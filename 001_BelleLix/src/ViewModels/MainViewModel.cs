@@ -332,6 +332,8 @@ namespace BelleLix.ViewModels
         /// Makes the wires anew: the circuits of the fixtures placed in rooms, each with its main
         /// panel, and the lights and switches of each group, into the world's WireContainer.
         /// </summary>
+        private readonly List<LightSwitchGroup> _lightSwitchGroups = new List<LightSwitchGroup>();
+
         public void UpdateWiring()
         {
             var world = HomeDesign.Instance.World;
@@ -340,18 +342,25 @@ namespace BelleLix.ViewModels
             if (!IsWiringVisible)
                 return;
 
+            // A group left from an earlier run must no longer switch its lights.
+            foreach (var oldGroup in _lightSwitchGroups)
+                oldGroup.Lights.Clear();
+            _lightSwitchGroups.Clear();
+
             var fixtures = world.GetBFSIterator().OfType<WiringFixture>().Where(f => f.Room != null).ToList();
             var panel = fixtures.OfType<MainPanel>().FirstOrDefault(p => p.GetType() == typeof(MainPanel));
             var lowVoltagePanel = fixtures.OfType<LowVoltageMainPanel>().FirstOrDefault();
             var lighting = new LightingCircuit { CircuitType = ElectricType.LightFixture, MainPanel = panel };
             var outlets = new OutletCircuit { CircuitType = ElectricType.Outlet, MainPanel = panel };
             var network = new NetworkCircuit { CircuitType = ElectricType.Network, MainPanel = lowVoltagePanel };
+            var switches = new List<FjSwitch>();
             foreach (var outlet in fixtures.OfType<Outlet>())
             {
+                // Lights are fed from the panel; switches are tied to their lights by group below.
                 if (outlet is LightFixture)
-                    lighting.Lights.Add(outlet);
-                else if (outlet is FjSwitch)
                     lighting.Outlets.Add(outlet);
+                else if (outlet is FjSwitch)
+                    switches.Add((FjSwitch)outlet);
                 else if (outlet is Jack)
                     network.Outlets.Add(outlet);
                 else if (outlet is HighVoltageOutlet)
@@ -364,13 +373,14 @@ namespace BelleLix.ViewModels
                 if (circuit.MainPanel != null && circuit.Outlets.Count > 0)
                     wires.AddRange(circuit.MakeWiring());
             }
-            foreach (var groupId in lighting.Lights.OfType<LightFixture>().Select(l => l.GroupId).Distinct())
+            foreach (var groupId in lighting.Outlets.OfType<LightFixture>().Select(l => l.GroupId).Distinct())
             {
                 var group = new LightSwitchGroup();
-                foreach (var light in lighting.Lights.OfType<LightFixture>().Where(l => l.GroupId == groupId))
+                foreach (var light in lighting.Outlets.OfType<LightFixture>().Where(l => l.GroupId == groupId))
                     group.Lights.Add(light);
-                foreach (var lightSwitch in lighting.Outlets.OfType<FjSwitch>().Where(w => w.GroupId == groupId))
+                foreach (var lightSwitch in switches.Where(w => w.GroupId == groupId))
                     group.Switches.Add(lightSwitch);
+                _lightSwitchGroups.Add(group);
                 wires.AddRange(group.MakeWiring());
             }
             foreach (var wire in wires)
