@@ -30,16 +30,14 @@ namespace BelleLix.NetInterface.NetOperators
         /// <returns>if success</returns>
         public static bool DownloadModel(string downloadUrl, string savePath)
         {
-            if (HttpWrapper == null)
-            {
-                return false;
-            }
-
+            // Models are public: before the first page has given a session, the configured
+            // server is asked, as CheckLoginStatus does (a design opened at start needs them).
+            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
             var trimedPath = downloadUrl.TrimEnd('/');
             var parts = trimedPath.Split('/');
             var modelFileName = parts[parts.Length - 1];
             var url = string.Format("/static/product/model/{0}", modelFileName);
-            return HttpWrapper.DownloadByGet(url, savePath);
+            return httpWrapper.DownloadByGet(url, savePath);
         }
 
         /// <summary>
@@ -103,12 +101,9 @@ namespace BelleLix.NetInterface.NetOperators
         /// <returns>The information</returns>
         public RetrieveProductResponse GetInfo()
         {
-            if (HttpWrapper == null)
-            {
-                return null;
-            }
-
-            string product = HttpWrapper.GetStringByGet(GetRestfulUrl("/client/product/info/", Id), null);
+            // Product info is public too (see DownloadModel).
+            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
+            string product = httpWrapper.GetStringByGet(GetRestfulUrl("/client/product/info/", Id), null);
             if (product == null)
             {
                 return null;
