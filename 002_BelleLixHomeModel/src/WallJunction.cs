@@ -197,6 +197,14 @@ namespace BelleLix.HomeModel
             get { return new Rect(WorldLocation.ToPoint(), new Size()); }
         }
 
+        /// <summary>
+        /// A junction is dragged to move the ends of its walls.
+        /// </summary>
+        public override bool CanDrag
+        {
+            get { return true; }
+        }
+
         public override string ToString()
         {
             return LocalLocation.ToString();
