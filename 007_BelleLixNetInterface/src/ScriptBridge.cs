@@ -18,7 +18,7 @@ namespace BelleLix.NetInterface
         }
 
         /// <summary>
-        /// Called by page script with the drag data, e.g. "RoomPoly([[0,0],[388,0],[388,586]])" or "Product(12)"
+        /// Called by page script with the drag data, e.g. "RoomPoly([[0,0],[3.88,0],[3.88,5.86]])" (metres) or "Product(201)"
         /// </summary>
         /// <param name="data">The data</param>
         public void DragData(object data)
