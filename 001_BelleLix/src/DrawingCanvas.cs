@@ -82,8 +82,9 @@ namespace BelleLix
         }
 
         /// <summary>
-        /// Clips the new object to the canvas size at the moment it is added. It also captures the
-        /// mouse, so later mouse events come to this canvas.
+        /// Clips the new object to the canvas size at the moment it is added. The mouse is not
+        /// captured here (the ruler is added on Loaded, not in a click): the select tool captures
+        /// it on each mouse down, so the first click on the page reaches its target.
         /// </summary>
         protected void AddNewObject(GraphicsBase o)
         {
@@ -92,7 +93,6 @@ namespace BelleLix
             o.Clip = new RectangleGeometry(new Rect(0, 0, this.ActualWidth, this.ActualHeight));
             o.Opacity = 1.0;
             GraphicsList.Add(o);
-            this.CaptureMouse();
         }
 
         protected override Visual GetVisualChild(int index)

@@ -95,6 +95,10 @@ namespace BelleLix
             HomeDesign.Instance.TransactionHistory.StateChanged += TransactionManager_StateChanged;
             View3D.Trackport.CameraViewChanged += Trackport_CameraViewChanged;
             Closing += MainWindow_Closing;
+            // The web tabs report their selection like the view tabs, so print, save as image and
+            // the status hints follow them.
+            foreach (var webDockWindow in new[] { _homePageDockWindow, _contactUsDockWindow, _faqDockWindow })
+                webDockWindow.AddHandler(System.Windows.Controls.Primitives.Selector.SelectedEvent, new RoutedEventHandler(DockWindow_Selected));
 
             // ambient light
             var ambientLight = (AmbientLight)View3D.Trackport.FindName("AmbientLight");
