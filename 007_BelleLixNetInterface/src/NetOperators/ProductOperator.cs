@@ -64,7 +64,8 @@ namespace BelleLix.NetInterface.NetOperators
             var idParameter = string.Join(", ", idStrs);
             var parameters = new NameValueCollection();
             parameters.Add("ids", idParameter);
-            var result = HttpWrapper.GetStringByPost("/client/product/model/urls/", parameters);
+            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
+            var result = httpWrapper.GetStringByPost("/client/product/model/urls/", parameters);
             var urls = JsonConvert.DeserializeObject<Dictionary<int, string>>(result);
             return urls;
         }
