@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace BelleLix.Utilities.Serialization
@@ -31,8 +32,13 @@ namespace BelleLix.Utilities.Serialization
 
         public object Deserialize(string xml)
         {
-            var serializer = new NetDataContractSerializer { Binder = new DeprecatedNameBinder() };
+            var serializer = new NetDataContractSerializer();
             var settings = new XmlReaderSettings { MaxCharactersInDocument = 0 };
+            foreach (KeyValuePair<string, string> name in DeprecatedNamespaces)
+            {
+                xml = Regex.Replace(xml, @"(?<=[""\[/])" + Regex.Escape(name.Key) + @"(?=[.""])", name.Value);
+            }
+
             using (XmlReader reader = XmlReader.Create(new StringReader(xml), settings))
             {
                 return serializer.ReadObject(reader);
@@ -40,36 +46,12 @@ namespace BelleLix.Utilities.Serialization
         }
 
         /// <summary>
-        /// Rewrites old class names to their current ones; names it does not know are left to
-        /// the default binding.
+        /// Old namespace to new namespace, from every loaded class that carries a
+        /// DeprecatedPropertiesAttribute. The file names a namespace in its type names (generic
+        /// arguments too) and in the XML namespaces of the fields, so both are rewritten before
+        /// reading; the names are gathered once a file.
         /// </summary>
-        private class DeprecatedNameBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                string renamed = typeName;
-                foreach (KeyValuePair<string, string> name in DeprecatedNames)
-                {
-                    renamed = renamed.Replace(name.Key, name.Value);
-                }
-
-                if (renamed == typeName)
-                {
-                    return null;
-                }
-
-                return Type.GetType(renamed + ", " + assemblyName, false)
-                    ?? AppDomain.CurrentDomain.GetAssemblies()
-                        .Select(a => a.GetType(renamed, false))
-                        .FirstOrDefault(t => t != null);
-            }
-        }
-
-        /// <summary>
-        /// Old full class name to new full class name, longest first, from every loaded class
-        /// that carries a DeprecatedPropertiesAttribute.
-        /// </summary>
-        private static IEnumerable<KeyValuePair<string, string>> DeprecatedNames
+        private static Dictionary<string, string> DeprecatedNamespaces
         {
             get
             {
@@ -95,15 +77,23 @@ namespace BelleLix.Utilities.Serialization
                             continue;
                         }
 
-                        string name = type.Name;
-                        string old = attribute.DeprecatedClassName.EndsWith("." + name)
-                            ? attribute.DeprecatedClassName
-                            : attribute.DeprecatedClassName + "." + name;
-                        names[old] = type.FullName;
+                        // An old full class name ends with the class's own name (generic or not);
+                        // else it is the old namespace.
+                        string old = attribute.DeprecatedClassName;
+                        string name = type.Name.Split('`')[0];
+                        if (old.EndsWith("." + name) || old.EndsWith("." + type.Name))
+                        {
+                            old = old.Substring(0, old.LastIndexOf('.'));
+                        }
+
+                        if (old != type.Namespace)
+                        {
+                            names[old] = type.Namespace;
+                        }
                     }
                 }
 
-                return names.OrderByDescending(n => n.Key.Length).ToList();
+                return names;
             }
         }
     }
