@@ -189,9 +189,17 @@ namespace DevComponents.WpfDock
             set { SetValue(CloseButtonVisibilityProperty, value); }
         }
 
+        /// <summary>
+        /// A window that handles its own closing (the room shapes) can be closed, as with CanClose.
+        /// </summary>
         public event CancelSourceRoutedEventHandler Closing
         {
-            add { AddHandler(ClosingEvent, value); }
+            add
+            {
+                AddHandler(ClosingEvent, value);
+                CanClose = true;
+                CloseButtonVisibility = Visibility.Visible;
+            }
             remove { RemoveHandler(ClosingEvent, value); }
         }
 
