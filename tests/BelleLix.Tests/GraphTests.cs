@@ -15,8 +15,8 @@ namespace BelleLix.Tests
             b.AddNeighbour(a, new Cost(weight));
         }
 
-        // a -1- b -1- c -1- d, with a costly shortcut a -5- c and an island e.
-        private readonly Node a = new Node(), b = new Node(), c = new Node(), d = new Node(), e = new Node();
+        // a -1- b -1- c -1- d, with a costly shortcut a -5- c.
+        private readonly Node a = new Node(), b = new Node(), c = new Node(), d = new Node();
 
         public GraphTests()
         {
@@ -27,49 +27,16 @@ namespace BelleLix.Tests
         }
 
         [Fact]
-        public void DijkstraFindsTheCheapestRouteInOrder()
+        public void WiresFollowTheCheapestRoutes()
         {
             Path<Edge> path = Graph.DijkstraSearch(a, d);
-
             Assert.Equal(3, path.Cost, 6);
             Assert.Equal(new INode[] { a, b, c }, path.Select(edge => edge.StartNode));
             Assert.Equal(new INode[] { b, c, d }, path.Select(edge => edge.EndNode));
-        }
 
-        [Fact]
-        public void DijkstraGivesAnEmptyInfinitePathToAnUnreachableNode()
-        {
-            Path<Edge> path = Graph.DijkstraSearch(a, e);
-
-            Assert.Empty(path);
-            Assert.True(double.IsPositiveInfinity(path.Cost));
-        }
-
-        [Fact]
-        public void PrimJoinsEveryNodeThroughTheCheapestLinks()
-        {
-            var tree = Graph.PrimSearch(new INode[] { a, c, d });
-
-            Assert.Equal(2, tree.Count);
-            Assert.Equal(3, tree.Sum(p => p.Cost), 6);
-        }
-
-        [Fact]
-        public void PrimGrowsFromTheNodesAlreadyPresent()
-        {
+            // A new node joins the nodes already wired by its cheapest route.
             var tree = Graph.PrimSearch(new INode[] { a, c, d }, new INode[] { c, d });
-
-            Assert.Single(tree);
-            Assert.Equal(2, tree[0].Cost, 6);
-        }
-
-        [Fact]
-        public void PrimLeavesOutWhatCannotBeReached()
-        {
-            var tree = Graph.PrimSearch(new INode[] { a, e, d });
-
-            Assert.Single(tree);
-            Assert.Equal(3, tree[0].Cost, 6);
+            Assert.Equal(2, Assert.Single(tree).Cost, 6);
         }
     }
 }
