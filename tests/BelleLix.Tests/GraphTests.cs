@@ -15,8 +15,8 @@ namespace BelleLix.Tests
             b.AddNeighbour(a, new Cost(weight));
         }
 
-        // a -1- b -1- c -1- d, with a costly shortcut a -5- c.
-        private readonly Node a = new Node(), b = new Node(), c = new Node(), d = new Node();
+        // a -1- b -1- c -1- d, with a costly shortcut a -5- c, and e on its own.
+        private readonly Node a = new Node(), b = new Node(), c = new Node(), d = new Node(), e = new Node();
 
         public GraphTests()
         {
@@ -37,6 +37,17 @@ namespace BelleLix.Tests
             // A new node joins the nodes already wired by its cheapest route.
             var tree = Graph.PrimSearch(new INode[] { a, c, d }, new INode[] { c, d });
             Assert.Equal(2, Assert.Single(tree).Cost, 6);
+        }
+
+        [Fact]
+        public void AFixtureThatCannotBeReachedGetsNoWire()
+        {
+            Path<Edge> path = Graph.DijkstraSearch(a, e);
+            Assert.Empty(path);
+            Assert.True(double.IsPositiveInfinity(path.Cost));
+
+            var tree = Graph.PrimSearch(new INode[] { a, e, d });
+            Assert.Equal(3, Assert.Single(tree).Cost, 6);
         }
     }
 }
