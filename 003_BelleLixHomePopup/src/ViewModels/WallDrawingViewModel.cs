@@ -18,12 +18,9 @@ namespace BelleLix.HomePopup.ViewModels
 
         private static readonly WallLengthMode[] _wallLengthModes = { WallLengthMode.StartLocked, WallLengthMode.Fixed };
 
-        private readonly Wall _wall;
-
         public WallDrawingViewModel(object mainVM, Wall wall, Window view)
             : base(mainVM, view)
         {
-            _wall = wall;
             IsDirty = true;
         }
 
