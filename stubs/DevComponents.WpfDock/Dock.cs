@@ -26,11 +26,6 @@ namespace DevComponents.WpfDock
         {
         }
 
-        /// <summary>
-        /// Set by a handler to keep the source open.
-        /// </summary>
-        public bool Cancel { get; set; }
-
         protected override void InvokeEventHandler(System.Delegate genericHandler, object genericTarget)
         {
             ((CancelSourceRoutedEventHandler)genericHandler)(genericTarget, this);
@@ -65,11 +60,6 @@ namespace DevComponents.WpfDock
             var template = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(DockPanel)));
             template.Seal();
             ItemsPanelProperty.OverrideMetadata(typeof(DockSite), new FrameworkPropertyMetadata(template));
-        }
-
-        public static Dock GetDock(UIElement element)
-        {
-            return (Dock)element.GetValue(DockProperty);
         }
 
         public static void SetDock(UIElement element, Dock value)
@@ -142,8 +132,8 @@ namespace DevComponents.WpfDock
 
     /// <summary>
     /// A dock window: a tab whose header shows a close button when CloseButtonVisibility is
-    /// Visible. Selecting it raises Selector.Selected; closing raises Closing, which a handler
-    /// can cancel, and then takes it out of its group.
+    /// Visible. Selecting it raises Selector.Selected; closing raises Closing and then takes it
+    /// out of its group.
     /// </summary>
     public class DockWindow : TabItem
     {
@@ -217,7 +207,7 @@ namespace DevComponents.WpfDock
             var args = new CancelSourceRoutedEventArgs(ClosingEvent, this);
             RaiseEvent(args);
             var group = Parent as DockWindowGroup;
-            if (args.Cancel || group == null)
+            if (group == null)
                 return;
             IsSelected = false;
             group.Items.Remove(this);
