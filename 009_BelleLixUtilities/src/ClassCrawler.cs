@@ -41,7 +41,7 @@ namespace BelleLix.Utilities
         /// <summary>
         /// An assembly whose types cannot all be loaded still yields the types that did load.
         /// </summary>
-        private static Type[] GetLoadableTypes(Assembly assembly)
+        internal static Type[] GetLoadableTypes(Assembly assembly)
         {
             try
             {

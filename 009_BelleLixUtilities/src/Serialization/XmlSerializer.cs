@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
@@ -58,17 +57,7 @@ namespace BelleLix.Utilities.Serialization
                 var names = new Dictionary<string, string>();
                 foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    Type[] types;
-                    try
-                    {
-                        types = assembly.GetTypes();
-                    }
-                    catch (ReflectionTypeLoadException ex)
-                    {
-                        types = ex.Types.Where(t => t != null).ToArray();
-                    }
-
-                    foreach (Type type in types)
+                    foreach (Type type in ClassCrawler.GetLoadableTypes(assembly))
                     {
                         var attribute = (DeprecatedPropertiesAttribute)Attribute.GetCustomAttribute(
                             type, typeof(DeprecatedPropertiesAttribute), false);
