@@ -23,9 +23,7 @@ namespace BelleLix.NetInterface.NetOperators
             parameters.Add("uuid", AppGuid.GetOrCreateAppGuid());
             string content = File.ReadAllText(log.FullName);
             parameters.Add("content", content);
-            // before any page has set the session, the configured server
-            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
-            var rsp = httpWrapper.Post("/client/report/commit/", parameters);
+            var rsp = HttpWrapper.Post("/client/report/commit/", parameters);
             ResponseTranslator.DidSucceed(rsp);
 
             // delete all reported logs

@@ -12,9 +12,10 @@ namespace BelleLix.NetInterface.NetOperators
         private static HttpWrapper _httpWrapper;
 
         /// <summary>
-        /// Gets from SessionCookie
+        /// Gets from SessionCookie; before a page has set it, the configured server's (product
+        /// info and models are public, and the crash report may come first)
         /// </summary>
-        protected static HttpWrapper HttpWrapper { get { return _httpWrapper; } }
+        protected static HttpWrapper HttpWrapper { get { return _httpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri); } }
 
         /// <summary>
         /// Sets the cookie of session id

@@ -30,14 +30,11 @@ namespace BelleLix.NetInterface.NetOperators
         /// <returns>if success</returns>
         public static bool DownloadModel(string downloadUrl, string savePath)
         {
-            // Models are public: before the first page has given a session, the configured
-            // server is asked, as CheckLoginStatus does (a design opened at start needs them).
-            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
             var trimedPath = downloadUrl.TrimEnd('/');
             var parts = trimedPath.Split('/');
             var modelFileName = parts[parts.Length - 1];
             var url = string.Format("/static/product/model/{0}", modelFileName);
-            return httpWrapper.DownloadByGet(url, savePath);
+            return HttpWrapper.DownloadByGet(url, savePath);
         }
 
         /// <summary>
@@ -64,8 +61,7 @@ namespace BelleLix.NetInterface.NetOperators
             var idParameter = string.Join(", ", idStrs);
             var parameters = new NameValueCollection();
             parameters.Add("ids", idParameter);
-            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
-            var result = httpWrapper.GetStringByPost("/client/product/model/urls/", parameters);
+            var result = HttpWrapper.GetStringByPost("/client/product/model/urls/", parameters);
             var urls = JsonConvert.DeserializeObject<Dictionary<int, string>>(result);
             return urls;
         }
@@ -102,9 +98,7 @@ namespace BelleLix.NetInterface.NetOperators
         /// <returns>The information</returns>
         public RetrieveProductResponse GetInfo()
         {
-            // Product info is public too (see DownloadModel).
-            var httpWrapper = HttpWrapper ?? NetInterface.HttpWrapper.GetInstance(UriHelper.CurrentHostUri);
-            string product = httpWrapper.GetStringByGet(GetRestfulUrl("/client/product/info/", Id), null);
+            string product = HttpWrapper.GetStringByGet(GetRestfulUrl("/client/product/info/", Id), null);
             if (product == null)
             {
                 return null;
