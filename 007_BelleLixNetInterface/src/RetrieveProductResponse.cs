@@ -5,8 +5,6 @@ namespace BelleLix.WebInterface
     /// </summary>
     public class RetrieveProductResponse
     {
-        public int ProductId { get; set; }
-
         /// <summary>
         /// The class path picking the HomeProduct class, e.g. /Product/WallFixture/Door
         /// </summary>
