@@ -25,6 +25,8 @@ namespace BelleLix.NetInterface
         /// </summary>
         private static readonly ConditionalWeakTable<HttpWebResponse, byte[]> _bodies = new ConditionalWeakTable<HttpWebResponse, byte[]>();
 
+        private readonly Uri _baseUri;
+
         /// <summary>
         /// Gets the wrapper of the given base uri, creating it on first use
         /// </summary>
@@ -47,14 +49,9 @@ namespace BelleLix.NetInterface
 
         private HttpWrapper(Uri baseUri)
         {
-            BaseUri = baseUri;
+            _baseUri = baseUri;
             Cookies = new CookieContainer();
         }
-
-        /// <summary>
-        /// The base uri
-        /// </summary>
-        public Uri BaseUri { get; private set; }
 
         /// <summary>
         /// The cookies sent with every request
@@ -200,7 +197,7 @@ namespace BelleLix.NetInterface
 
         private HttpWebRequest CreateRequest(string path, string method)
         {
-            var request = (HttpWebRequest)WebRequest.Create(new Uri(BaseUri, path));
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(_baseUri, path));
             request.Method = method;
             request.CookieContainer = Cookies;
             return request;
