@@ -139,7 +139,7 @@ namespace BelleLix.WebServer
                 else if (path.StartsWith("/client/product/model/"))
                 {
                     var id = ParseId(last);
-                    SendModel(rs, GetInfo(id) == null ? null : ModelUrl(id).Substring(ModelUrl(id).LastIndexOf('/') + 1));
+                    SendModel(rs, GetInfo(id) == null ? null : Path.GetFileName(ModelUrl(id)));
                 }
                 else if (path.StartsWith("/static/product/model/"))
                 {
@@ -399,10 +399,14 @@ namespace BelleLix.WebServer
         /// </summary>
         private string ModelUrl(int id)
         {
-            var revision = Directory.GetFiles(Path.Combine(_data, "models"), id + "-*.fpmf")
+            return string.Format("/static/product/model/{0}-{1}.fpmf", id, Revision(id));
+        }
+
+        private int Revision(int id)
+        {
+            return Directory.GetFiles(Path.Combine(_data, "models"), id + "-*.fpmf")
                 .Select(f => ModelName.Match(Path.GetFileName(f))).Where(m => m.Success)
                 .Select(m => int.Parse(m.Groups[2].Value)).DefaultIfEmpty(0).Max();
-            return string.Format("/static/product/model/{0}-{1}.fpmf", id, revision);
         }
 
         private void SendModel(HttpListenerResponse rs, string name)
@@ -467,7 +471,7 @@ namespace BelleLix.WebServer
 
             lock (_lock)
             {
-                var revision = int.Parse(ModelName.Match(ModelUrl(id).Substring(ModelUrl(id).LastIndexOf('/') + 1)).Groups[2].Value) + 1;
+                var revision = Revision(id) + 1;
                 File.WriteAllBytes(Path.Combine(_data, "models", id + "-" + revision + ".fpmf"), content);
                 File.WriteAllText(Path.Combine(_data, "models", id + "-" + revision + ".txt"), Field(form, "d") as string ?? string.Empty);
             }
