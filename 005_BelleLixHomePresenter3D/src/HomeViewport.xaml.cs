@@ -1,11 +1,9 @@
-using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
-using BelleLix.HomePopup;
 using BelleLix.HomePresenter3D.Presenters;
 using BelleLix.HomePresenter3D.Tools;
 
@@ -17,8 +15,6 @@ namespace BelleLix.HomePresenter3D
     /// </summary>
     public partial class HomeViewport
     {
-        private Window _popup;
-
         public HomeViewport()
         {
             InitializeComponent();
@@ -102,28 +98,9 @@ namespace BelleLix.HomePresenter3D
         #region Popup
 
         /// <summary>
-        /// Assigning a new window closes the old one first. The dialog is shown through the
-        /// dispatcher so the setter returns before ShowDialog blocks.
+        /// Nothing opens a popup over the 3D view; MainWindow.CleanPopup only clears it.
         /// </summary>
-        public Window Popup
-        {
-            get { return _popup; }
-            set
-            {
-                if (_popup == value)
-                    return;
-                if (_popup != null)
-                    _popup.Close();
-                _popup = value;
-                if (_popup != null)
-                {
-                    _popup.Owner = Application.Current.MainWindow;
-                    PopupLocationHelper.AdjustPopupLocation(_popup, PointToScreen(Mouse.GetPosition(this)));
-                    Action action = () => { _popup.ShowDialog(); };
-                    Dispatcher.BeginInvoke(action);
-                }
-            }
-        }
+        public Window Popup { get; set; }
 
         #endregion
     }
