@@ -1,6 +1,7 @@
 namespace BelleLix.LocResources {
     /// <summary>
-    ///   The strings of MainResourceDictionary.resx; written as ResGen would (/str), one line a string.
+    ///   The ResourceManager of MainResourceDictionary.resx; its strings are read by key
+    ///   (MainWindow.UpdateStatusCommandHelperInfo), so it has no string properties.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17,19 +18,5 @@ namespace BelleLix.LocResources {
             get { return resourceCulture; }
             set { resourceCulture = value; }
         }
-        public static string PointCmdHelperInfo { get { return ResourceManager.GetString("PointCmdHelperInfo", resourceCulture); } }
-        public static string DrawWallCmdHelperInfo { get { return ResourceManager.GetString("DrawWallCmdHelperInfo", resourceCulture); } }
-        public static string DrawRoomCmdHelperInfo { get { return ResourceManager.GetString("DrawRoomCmdHelperInfo", resourceCulture); } }
-        public static string DrawTextCmdHelperInfo { get { return ResourceManager.GetString("DrawTextCmdHelperInfo", resourceCulture); } }
-        public static string DrawLineCmdHelperInfo { get { return ResourceManager.GetString("DrawLineCmdHelperInfo", resourceCulture); } }
-        public static string DrawEllipseCmdHelperInfo { get { return ResourceManager.GetString("DrawEllipseCmdHelperInfo", resourceCulture); } }
-        public static string DrawRectangleCmdHelperInfo { get { return ResourceManager.GetString("DrawRectangleCmdHelperInfo", resourceCulture); } }
-        public static string DrawRulerCmdHelperInfo { get { return ResourceManager.GetString("DrawRulerCmdHelperInfo", resourceCulture); } }
-        public static string PanCmdHelperInfo { get { return ResourceManager.GetString("PanCmdHelperInfo", resourceCulture); } }
-        public static string RotateCmdHelperInfo { get { return ResourceManager.GetString("RotateCmdHelperInfo", resourceCulture); } }
-        public static string ZoomCmdHelperInfo { get { return ResourceManager.GetString("ZoomCmdHelperInfo", resourceCulture); } }
-        public static string ZoomToFitCmdHelperInfo { get { return ResourceManager.GetString("ZoomToFitCmdHelperInfo", resourceCulture); } }
-        public static string MaterialDragCmdHelperInfo { get { return ResourceManager.GetString("MaterialDragCmdHelperInfo", resourceCulture); } }
-        public static string DoorWindowDragCmdHelperInfo { get { return ResourceManager.GetString("DoorWindowDragCmdHelperInfo", resourceCulture); } }
     }
 }
