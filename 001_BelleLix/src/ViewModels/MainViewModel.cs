@@ -33,6 +33,7 @@ namespace BelleLix.ViewModels
         private Visibility _statusbarInfoVisiblity = Visibility.Visible;
         private bool _isDimensionVisible;
         private bool _isWiringVisible;
+        private readonly List<LightSwitchGroup> _lightSwitchGroups = new List<LightSwitchGroup>();
 
         #endregion
 
@@ -332,8 +333,6 @@ namespace BelleLix.ViewModels
         /// Makes the wires anew: the circuits of the fixtures placed in rooms, each with its main
         /// panel, and the lights and switches of each group, into the world's WireContainer.
         /// </summary>
-        private readonly List<LightSwitchGroup> _lightSwitchGroups = new List<LightSwitchGroup>();
-
         public void UpdateWiring()
         {
             var world = HomeDesign.Instance.World;
