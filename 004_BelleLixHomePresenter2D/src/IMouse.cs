@@ -23,6 +23,6 @@ namespace BelleLix.HomePresenter2D
         /// </summary>
         void HitTest(Func<HomeObject, HomeObject, bool> filter);
 
-        Point MouseLocation { get; set; }
+        Point MouseLocation { get; }
     }
 }
