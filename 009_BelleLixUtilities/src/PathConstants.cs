@@ -8,7 +8,7 @@ namespace BelleLix.Utilities
     /// </summary>
     public static class PathConstants
     {
-        public static string ApplicationDataPath
+        internal static string ApplicationDataPath
         {
             get { return Folder(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelleLix")); }
         }
