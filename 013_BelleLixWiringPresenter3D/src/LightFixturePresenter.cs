@@ -66,7 +66,8 @@ namespace BelleLix.Wiring.Presenter3D
 		protected override void UpdateContentCore(string hint)
 		{
 			base.UpdateContentCore(hint);
-			// Only the "IsOn" hint recolours the light; other hints get just the base update.
+			// "IsOn" recolours the light, and a new model gets its own copy first; other hints get
+			// just the base update.
 			switch (hint)
 			{
 				case "ProductModel":
