@@ -5,7 +5,7 @@ namespace BelleLix.HomeModel
 {
     /// <summary>
     /// Creates the HomeProduct of a catalogue product, of the class registered (through
-    /// ProductClassPathAttribute) for the product's class path.
+    /// ProductClassPathAttribute) for the class path in its model's metadata.
     /// </summary>
     public static class HomeProductFactory
     {
@@ -29,7 +29,7 @@ namespace BelleLix.HomeModel
                 return null;
             }
 
-            string path = product.ProductClass ?? "";
+            string path = product.ProductModel == null ? "" : product.ProductModel.Metadata.ProductClass ?? "";
             Type type;
             while (!_types.TryGetValue(path, out type))
             {

@@ -41,16 +41,6 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
-        /// The class path that picks the HomeProduct class (HomeProductFactory), e.g.
-        /// /Product/WallFixture/Door.
-        /// </summary>
-        public string ProductClass
-        {
-            get;
-            set;
-        }
-
-        /// <summary>
         /// 产品名称
         /// </summary>
         public string Name

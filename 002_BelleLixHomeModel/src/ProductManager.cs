@@ -33,7 +33,6 @@ namespace BelleLix.HomeModel
 
             product = new Product(productId)
             {
-                ProductClass = info.ProductClass,
                 Name = info.Name,
                 Model = info.Model,
                 CategoryPath = info.CategoryPath,
