@@ -57,12 +57,8 @@ namespace BelleLix.HomeModel
     /// </summary>
     public enum HomeModelContainerType
     {
-        RoomContainer = 0,
         WallContainer = 1,
-        WallJunctionContainer = 2,
-        AnnotationContainer = 3,
         TemporaryContainer = 4,
-        DimensionContainer = 5,
     }
 
     /// <summary>
