@@ -14,9 +14,6 @@ namespace BelleLix.HomeModel.Dimensioning
     [DeprecatedProperties(DeprecatedClassName = "BelleLix.HomeModel.Dimension.DimensionLineGroupTop")]
     public class DimensionLineGroupTop : DimensionLineGroup
     {
-        private ApertureDimensionLineTop _apertureLine;
-        private AxisDimensionLineTop _axisLine;
-
         public DimensionLineGroupTop(DimensionContainer ds)
             : base(ds)
         {
@@ -90,16 +87,6 @@ namespace BelleLix.HomeModel.Dimensioning
             return lsFirst.IsTopOf(wj.WorldLocation.ToPoint());
         }
 
-        public ApertureDimensionLineTop ApertureLine
-        {
-            get { return _apertureLine; }
-        }
-
-        public AxisDimensionLineTop AxisLine
-        {
-            get { return _axisLine; }
-        }
-
         /// <summary>
         /// The group sits Padding above the container bound; the aperture line is added only when
         /// walls remain.
@@ -110,12 +97,10 @@ namespace BelleLix.HomeModel.Dimensioning
 
             if (Walls.Count > 0)
             {
-                _apertureLine = new ApertureDimensionLineTop(this);
-                AddChild(_apertureLine);
+                AddChild(new ApertureDimensionLineTop(this));
             }
 
-            _axisLine = new AxisDimensionLineTop(this);
-            AddChild(_axisLine);
+            AddChild(new AxisDimensionLineTop(this));
         }
 
         /// <summary>
