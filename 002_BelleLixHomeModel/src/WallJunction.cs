@@ -205,11 +205,6 @@ namespace BelleLix.HomeModel
             get { return true; }
         }
 
-        public override string ToString()
-        {
-            return LocalLocation.ToString();
-        }
-
         private static Type[] _parentsAllowed = { typeof(WallJunctionContainer) };
     }
 }
