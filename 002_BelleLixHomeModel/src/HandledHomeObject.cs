@@ -8,8 +8,5 @@ namespace BelleLix.HomeModel
     [Serializable]
     public abstract class HandledHomeObject : HomeObject
     {
-        protected HandledHomeObject()
-        {
-        }
     }
 }
