@@ -14,12 +14,16 @@ namespace BelleLix.HomeModel
     {
         /// <summary>
         /// The 2D footprint is taken from the "standard" 2D model when it is a rectangle geometry.
-        /// Any other drawing or geometry leaves _bounds2D unchanged. The constructor reads
-        /// Product.ProductModel, so the model must already be loaded.
+        /// Any other drawing or geometry, or no model or no "standard" drawing, leaves _bounds2D
+        /// unchanged.
         /// </summary>
         public Carpet(int productId)
             : base(productId)
         {
+            if (this.Product.ProductModel == null || !this.Product.ProductModel.Models2D.ContainsKey("standard"))
+            {
+                return;
+            }
             GeometryDrawing geo = this.Product.ProductModel.Models2D["standard"]
                 as GeometryDrawing;
             if (geo == null)
