@@ -352,7 +352,11 @@ namespace BelleLix
                     // maps to x = 100.
                     printingContext.PushTransform(new TranslateTransform(deltaX - contentRect.Left * ratio, deltaY + contentRect.Bottom * ratio));
                     printingContext.PushTransform(new ScaleTransform(ratio, -ratio));
-                    printingContext.DrawDrawing(viewport2d.Trackport.GetRoot().Visual.Drawing);
+                    // The plan lies in the root's child visuals, so the whole tree is drawn.
+                    printingContext.DrawRectangle(new VisualBrush(viewport2d.Trackport.GetRoot().Visual)
+                    {
+                        ViewboxUnits = BrushMappingMode.Absolute, Viewbox = contentRect, Stretch = Stretch.Fill
+                    }, null, contentRect);
                     // Both transforms must be popped before the text is drawn. Otherwise the
                     // marketing copy would be scaled by the ratio and drawn upside down.
                     printingContext.Pop();

@@ -23,7 +23,8 @@ namespace BelleLix.HomeModel
     {
         HighLight = 1,
         IsActive = 2,
-        Selected = 4,
+        // The hover highlight, under the name the line, light and wire presenters read.
+        Selected = HighLight,
     }
 
     public interface IHomeObject : INotifyPropertyChanged

@@ -414,6 +414,7 @@ namespace BelleLix.HomePresenter2D.Tools
                         Translate();
                         break;
                     case DrawMode.Rotate:
+                        Rotate();
                         break;
                     case DrawMode.Zoom:
                         Zoom();
@@ -459,6 +460,15 @@ namespace BelleLix.HomePresenter2D.Tools
         {
             Vector delta = _currentPosition - _previousPosition;
             VecOffset = _vecStartOffset + delta;
+        }
+
+        /// <summary>
+        /// Turns the view by the angle the mouse has swept about the viewer centre since the press.
+        /// </summary>
+        private void Rotate()
+        {
+            Point center = new Point(_viewerSize.Width / 2.0, _viewerSize.Height / 2.0);
+            Angle = _startAngle + Vector.AngleBetween(_previousPosition - center, _currentPosition - center);
         }
 
         internal void Translate(double delta, MotionDirection dir)

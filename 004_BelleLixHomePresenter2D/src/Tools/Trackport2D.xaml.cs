@@ -24,15 +24,15 @@ namespace BelleLix.HomePresenter2D.Tools
         }
 
         /// <summary>
-        /// Content size is read only once loaded, as ActualWidth and ActualHeight are not measured
-        /// before layout.
+        /// The viewer's size is read only once loaded, as ActualWidth and ActualHeight are not
+        /// measured before layout.
         /// </summary>
         private void Trackport2D_Loaded(object sender, RoutedEventArgs e)
         {
             // Mouse input comes from the transparent border over the plan so the whole area
             // receives it.
             this._trackball.EventSource = this.captureBorder;
-            this._trackball.ContentSize = new Size(this.Host.ActualWidth, this.Host.ActualHeight);
+            this._trackball.ContentSize = new Size(this.captureBorder.ActualWidth, this.captureBorder.ActualHeight);
         }
 
         public FrameworkElement GetCaptureBorder()
