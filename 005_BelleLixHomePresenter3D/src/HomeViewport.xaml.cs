@@ -1,9 +1,11 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using BelleLix.HomeModel;
+using BelleLix.HomePopup;
 using BelleLix.HomePresenter3D.Presenters;
 using BelleLix.HomePresenter3D.Tools;
 
@@ -98,9 +100,45 @@ namespace BelleLix.HomePresenter3D
         #region Popup
 
         /// <summary>
-        /// Nothing opens a popup over the 3D view; MainWindow.CleanPopup only clears it.
+        /// A right-button release over an object opens its popup, as in the 2D view.
         /// </summary>
-        public Window Popup { get; set; }
+        protected override void OnMouseRightButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseRightButtonUp(e);
+            if (LastMouseObject != null)
+                Popup = HomePopupFactory.CreatePopup(DataContext, LastMouseObject.HomeObject);
+        }
+
+        private Window _popup;
+
+        /// <summary>
+        /// Assigning a new window closes the old one first. The dialog is shown at the mouse through
+        /// the dispatcher, so the setter returns before ShowDialog blocks, and is cleared once closed.
+        /// </summary>
+        public Window Popup
+        {
+            get { return _popup; }
+            set
+            {
+                if (_popup == value)
+                    return;
+                if (_popup != null)
+                    _popup.Close();
+                _popup = value;
+                if (_popup == null)
+                    return;
+                Window popup = _popup;
+                popup.Owner = Application.Current.MainWindow;
+                PopupLocationHelper.AdjustPopupLocation(popup, PointToScreen(Mouse.GetPosition(this)));
+                Action action = () =>
+                {
+                    popup.ShowDialog();
+                    if (_popup == popup)
+                        _popup = null;
+                };
+                Dispatcher.BeginInvoke(action);
+            }
+        }
 
         #endregion
     }

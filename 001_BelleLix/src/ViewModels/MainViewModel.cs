@@ -313,10 +313,15 @@ namespace BelleLix.ViewModels
         #region Views
 
         /// <summary>
-        /// Places a product dropped on the 3D view at the point of the object hit.
+        /// Places a product dropped on the 3D view at the point hit, under the first object up from
+        /// the one hit that the product may stand on (as a 2D drop filters); no such object, no drop.
         /// </summary>
         public void AddProduct(HomeProduct product, Point3D worldPoint, HomeObject hit)
         {
+            while (hit != null && !FilterHelper.HitTestFilter(product, hit))
+                hit = hit.Parent;
+            if (hit == null)
+                return;
             hit.AddChild(product);
             product.SetNewPosition(worldPoint, hit);
             product.Elevation = product.InitialElevation;
