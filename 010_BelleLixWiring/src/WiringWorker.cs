@@ -205,6 +205,9 @@ namespace BelleLix.Wiring
                         _surfacesCeiling[ce].AddNodes(
                             floorNode
                         );
+                        // On the wall too, so the wall's vertical rule joins it to the node at
+                        // height 0 below: the ceiling is then reachable from the corners.
+                        _surfaces[surface].AddNodes(floorNode);
 
 
                         WiringNode sideNode = new WiringNode(

@@ -112,16 +112,20 @@ namespace BelleLix.ViewModels
         }
 
         /// <summary>
-        /// Height of the walls drawn from now on (the ribbon's wall height box).
+        /// Height of every wall and of those drawn from now on (the ribbon's wall height box).
         /// </summary>
         public double WallHeight
         {
             get { return HomeDesign.Instance.World.WallContainer.WallHeight; }
             set
             {
+                // A new height resizes every wall and is saved in the file, so it is an edit.
+                bool changed = HomeDesign.Instance.World.WallContainer.WallHeight != value;
                 HomeDesign.Instance.World.WallContainer.WallHeight = value;
                 Wall.DefaultHeight = value;
                 NotifyPropertyChanged("WallHeight");
+                if (changed)
+                    HomeDesign.Instance.TransactionHistory.Record();
             }
         }
 
