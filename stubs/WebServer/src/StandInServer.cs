@@ -296,7 +296,8 @@ namespace BelleLix.WebServer
             design.Description = Field(form, "d") as string ?? string.Empty;
             design.Public = string.Equals(Field(form, "p") as string, "true", StringComparison.OrdinalIgnoreCase);
             design.Date = DateTime.Now;
-            design.Recipients = new List<string>();
+            // a plain save sends no recipients: those the design already has stay, new ones are added
+            design.Recipients = design.Recipients ?? new List<string>();
             var notFound = AddRecipients(design, Field(form, "s") as string);
             File.WriteAllBytes(Path.Combine(_data, "designs", design.Uuid + ".mh3d"), content);
             SaveDesignMeta(design);
