@@ -41,15 +41,16 @@ namespace BelleLix
             _world.CollectionChanged += World_CollectionChanged;
             ProductList = productList;
 
-            // Counts what the world already holds, walking every object and its children.
-            SearchForHomeProducts(world.Children, new AdditionVisitor(this));
-
             // Both fixed rows use ProductId Int32.MaxValue. Their Count holds a rounded length,
             // not a number of items.
             _wires = new ProductViewModel() {ProductName = LocResources.MainWindow.ElectricBom, ProductId = Int32.MaxValue, Count = 0};
             ProductList.Add(_wires);
             _pipes = new ProductViewModel() { ProductName = LocResources.MainWindow.WiringBom, ProductId = Int32.MaxValue, Count = 0 };
             ProductList.Add(_pipes);
+
+            // Counts what the world already holds, walking every object and its children. The
+            // fixed rows exist first, so wire and pipe segments found here are summed into them.
+            SearchForHomeProducts(world.Children, new AdditionVisitor(this));
         }
         public World World
         {
