@@ -135,8 +135,8 @@ namespace BelleLix
         }
 
         /// <summary>
-        /// Scales the ruler's end points by the size change on each axis. For example, a width
-        /// going from 400 to 800 doubles every X value.
+        /// Scales the ruler's end points by the size change on each axis and clips the ruler to
+        /// the new size. For example, a width going from 400 to 800 doubles every X value.
         /// </summary>
         private void DrawingCanvas_SizeChanged(object sender, SizeChangedEventArgs e)
         {
@@ -149,6 +149,7 @@ namespace BelleLix
 
             LineRuler.Start = scaleTransform.Transform(LineRuler.Start);
             LineRuler.End = scaleTransform.Transform(LineRuler.End);
+            LineRuler.Clip = new RectangleGeometry(new Rect(0, 0, e.NewSize.Width, e.NewSize.Height));
         }
 
         /// <summary>
