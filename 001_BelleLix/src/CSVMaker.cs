@@ -36,7 +36,7 @@ namespace BelleLix
 
             foreach (var product in bom.ProductList)
             {
-                var line = properties.Select(p => p.GetValue(product, null).ToString());
+                var line = properties.Select(p => string.Format("{0}", p.GetValue(product, null)));
                 sb.AppendLine(string.Join(", ", line.ToArray()));
             }
 
