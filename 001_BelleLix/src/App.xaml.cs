@@ -222,7 +222,16 @@ namespace BelleLix
             {
                 // LoadFrom hands back a part the exe has already loaded, so each part registers
                 // into the one copy the program uses.
-                Assembly assembly = Assembly.LoadFrom(dll.FullName);
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.LoadFrom(dll.FullName);
+                }
+                catch (BadImageFormatException)
+                {
+                    // A native dll beside the exe is not a managed assembly, so it is skipped.
+                    continue;
+                }
                 result.Add(assembly);
             }
 
