@@ -30,8 +30,8 @@ namespace BelleLix.ViewModels
         private static readonly DependencyProperty PublicProperty = DependencyProperty.Register("Public", typeof(bool), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(false));
         private static readonly DependencyProperty RecipientsProperty = DependencyProperty.Register("Recipients", typeof(string), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(String.Empty));
         /// <summary>
-        /// Only CloseCommand writes this, so a dialog closed any other way reports the outcome of
-        /// the previous one.
+        /// Cleared as each dialog opens and set by CloseCommand, so a dialog closed any other way
+        /// reports no upload.
         /// </summary>
         private bool _lastUploadingIsSuccessful;
 
@@ -184,6 +184,7 @@ namespace BelleLix.ViewModels
             {
                 return false;
             }
+            _lastUploadingIsSuccessful = false;
             // ShowDialog blocks until the window closes. _currentWindow is non-null only during
             // that time, which is when OpenCommand and CloseCommand can reach it.
             _currentWindow = new OnlineDesignsWindow(this);
@@ -199,6 +200,7 @@ namespace BelleLix.ViewModels
             {
                 return false;
             }
+            _lastUploadingIsSuccessful = false;
             _currentWindow = new ShareDesignWindow(this);
             _currentWindow.Owner = (Window)this.MainViewModel.View;
             _currentWindow.ShowDialog();
@@ -212,6 +214,7 @@ namespace BelleLix.ViewModels
             {
                 return false;
             }
+            _lastUploadingIsSuccessful = false;
             _currentWindow = new PublishDesignWindow(this);
             _currentWindow.ShowDialog();
             _currentWindow = null;
