@@ -34,7 +34,7 @@ namespace BelleLix
             if (value != _lengthValue)
             {
                 _lengthValue = value;
-                this.NotifyPropertyChanged("Length");
+                this.NotifyPropertyChanged("LengthValue");
             }
         }
     }
