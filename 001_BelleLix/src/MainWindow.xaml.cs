@@ -797,9 +797,9 @@ namespace BelleLix
                 }
                 _roomCreationWnd.IsSelected = true;
             }
-            catch
+            catch (Exception ex)
             {
-                //noop
+                ShowError(ex.Message);
             }
         }
 
