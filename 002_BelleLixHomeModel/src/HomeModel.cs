@@ -16,7 +16,9 @@ namespace BelleLix.HomeModel
     class Foundation : HomeObject
     {
         private Point3D[] _shapeToSerialize;
-        public Point3DCollection Shape { get; set; }
+        [NonSerialized]
+        private Point3DCollection _shape;
+        public Point3DCollection Shape { get { return _shape; } set { _shape = value; } }
 
         [OnSerializing()]
         private void OnSerializing(StreamingContext context)
