@@ -153,18 +153,21 @@ namespace BelleLix.HomeModel
 
         /// <summary>
         /// The model file is cached under ProductModelPath by name and is downloaded only when
-        /// missing. It returns false when the download or the load fails; in that case ProductModel
-        /// stays as it was.
+        /// missing. It returns false when there is no URL or the download or the load fails; in
+        /// that case ProductModel stays as it was.
         /// </summary>
         public bool LoadInfo()
         {
+            if (ProductUrl == null)
+            {
+                return false;
+            }
+
             string fileName = GetProductModelFileName();
             string filePath = Path.Combine(PathConstants.ProductModelPath,
                                            fileName);
             if (!File.Exists(filePath))
             {
-                // Needs a non-null ProductUrl, because GetProductModelFileName has already
-                // dereferenced it.
                 bool result = NetInterface.NetOperators.ProductOperator.DownloadModel(ProductUrl,
                     filePath);
                 if (!result)
@@ -230,16 +233,16 @@ namespace BelleLix.HomeModel
         }
 
         /// <summary>
-        /// The last path segment of the URL with its extension changed to fpmf, e.g.
-        /// "a/b/chair.zip/" gives "chair.fpmf". Trailing slashes are trimmed first so the last
-        /// segment is not empty.
+        /// The file name of the URL's last path segment with its extension changed to fpmf, e.g.
+        /// "a/b/chair.zip/" gives "chair.fpmf", so the file stays in the cache folder. Trailing
+        /// slashes are trimmed first so the last segment is not empty.
         /// </summary>
         private string GetProductModelFileName()
         {
             string productUrl = ProductUrl.TrimEnd(new char[] { '/' });
             string[] temp;
             temp = productUrl.Split(new char[] { '/' });
-            string result = temp[temp.Length - 1];
+            string result = Path.GetFileName(temp[temp.Length - 1]);
             result = Path.ChangeExtension(result,
                 "fpmf");
 
