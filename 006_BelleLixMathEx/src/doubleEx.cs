@@ -20,7 +20,7 @@ namespace BelleLix.MathEx
 
 		public static bool LogicallyEquals(this double number, double another)
 			{
-				return (number - another).EqualsZero();
+				return number == another || (number - another).EqualsZero();
 			}
 
 		/// <summary>

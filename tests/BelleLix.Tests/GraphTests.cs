@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using BelleLix.MathEx.GraphAlgorithms;
 using Xunit;
 
@@ -48,6 +51,28 @@ namespace BelleLix.Tests
 
             var tree = Graph.PrimSearch(new INode[] { a, e, d });
             Assert.Equal(3, Assert.Single(tree).Cost, 6);
+        }
+
+        [Fact]
+        public void ANodeReadBackTakesNewNeighbours()
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, a);
+            stream.Position = 0;
+            var node = (Node)new BinaryFormatter().Deserialize(stream);
+
+            Assert.Empty(node.Neighbours);
+            node.AddNeighbour(b, new Cost(2));
+            Assert.Equal(2, node.CostTo(b).Weight);
+        }
+
+        [Fact]
+        public void NoPathCostsCompareEqual()
+        {
+            var none = new Cost(double.PositiveInfinity);
+            var other = new Cost(double.PositiveInfinity);
+            Assert.Equal(0, Comparer<Cost>.Default.Compare(none, other));
+            Assert.True(none == other);
         }
     }
 }

@@ -67,7 +67,8 @@ namespace BelleLix.MathEx.GraphAlgorithms
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equal costs may differ within the tolerance, so they all share one hash.
+            return 0;
         }
 
         public override string ToString()
@@ -77,9 +78,9 @@ namespace BelleLix.MathEx.GraphAlgorithms
 
         int IComparable<Cost>.CompareTo(Cost other)
         {
-            // Maps the weight difference to -1, 0 or 1 by exact comparison, not through
-            // doubleEx.LogicallyEquals.
-            return Math.Sign(this.Weight - other.Weight);
+            // Compares the weights exactly, not through doubleEx.LogicallyEquals; two infinite
+            // weights compare equal.
+            return this.Weight.CompareTo(other.Weight);
         }
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace BelleLix.MathEx.GraphAlgorithms
 {
     /// <summary>
-    /// The map is NonSerialized and field initializers do not run on deserialization, so neighbours
-    /// are not restored.
+    /// The map is NonSerialized, so neighbours are not restored; field initializers do not run on
+    /// deserialization, so the empty map is made there.
     /// </summary>
     [Serializable]
     public class Node : INode
@@ -14,6 +15,12 @@ namespace BelleLix.MathEx.GraphAlgorithms
         [NonSerialized]
         Dictionary<INode, Cost> _neighbours = new Dictionary<INode,Cost>();
         public ICollection<INode> Neighbours { get { return _neighbours.Keys; } }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            _neighbours = new Dictionary<INode, Cost>();
+        }
 
         /// <summary>
         /// Links are one-way; add both directions for an undirected link. A repeated neighbour
