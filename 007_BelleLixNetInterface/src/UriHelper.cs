@@ -47,7 +47,7 @@ namespace BelleLix.NetInterface
 
         public static Uri GetRootUri(Uri uri)
         {
-            return Create(uri.Host);
+            return new UriBuilder(uri.Scheme, uri.Host, uri.Port).Uri;
         }
 
         public static byte[] PackToUrl(NameValueCollection parameters)

@@ -129,6 +129,7 @@ namespace BelleLix.NetInterface
 
         private void _userControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            _cancel.Click -= new RoutedEventHandler(_cancel_Click);
         }
 
         /// <summary>

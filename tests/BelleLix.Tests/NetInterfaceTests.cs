@@ -200,6 +200,14 @@ namespace BelleLix.Tests
         }
 
         [Fact]
+        public void TheRootKeepsThePort()
+        {
+            UriHelper.ServerPort = 80;
+            var page = new Uri("http://localhost:" + _server.Port + "/client/page/login?version=1.0");
+            Assert.Equal(new Uri("http://localhost:" + _server.Port + "/"), UriHelper.GetRootUri(page));
+        }
+
+        [Fact]
         public void ServerMissing()
         {
             UriHelper.ServerPort = FreePort();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using BelleLix.Utilities;
 
@@ -9,7 +10,7 @@ namespace BelleLix.NetInterface.NetOperators
     public class LogOperator : NetOperator
     {
         /// <summary>
-        /// Closes log and sends
+        /// Closes log and sends; when the server does not take it, throws and keeps the log
         /// </summary>
         public static void CloseAndSendReport()
         {
@@ -24,7 +25,7 @@ namespace BelleLix.NetInterface.NetOperators
             string content = File.ReadAllText(log.FullName);
             parameters.Add("content", content);
             var rsp = HttpWrapper.Post("/client/report/commit/", parameters);
-            ResponseTranslator.DidSucceed(rsp);
+            if (!ResponseTranslator.DidSucceed(rsp)) throw new WebException("The report was not accepted");
 
             // delete all reported logs
             BelleLix.Utilities.Log.CloseAndClean();
