@@ -36,7 +36,7 @@ namespace BelleLix.Utilities
 
             _textBlock = new TextBlock();
             _textBlock.HorizontalAlignment = HorizontalAlignment.Left;
-            _textBlock.VerticalAlignment = VerticalAlignment.Top;
+            _textBlock.VerticalAlignment = TextVerticalAlignment;
             _textBlock.FontStyle = FontStyles.Italic;
             _textBlock.TextWrapping = TextWrapping.Wrap;
             // The margin follows the default corner radius so text clears the rounded corners. It
@@ -220,9 +220,6 @@ namespace BelleLix.Utilities
                  delegate(DependencyObject d, DependencyPropertyChangedEventArgs e)
                  {
                      BalloonToolTip tt = d as BalloonToolTip;
-                     // The default is Center and the constructor sets the text to Top. Assigning
-                     // Center does not change the effective value, so the callback does not run
-                     // and the text stays at Top.
                      tt._textBlock.VerticalAlignment = (VerticalAlignment)e.NewValue;
                  }));
         #endregion

@@ -148,16 +148,19 @@ namespace BelleLix.Utilities
         private void WriteToFile(LogLevel level, string message)
         {
             // After Dispose or Close the writer is null and messages are silently dropped.
-            if (_logWriter == null)
+            lock (_syncRoot)
             {
-                return;
-            }
+                if (_logWriter == null)
+                {
+                    return;
+                }
 
-            _logWriter.WriteLine(message);
+                _logWriter.WriteLine(message);
 
-            if (level >= Level)
-            {
-                _logWriter.Flush();
+                if (level >= Level)
+                {
+                    _logWriter.Flush();
+                }
             }
         }
 
@@ -165,11 +168,14 @@ namespace BelleLix.Utilities
         {
             try
             {
-                if (_logWriter != null)
+                lock (_syncRoot)
                 {
-                    // Flushing first makes buffered lines below Level show up in the text read
-                    // back.
-                    _logWriter.Flush();
+                    if (_logWriter != null)
+                    {
+                        // Flushing first makes buffered lines below Level show up in the text read
+                        // back.
+                        _logWriter.Flush();
+                    }
                 }
 
                 if (_logFile.Exists)
@@ -225,10 +231,13 @@ namespace BelleLix.Utilities
         /// </summary>
         public void Dispose()
         {
-            if (_logWriter != null)
+            lock (_syncRoot)
             {
-                _logWriter.Dispose();
-                _logWriter = null;
+                if (_logWriter != null)
+                {
+                    _logWriter.Dispose();
+                    _logWriter = null;
+                }
             }
         }
 

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using BelleLix.Utilities;
 using Xunit;
 
@@ -33,6 +36,23 @@ namespace BelleLix.Tests
             Assert.False(File.Exists(file));
             Assert.NotEqual(file, Log.Current.FullName);
             Log.CloseAndClean();
+        }
+
+        [Fact]
+        public void LinesLoggedAtOnceAllArrive()
+        {
+            Log.CloseAndClean();
+            Parallel.For(0, 8, t =>
+            {
+                for (int i = 0; i < 2000; i++)
+                {
+                    Log.Error("thread {0} line {1} end", t, i);
+                }
+            });
+
+            var lines = Log.Current.ReadAll().Split('\n').Where(l => Regex.IsMatch(l, @"^\[[^\]]*\] thread \d line \d+ end\r?$")).ToList();
+            Log.CloseAndClean();
+            Assert.Equal(8 * 2000, lines.Count);
         }
     }
 }
