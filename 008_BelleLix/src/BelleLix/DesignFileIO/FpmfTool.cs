@@ -85,14 +85,16 @@ namespace BelleLix.DesignFileIO
                 {
                     if (!sourceToTargetMap.ContainsKey(sourceImage))
                     {
-                        // Only the file name is kept, so two sources with the same name in
-                        // different folders overwrite each other in the target folder.
+                        // Only the file name is kept; a second source with the same name from
+                        // another folder gets a numbered name so it does not overwrite the first.
                         var targetFileName = Path.GetFileName(sourceImage);
+                        if (sourceToTargetMap.ContainsValue(targetFileName))
+                            targetFileName = sourceToTargetMap.Count + "_" + targetFileName;
                         sourceToTargetMap.Add(sourceImage, targetFileName);
 
                         // Source values are parsed as URIs, so they must be absolute paths or file
                         // URIs.
-                        var source = File.OpenRead(new Uri(sourceImage).LocalPath);
+                        using (var source = File.OpenRead(new Uri(sourceImage).LocalPath))
                         using (Stream target = new FileStream(Path.Combine(directoryName, targetFileName), FileMode.Create, FileAccess.Write))
                         {
                             byte[] inputbuffer = new byte[source.Length];
@@ -102,7 +104,6 @@ namespace BelleLix.DesignFileIO
                             source.Read(inputbuffer, 0, inputbuffer.Length);
                             target.Write(inputbuffer, 0, inputbuffer.Length);
                         }
-                        source.Close();
                     }
                 }
 
@@ -153,9 +154,11 @@ namespace BelleLix.DesignFileIO
                     if (!sourceToTargetMap.ContainsKey(sourceImage))
                     {
                         var targetFileName = Path.GetFileName(sourceImage);
+                        if (sourceToTargetMap.ContainsValue(targetFileName))
+                            targetFileName = sourceToTargetMap.Count + "_" + targetFileName;
                         sourceToTargetMap.Add(sourceImage, targetFileName);
 
-                        var source = File.OpenRead(new Uri(sourceImage).LocalPath);
+                        using (var source = File.OpenRead(new Uri(sourceImage).LocalPath))
                         using (Stream target = new FileStream(Path.Combine(directoryName, targetFileName), FileMode.Create, FileAccess.Write))
                         {
                             byte[] inputbuffer = new byte[source.Length];
@@ -163,7 +166,6 @@ namespace BelleLix.DesignFileIO
                             source.Read(inputbuffer, 0, inputbuffer.Length);
                             target.Write(inputbuffer, 0, inputbuffer.Length);
                         }
-                        source.Close();
                     }
                 }
 

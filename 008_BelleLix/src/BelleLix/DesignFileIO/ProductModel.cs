@@ -6,6 +6,7 @@ using System.Text;
 
 using Cyvivia.Common.XamlWriter;
 
+using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using System.Windows.Media.Media3D;
@@ -57,6 +58,8 @@ namespace BelleLix.DesignFileIO
                 if (!imageMap.ContainsKey(path))
                 {
                     var key = Path.GetFileName(path);
+                    if (imageMap.ContainsValue(key))
+                        key = imageMap.Count + "_" + key;
                     imageMap.Add(path, key);
 
                     Uri path_uri = new Uri(path);
@@ -70,11 +73,16 @@ namespace BelleLix.DesignFileIO
                     output2.Write(buffer, 0, buffer.Length);
                 }
             }
+            // The standard 2D drawing is written here, so its images join Mh3dImageMap before the
+            // loop below packs them.
+            string _2dString = Models2D.ContainsKey("standard") ? mpWriter.Save(Models2D["standard"]) : null;
             foreach (var path in mpWriter.Mh3dImageMap.Values)
             {
                 if (!imageMap.ContainsKey(path))
                 {
                     var key = Path.GetFileName(path);
+                    if (imageMap.ContainsValue(key))
+                        key = imageMap.Count + "_" + key;
                     imageMap.Add(path, key);
 
                     Uri path_uri = new Uri(path);
@@ -118,7 +126,6 @@ namespace BelleLix.DesignFileIO
                 }
 
                 // write 2d thumbnail data
-                string _2dString=null;
                 if (!Models2D.ContainsKey("standard"))
                 {
                     Decal2DStream.Seek(0, SeekOrigin.Begin);
@@ -134,7 +141,6 @@ namespace BelleLix.DesignFileIO
                 }
                 else
                 {
-                    _2dString = mpWriter.Save(Models2D["standard"]);
                     _3dBuffer = Encoding.UTF8.GetBytes(_2dString);
                     var entry = new ZipEntry("2d_model.xaml");
                     entry.Size = _3dBuffer.Length;
@@ -162,7 +168,7 @@ namespace BelleLix.DesignFileIO
                 {
                     var fileName = Path.GetFileName(theEntry.Name);
                     var buffer = new byte[theEntry.Size];
-                    s.Read(buffer, 0, (int)theEntry.Size);
+                    StreamUtils.ReadFully(s, buffer);
                     switch (fileName)
                     {
                         case "metadata.json":
@@ -171,11 +177,11 @@ namespace BelleLix.DesignFileIO
                             break;
                         case "3d_model.xaml":
                             var _3dXamlString = Encoding.UTF8.GetString(buffer);
-                            _3dWindow = XamlReader.Parse(_3dXamlString) as Window;
+                            _3dWindow = ParseModelXaml(_3dXamlString) as Window;
                             break;
                         case "2d_model.xaml":
                             var _2dXamlString = Encoding.UTF8.GetString(buffer);
-                            _2dWindow = XamlReader.Parse(_2dXamlString) as Window;
+                            _2dWindow = ParseModelXaml(_2dXamlString) as Window;
                             break;
                         case "model_image.png":
                             {
@@ -230,6 +236,39 @@ namespace BelleLix.DesignFileIO
                 Models2D["standard"] = _2dWindow.Content as Drawing;
             }
             
+        }
+
+        /// <summary>
+        /// A product file may come from outside, so its XAML is read only when every object in it
+        /// is of a kind the XAML writer puts in a product model: the Window root, media, 3D and
+        /// imaging types, shapes, and the panels, text and images a visual brush holds. Any other
+        /// type stops the load before an object is created.
+        /// </summary>
+        static object ParseModelXaml(string xaml)
+        {
+            var schemaContext = XamlReader.GetWpfSchemaContext();
+            var nodes = new System.Xaml.XamlNodeList(schemaContext);
+            using (var reader = new System.Xaml.XamlXmlReader(new StringReader(xaml), schemaContext))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType == System.Xaml.XamlNodeType.StartObject && !IsModelType(reader.Type.UnderlyingType))
+                        throw new XamlParseException("Type not allowed in a product model: " + reader.Type.Name);
+                    nodes.Writer.WriteNode(reader);
+                }
+            }
+            nodes.Writer.Close();
+            return XamlReader.Load(nodes.GetReader());
+        }
+
+        static bool IsModelType(Type type)
+        {
+            return type != null && (type == typeof(Window) ||
+                type.Namespace == "System.Windows.Media" || type.Namespace.StartsWith("System.Windows.Media.") ||
+                type.Namespace == "System.Windows.Shapes" ||
+                type == typeof(System.Windows.Controls.Viewbox) || type == typeof(System.Windows.Controls.Canvas) ||
+                type == typeof(System.Windows.Controls.Viewport3D) || type == typeof(System.Windows.Controls.TextBlock) ||
+                type == typeof(System.Windows.Controls.Image));
         }
     }
 }

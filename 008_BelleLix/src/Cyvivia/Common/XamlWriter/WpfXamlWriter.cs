@@ -270,7 +270,7 @@ namespace Cyvivia.Common.XamlWriter
             sb.Append(string.Format("{0}<Image.Source>{1}", IndentString, Environment.NewLine));
             IncreaseIndent();
 
-            sb.Append(string.Format("{0}<BitmapImage{1} DecodePixelWidth=\"{2}\" DecodePixelHeight=\"{3}\" UriSource=\"{4}\"/>{5}", IndentString, nameValue, WriteNumber(imageObj.Width), WriteNumber(imageObj.Height), uriText, Environment.NewLine));
+            sb.Append(string.Format("{0}<BitmapImage{1} DecodePixelWidth=\"{2}\" DecodePixelHeight=\"{3}\" UriSource=\"{4}\"/>{5}", IndentString, nameValue, WriteDecodeSize(imageObj.Width), WriteDecodeSize(imageObj.Height), uriText, Environment.NewLine));
 
             DecreaseIndent();
 
@@ -282,6 +282,15 @@ namespace Cyvivia.Common.XamlWriter
         string WriteNumber(double num)
         {
             return num.ToString();
+        }
+
+        /// <summary>
+        /// Decode sizes are whole pixels; an unset size (NaN) is written as 0, which decodes the
+        /// bitmap at its own size.
+        /// </summary>
+        string WriteDecodeSize(double size)
+        {
+            return double.IsNaN(size) ? "0" : Math.Round(size).ToString();
         }
 
         void WriteObjectWithKey(object key, object obj, StringBuilder sb, bool isRoot)
@@ -300,13 +309,13 @@ namespace Cyvivia.Common.XamlWriter
             MarkupProperty contentProp = null;
             string contentPropertyName = null;
 
-            // A string reaching this point is inline content text. It is appended without escaping
-            // or indentation.
+            // A string reaching this point is inline content text. It is appended escaped, without
+            // indentation.
             contentValue = obj as string;
             if (contentValue != null)
             {
-                // This is a content property - so we must write it as is
-                sb.Append(contentValue);
+                // This is a content property - so we write it as text
+                sb.Append(System.Security.SecurityElement.Escape(contentValue));
                 return;
             }
 
@@ -505,10 +514,9 @@ namespace Cyvivia.Common.XamlWriter
                                 }
                                 else if (obj is TextBlock && mp.Name == "Text")
                                 {
-                                    // Double quotes are escaped so the text cannot end the
-                                    // attribute value early. Other XML special characters are
-                                    // written as they are.
-                                    valueStr = mp.Value.ToString().Replace("\"", "&quot;");
+                                    // XML special characters are escaped so the text cannot end
+                                    // the attribute value early or break the markup.
+                                    valueStr = System.Security.SecurityElement.Escape(mp.Value.ToString());
                                 }
                                 else if (mp.Value is System.Windows.Media.Imaging.BitmapSource)
                                 {
@@ -594,7 +602,10 @@ namespace Cyvivia.Common.XamlWriter
                     }
 
                     if (pathData != "")
+                    {
                         sb.Append(string.Format(" Data=\"{0}\"", pathData));
+                        objectWithAttchedGeometry = true;
+                    }
                 }
                 else if (path.Data is System.Windows.Media.GeometryGroup)
                 {
@@ -608,6 +619,7 @@ namespace Cyvivia.Common.XamlWriter
                         pathData.Remove(pathData.Length - 1, 1);
 
                     sb.Append(string.Format(" Data=\"{0}\"", pathData));
+                    objectWithAttchedGeometry = true;
                 }
             }
             else if (obj is GeometryDrawing)
@@ -646,7 +658,7 @@ namespace Cyvivia.Common.XamlWriter
                     // Child elements are built in a separate buffer so the start tag can still be
                     // closed with either "/>" or ">" once it is known whether any child output
                     // exists.
-                    if (obj is Path && markUpProp.Name == "Data") // It is already saved
+                    if (objectWithAttchedGeometry && obj is Path && markUpProp.Name == "Data") // It is already saved
                         continue;
 
                     if (objectWithAttchedGeometry && obj is GeometryDrawing && markUpProp.Name == "Geometry")
