@@ -64,7 +64,7 @@ namespace BelleLix.HomeModel
         private void InitModelScript()
         {
             _modelScript = new Engine();
-            if (Product.ProductModel.Metadata.ModelScript != null)
+            if (Product != null && Product.ProductModel != null && Product.ProductModel.Metadata.ModelScript != null)
             {
                 try
                 {
@@ -143,14 +143,18 @@ namespace BelleLix.HomeModel
 
         /// <summary>
         /// Deserialization restores only serialized fields; the product, script and PropertyChanged
-        /// handler must be reattached here.
+        /// handler must be reattached here. An id no longer in the catalogue leaves the product null
+        /// and binds no handler; a product without a model runs no script.
         /// </summary>
         [OnDeserialized()]
         private void OnDeserialized(StreamingContext streamingContext)
         {
              _product = ProductManager.GetProduct(_productId);
              InitModelScript();
-             this.BindEvents();
+             if (_product != null)
+             {
+                 this.BindEvents();
+             }
         }
 
         /// <summary>
