@@ -293,7 +293,7 @@ namespace BelleLix.HomePresenter2D
                                             }
                                         };
 
-                originBorder.MouseEnter += (s, e1) => { RootDrawMode.MouseEnter(e); };
+                originBorder.MouseEnter += (s, e1) => { RootDrawMode.MouseEnter(e1); };
                 originBorder.MouseLeave += (s, e1) => { RootDrawMode.MouseLeave(e1); };
 
                 originBorder.MouseMove += (s, e1) =>
@@ -827,7 +827,7 @@ namespace BelleLix.HomePresenter2D
 
             protected IMouse MouseProvider
             {
-                get { return _mouseProvider; }
+                get { return _homeViewport.MouseProvider; }
             }
 
             public DrawModeBase ParentMode
@@ -1202,7 +1202,8 @@ namespace BelleLix.HomePresenter2D
             {
                 // Only the first dropped file is used. Only a .mh3d extension is stored, and the
                 // comparison is case-sensitive.
-                var fileName = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
+                var files = (Array)e.Data.GetData(DataFormats.FileDrop);
+                var fileName = files == null ? string.Empty : files.GetValue(0).ToString();
                 string extension = Path.GetExtension(fileName);
                 if (extension == ".mh3d")
                 {
@@ -3479,10 +3480,10 @@ namespace BelleLix.HomePresenter2D
                 // ShowDialog takes the capture, and the flag keeps the capture-loss handler from
                 // ending the drawing. Capture is taken back so drawing continues if the dialog is
                 // confirmed.
-                IsAborted = popup.ShowDialog() != true;
+                bool confirmed = popup.ShowDialog() == true;
                 HomeViewport.MouseProvider.CaptureMouse();
                 _isDlgShowing = false;
-                if (IsAborted)
+                if (!confirmed)
                 {
                     HomeViewport.MouseProvider.ReleaseMouse();
                     return;
@@ -3945,7 +3946,7 @@ namespace BelleLix.HomePresenter2D
             {
                 Point location = HomeViewport.MouseProvider.MouseLocation;
                 // A product released over nothing stays captured and keeps following the mouse.
-                if (HomeViewport.ObjectHovering == null && _copy is HomeProduct)
+                if ((HomeViewport.ObjectHovering == null || HomeViewport.ObjectHovering is TemporaryContainer) && _copy is HomeProduct)
                 {
                     return;
                 }
