@@ -21,6 +21,7 @@ namespace BelleLix.HomePresenter2D.Commands
         private List<Wall> _walls;
 
         List<Point> _newPoints;
+        private WallContainer _wallContainer;
 
         public WebDragTargetRoom(World world)
             : base(world)
@@ -65,11 +66,11 @@ namespace BelleLix.HomePresenter2D.Commands
         {
             get
             {
-                return World.WallContainer;
+                return _wallContainer ?? World.WallContainer;
             }
             set
             {
-                WallContainer = value;
+                _wallContainer = value;
             }
         }
 

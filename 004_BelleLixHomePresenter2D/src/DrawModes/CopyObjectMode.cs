@@ -81,7 +81,7 @@ namespace BelleLix.HomePresenter2D.DrawModes {
 			}
 
 			// 吸着していないときに家具を配置させない
-			if(HomeViewport.ObjectHovering == null && _movingObject is HomeProduct) {
+			if((HomeViewport.ObjectHovering == null || HomeViewport.ObjectHovering is TemporaryContainer) && _movingObject is HomeProduct) {
 				return;
 			}
 

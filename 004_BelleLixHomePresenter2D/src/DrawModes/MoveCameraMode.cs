@@ -62,10 +62,11 @@ namespace BelleLix.HomePresenter2D.DrawModes
 
         public override void MouseUp(MouseButtonEventArgs e)
         {
-            if (!MouseProvider.IsMouseCaptured || _outerMoveMode == null)
+            if (_outerMoveMode == null)
                 return;
 
-            MouseProvider.ReleaseMouse();
+            if (MouseProvider.IsMouseCaptured)
+                MouseProvider.ReleaseMouse();
 
             // Clearing InternalMode ends this sub-mode, so the next input goes back to the outer
             // move mode.

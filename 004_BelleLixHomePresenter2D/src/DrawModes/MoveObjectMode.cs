@@ -160,6 +160,9 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 {
                     if (_mouseMoved == false)
                     {
+                        this.HomeViewport.ActiveObject = this.HomeViewport.ObjectDragging;
+                        this.HomeViewport.ObjectDragging = null;
+                        _abort = false;
                         MouseProvider.ReleaseMouse();
                         return;
                     }
@@ -281,11 +284,13 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 return;
             }
             // _abort is cleared by MouseUp on a normal finish. Otherwise a lost capture during a
-            // drag reverts the object and still records an undo entry.
+            // drag reverts the object and still records an undo entry, whose undo restores the
+            // original status.
             if (_abort && _isDraggingObject)
             {
                 ExecuteRollBack();
-                AddTransaction();
+                TransactionManager.Execute(new MovingTransation(this.HomeViewport.ObjectDragging, _original, _original));
+                _original = new ObjectStatus();
                 this.HomeViewport.ActiveObject = this.HomeViewport.ObjectDragging;
                 this.HomeViewport.ObjectDragging = null;
             }
@@ -352,6 +357,7 @@ namespace BelleLix.HomePresenter2D.DrawModes
         public override void DragEnter(DragEventArgs e)
         {
             base.DragEnter(e);
+            _dragRoom = null;
 
             var iData = e.Data;
             var formats = iData.GetFormats();
@@ -459,7 +465,8 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 var pt2d = this.HomeViewport.MouseProvider.MouseLocation;
                 // Web room drags move by the mouse offset from the DragEnter location.
                 var vecOffset = pt2d - _startLocation;
-                _dragRoom.UpdateRoomLocation(vecOffset);
+                if (_dragRoom != null)
+                    _dragRoom.UpdateRoomLocation(vecOffset);
             }
             else
             {
@@ -489,7 +496,8 @@ namespace BelleLix.HomePresenter2D.DrawModes
 
             if (_isDragFile)
             {
-                var filePath = ((Array)e.Data.GetData ( DataFormats.FileDrop )).GetValue(0).ToString();
+                var files = (Array)e.Data.GetData ( DataFormats.FileDrop );
+                var filePath = files == null ? string.Empty : files.GetValue(0).ToString();
                 var ext = Path.GetExtension ( filePath );
                 // Only .mh3d design files are loaded. Other dropped files are ignored, and only
                 // the first file in the drop is used.
