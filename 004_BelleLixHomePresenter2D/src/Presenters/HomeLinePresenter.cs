@@ -61,8 +61,8 @@ namespace BelleLix.HomePresenter2D.Presenters
                 case "EndPoint":
                     // The hit rectangle and the line are rebuilt whenever either end moves.
                     _rectangleGeometry.Rect = constructRectangle();
-                    _rectangleGeometry.Transform = getTransform();
                     DrawLine();
+                    _rectangleGeometry.Transform = getTransform();
                     break;
                 case "Color":
                     _geometryDrawing.Pen.Brush = new SolidColorBrush(_line.Color);

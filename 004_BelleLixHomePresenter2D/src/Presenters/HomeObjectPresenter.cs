@@ -217,7 +217,7 @@ namespace BelleLix.HomePresenter2D.Presenters
 
             foreach (HomeObject child in _homeObject.Children)
             {
-                HomeObjectPresenter hop = GetHomePresenter(child);
+                HomeObjectPresenter hop = GetChildPresenter(child);
                 if (hop != null)
                 {
                     hop.UpdateTransformRecursive();
@@ -257,7 +257,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         {
             foreach (HomeObject child in _homeObject.Children)
             {
-                HomeObjectPresenter hop = GetHomePresenter(child);
+                HomeObjectPresenter hop = GetChildPresenter(child);
                 if (hop != null)
                 {
                     hop.UpdateContentRecursive(hint);
@@ -296,7 +296,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// </summary>
         public void InsertChild(HomeObject child)
         {
-            HomeObjectPresenter op = GetHomePresenter(child);
+            HomeObjectPresenter op = GetChildPresenter(child);
 
             // child not found
             if(op == null)
@@ -316,7 +316,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// </summary>
         public void RemoveChild(HomeObject child)
         {
-            HomeObjectPresenter op = GetHomePresenter(child);
+            HomeObjectPresenter op = GetChildPresenter(child);
 
             if (op == null)
                 return;
@@ -345,6 +345,12 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// wins. Entries are never removed here.
         /// </summary>
         private static Dictionary<HomeObject, HomeObjectPresenter> _hoMap = new Dictionary<HomeObject, HomeObjectPresenter>();
+
+        /// <summary>
+        /// The same map per viewport, so a presenter finds its children's presenters in its own
+        /// viewport.
+        /// </summary>
+        private static Dictionary<Tuple<HomeViewport, HomeObject>, HomeObjectPresenter> _hvMap = new Dictionary<Tuple<HomeViewport, HomeObject>, HomeObjectPresenter>();
 
         #endregion
 
@@ -607,6 +613,13 @@ namespace BelleLix.HomePresenter2D.Presenters
         private void SetHomePresenterMap(HomeObject homeObject)
         {
             _hoMap[homeObject] = this;
+            _hvMap[Tuple.Create(_hv, homeObject)] = this;
+        }
+
+        protected HomeObjectPresenter GetChildPresenter(HomeObject child)
+        {
+            HomeObjectPresenter op;
+            return _hvMap.TryGetValue(Tuple.Create(_hv, child), out op) ? op : null;
         }
 
         /// <summary>

@@ -64,6 +64,8 @@ namespace BelleLix.HomePresenter2D.Presenters
         void UpdateProductModel()
         {
             Body.Children.Clear();
+            if (_homeProduct.Product == null)
+                return;
             global::BelleLix.DesignFileIO.ProductModel pm = _homeProduct.Product.ProductModel;
             // Without a "standard" 2D model the product is drawn as its 2D decal stretched over
             // its footprint rectangle.

@@ -74,16 +74,18 @@ namespace BelleLix.HomePresenter2D.Presenters
             {
                 return null;
             }
-            var drawing = _roomSurf.Material.Product.ProductModel.Models2D["standard"] as GeometryDrawing;
+            Drawing standard;
+            _roomSurf.Material.Product.ProductModel.Models2D.TryGetValue("standard", out standard);
+            var drawing = standard as GeometryDrawing;
             if (drawing == null)
             {
                 return null;
             }
-            // This is the shared brush from the product model, not a copy, so the texture settings
-            // below change it for every user of that material.
+            // A copy of the product model's brush, so the texture settings below change this room
+            // only and a frozen brush can still be changed.
             var ib = drawing.Brush as ImageBrush;
 
-            return ib;
+            return ib == null ? null : ib.Clone();
         }
 
         protected override void UpdateContentCore(string hint)

@@ -41,7 +41,7 @@ namespace BelleLix.HomePresenter2D.Presenters
             for (int i = 0; i < 2; i++)
             {
                 DrawingVisual side = CreateDrawingVisual(_sides[i]);
-                SetObjectPresenter(side, GetHomePresenter(_wall.Surface(2 * i)));
+                SetObjectPresenter(side, GetChildPresenter(_wall.Surface(2 * i)));
                 Visual.Children.Insert(0, side);
             }
         }
