@@ -86,10 +86,12 @@ namespace BelleLix.HomePresenter3D.Presenters
         protected override void UpdateTransformCore()
         {
             // Each scale is the set size over the model's own size, e.g. ActualLength 200 and
-            // XScaling 100 give 2. A zero set size keeps the model's own size (scale 1).
-            double scaleX = _hp.ActualLength.EqualsZero() ? 1 : _hp.ActualLength / _hp.Product.ProductModel.Metadata.XScaling;
-            double scaleY = _hp.ActualWidth.EqualsZero() ? 1 : _hp.ActualWidth / _hp.Product.ProductModel.Metadata.YScaling;
-            double scaleZ = _hp.ActualHeight.EqualsZero() ? 1 : _hp.ActualHeight / _hp.Product.ProductModel.Metadata.ZScaling;
+            // XScaling 100 give 2. A zero set size, or a model not loaded yet, keeps the model's own
+            // size (scale 1).
+            var pm = _hp.Product.ProductModel;
+            double scaleX = _hp.ActualLength.EqualsZero() || pm == null ? 1 : _hp.ActualLength / pm.Metadata.XScaling;
+            double scaleY = _hp.ActualWidth.EqualsZero() || pm == null ? 1 : _hp.ActualWidth / pm.Metadata.YScaling;
+            double scaleZ = _hp.ActualHeight.EqualsZero() || pm == null ? 1 : _hp.ActualHeight / pm.Metadata.ZScaling;
 
             // The scale is centred at z = Bounds.Z, so heights grow from that level and not from
             // the origin.
