@@ -56,8 +56,10 @@ namespace BelleLix.HomePresenter3D.Presenters
             if (brush == null)
                 return null;
 
-            // Tiling with absolute viewport units repeats the image at a fixed size in surface
-            // coordinates, instead of stretching one copy across the whole polygon.
+            // The product's brush is shared by every surface using it, so this surface tiles and
+            // turns its own copy. Tiling with absolute viewport units repeats the image at a fixed
+            // size in surface coordinates, instead of stretching one copy across the whole polygon.
+            brush = brush.Clone();
             brush.TileMode = TileMode.Tile;
             brush.ViewportUnits = BrushMappingMode.Absolute;
             return brush;
@@ -69,11 +71,10 @@ namespace BelleLix.HomePresenter3D.Presenters
             {
                 case "Material":
                     {
+                        // With no material, or none with an image brush, the surface goes back
+                        // to its colour, as in InitialUpdateContentCore.
                         var brush = GetRoomSurfaceMaterialBrush();
-                        if (brush == null)
-                            return;
-
-                        _brush = brush;
+                        _brush = brush != null ? (Brush)brush : new SolidColorBrush(_roomSurf.Color);
                         _polygon.Material = new DiffuseMaterial(_brush);
 
                         if (_roomSurf.Material != null)
@@ -103,6 +104,7 @@ namespace BelleLix.HomePresenter3D.Presenters
                         // Old geometry is cleared first, so a surface of near-zero area shows
                         // nothing.
                         Content.Children.Clear();
+                        Content.Content = null;
 
                         // A surface with area at or below 1e-5 gets no polygon.
                         if (_roomSurf.Area > 1e-5)

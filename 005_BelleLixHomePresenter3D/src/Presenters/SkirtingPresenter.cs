@@ -41,19 +41,21 @@ namespace BelleLix.HomePresenter3D.Presenters
 		{
 			ImageBrush iImg;
 
-			// Material and Color only swap the material on the model from an earlier full update;
-			// other hints rebuild the mesh. No area is reported here.
+			// Material and Color only swap the material on the model from an earlier full update, if
+			// any; with no material, or none with an image brush, the colour comes back. Other hints
+			// rebuild the mesh. No area is reported here.
 			switch (hint)
 			{
 				case "Material":
 					iImg = GetSurfaceMaterialBrush();
-					if (iImg == null) return;
-					_brush = iImg;
-					_model.Material = new DiffuseMaterial(_brush);
+					_brush = iImg != null ? (Brush)iImg : new SolidColorBrush(_skirting.Color);
+					if (_model != null)
+						_model.Material = new DiffuseMaterial(_brush);
 					return;
 				case "Color":
 					_brush = new SolidColorBrush(_skirting.Color);
-					_model.Material = new DiffuseMaterial(_brush);
+					if (_model != null)
+						_model.Material = new DiffuseMaterial(_brush);
 					return;
 			}
 

@@ -48,8 +48,9 @@ namespace BelleLix.HomePresenter3D.Presenters
 		{
 			ImageBrush iImg;
 
-			// Color only swaps the material on the model built by an earlier full update. A new
-			// material rebuilds the mesh too, so its area reaches the BOM. Any other hint except
+			// Color only swaps the material on the model built by an earlier full update, if any. A
+			// new material rebuilds the mesh too, so its area reaches the BOM; with no material, or
+			// none with an image brush, the surface goes back to its colour. Any other hint except
 			// Room rebuilds the mesh and its area.
 			switch (hint)
 			{
@@ -57,12 +58,12 @@ namespace BelleLix.HomePresenter3D.Presenters
 					return;
 				case "Material":
 					iImg = GetSurfaceMaterialBrush();
-					if (iImg == null) return;
-					_brush = iImg;
+					_brush = iImg != null ? (Brush)iImg : new SolidColorBrush(_wallSurf.Color);
 					break;
 				case "Color":
 					_brush = new SolidColorBrush(_wallSurf.Color);
-					_model.Material = new DiffuseMaterial(_brush);
+					if (_model != null)
+						_model.Material = new DiffuseMaterial(_brush);
 					return;
 			}
 
