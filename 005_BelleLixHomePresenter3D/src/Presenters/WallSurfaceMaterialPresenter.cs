@@ -80,7 +80,9 @@ namespace BelleLix.HomePresenter3D.Presenters
             }
 
             // brushは新しい物がはいてきているかもしれないから念の為、やりなおし
-            _ib = d.Brush as ImageBrush;
+            // The product's brush is shared by every surface using it, so each presenter places its
+            // own copy.
+            _ib = (d.Brush as ImageBrush)?.Clone();
         }
 
         protected override void UpdateContentCore(string hint)
@@ -112,6 +114,12 @@ namespace BelleLix.HomePresenter3D.Presenters
             // A new model wraps the current brush on every update.
             _model = new GeometryModel3D(_mesh, new DiffuseMaterial(_ib));
             this.Content.Content = _model;
+
+            // A product brush that is not an image brush leaves _ib null: nothing to tile or place.
+            if (_ib == null)
+            {
+                return;
+            }
 
             // UVMappingの設定 ////////////////////////
 
