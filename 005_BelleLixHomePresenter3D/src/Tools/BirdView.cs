@@ -95,7 +95,9 @@ namespace BelleLix.HomePresenter3D.Tools
 		private void Rotate(Vector offset)
 		{
 			// Each pixel turns 0.3 degrees. Pitch is wrapped to -180..180 and capped above at 89.
-			double pitchAngle = _pitch.Angle - offset.Y * 0.3;
+			// Angle is never negative: a pitch below zero reads as an axis along -X, so the sign
+			// comes from the axis.
+			double pitchAngle = (_pitch.Axis.X < 0 ? -_pitch.Angle : _pitch.Angle) - offset.Y * 0.3;
 			pitchAngle = Math.IEEERemainder(pitchAngle, 360);
 
 			if (pitchAngle > 89)
