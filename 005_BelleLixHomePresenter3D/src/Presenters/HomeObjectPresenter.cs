@@ -231,9 +231,29 @@ namespace BelleLix.HomePresenter3D.Presenters
             if (chPresenter == null)
                 return;
 
-            // Only the visual is detached; the presenter stays in the static map and is still
-            // returned by GetHomePresenter.
+            // The visual is detached and the presenter subtree leaves the static map and stops
+            // listening, so a removed child is freed and no longer rebuilt.
             ChildrenContent.Children.Remove(chPresenter.Visual3D);
+            chPresenter.Detach();
+        }
+
+        /// <summary>
+        /// Unhooks this presenter and those of its children from their objects and the static map.
+        /// A newer presenter already mapped to the same object keeps its entry.
+        /// </summary>
+        protected virtual void Detach()
+        {
+            foreach (HomeObject child in _homeObject.Children)
+            {
+                HomeObjectPresenter chPresenter = GetHomePresenter(child);
+                if (chPresenter != null)
+                    chPresenter.Detach();
+            }
+
+            _homeObject.PropertyChanged -= Object_PropertyChanged;
+            _homeObject.Children.CollectionChanged -= Children_CollectionChanged;
+            if (GetHomePresenter(_homeObject) == this)
+                _hoMap.Remove(_homeObject);
         }
 
         public virtual bool Highlight { get; set; }
@@ -296,9 +316,11 @@ namespace BelleLix.HomePresenter3D.Presenters
                         AddChild((HomeObject)e.NewItems[i]);
                     }
                     break;
-                // Reset clears only the child visuals; presenters stay in the map. Move is not
+                // Reset clears the child visuals and detaches their presenters. Move is not
                 // handled, since the visual order of ChildrenContent does not follow child order.
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (var chPresenter in _hoMap.Values.Where(p => ChildrenContent.Children.Contains(p.Visual3D)).ToList())
+                        chPresenter.Detach();
                     ChildrenContent.Children.Clear();
                     break;
             }

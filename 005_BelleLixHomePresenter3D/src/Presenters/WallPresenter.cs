@@ -82,6 +82,11 @@ namespace BelleLix.HomePresenter3D.Presenters {
       UpdateSurfaces();
     }
 
+    protected override void Detach() {
+      _wall.WallFixtureChanged -= _wall_WallFixtureChanged;
+      base.Detach();
+    }
+
     #region Properties
     /// <summary>
     /// Highlights the control item.
