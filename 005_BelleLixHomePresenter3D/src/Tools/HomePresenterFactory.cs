@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BelleLix.HomeModel;
 using BelleLix.HomePresenter3D.Presenters;
+using BelleLix.Utilities;
 using System.Windows.Media.Media3D;
 
 namespace BelleLix.HomePresenter3D.Tools
@@ -35,12 +36,12 @@ namespace BelleLix.HomePresenter3D.Tools
 				
 				return res;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				Log.Error("No 3D presenter {0} for {1}: {2}", presenterType, homeObject.GetType(), ex);
 			}
-			// The presenter needs a HomeObject constructor; failures there or in Initialize yield
-			// null.
+			// The presenter needs a HomeObject constructor; failures there or in Initialize are
+			// logged and yield null.
 			return null;
 		}
 
