@@ -1,5 +1,6 @@
 using BelleLix.HomeModel;
 using BelleLix.HomePresenter2D.Presenters;
+using BelleLix.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -35,7 +36,8 @@ namespace BelleLix.HomePresenter2D.Tools
                 t = t.BaseType;
             }
             // The presenter type must have a constructor taking (HomeObject, HomeViewport);
-            // without one ci is null and the Invoke below fails.
+            // without one ci is null and the Invoke below fails. A failure is logged and yields
+            // null.
             var ci = hopType.GetConstructor(new[] { typeof(HomeObject), typeof(HomeViewport) });
             try
             {
@@ -43,8 +45,9 @@ namespace BelleLix.HomePresenter2D.Tools
                 hopInstance.Initialize();
                 return hopInstance;
             }
-            catch(System.Exception)
+            catch(System.Exception ex)
             {
+                Log.Error("No 2D presenter {0} for {1}: {2}", hopType, homeObject.GetType(), ex);
                 return null;
             }
         }
