@@ -24,7 +24,8 @@ namespace BelleLix.HomePresenter2D.Presenters
         {
             base.InitialUpdateContentCore();
 
-            // A product whose standard model is not a GeometryDrawing gets no carpet fill.
+            // A product whose standard model is not a GeometryDrawing, or whose brush is not an
+            // image brush, gets no carpet fill.
             var drawing = _carpet.Product.ProductModel.Models2D["standard"] as GeometryDrawing;
             if (drawing == null)
             {
@@ -37,6 +38,10 @@ namespace BelleLix.HomePresenter2D.Presenters
 
             // NOTE: 要 clone, 因為 _carpetDrawing 也是用同一個 brush
             _ib = drawing.Brush.Clone() as ImageBrush;
+            if (_ib == null)
+            {
+                return;
+            }
             // A one-unit tile anchored at y = -1 with TileMode.FlipY, so neighbouring tiles mirror
             // vertically in the flipped plan coordinates.
             _ib.Viewport = new Rect(0, -1, 1, 1);

@@ -126,8 +126,8 @@ namespace BelleLix.HomePresenter2D.Presenters
             switch (hint)
             {
                 // The arrow is added only on a change of the "ExtensionWall" hint, and _arrowAdded
-                // prevents adding it twice. The angle is set only when it is added, so a later
-                // change of wall direction does not rotate it.
+                // prevents adding it twice. The angle is set on each such change, so a new extension
+                // wall turns the arrow.
                 case "ExtensionWall":
                     // WallJunction arrow correct check and update
                     if (_wj.ExtensionWall == null)
@@ -143,13 +143,13 @@ namespace BelleLix.HomePresenter2D.Presenters
                         if (_arrowAdded == false)
                         {
                             ContentUnderChildren.Children.Add(_arrowGroup as Drawing);
-                            Wall w = _wj.ExtensionWall;
-                            Vector3D vec = w.WallVector;
-                            // The angle comes from the wall vector in the plan. For example,
-                            // vec=(0,1) gives 90°.
-                            _arrowTxfm.Angle = MathUtil.RadiansToDegrees(Math.Atan2(vec.Y, vec.X));
                             _arrowAdded = true;
                         }
+                        Wall w = _wj.ExtensionWall;
+                        Vector3D vec = w.WallVector;
+                        // The angle comes from the wall vector in the plan. For example,
+                        // vec=(0,1) gives 90°.
+                        _arrowTxfm.Angle = MathUtil.RadiansToDegrees(Math.Atan2(vec.Y, vec.X));
                     }
                     break;
 
