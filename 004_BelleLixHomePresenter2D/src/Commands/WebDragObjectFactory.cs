@@ -33,8 +33,9 @@ namespace BelleLix.HomePresenter2D.Commands
         {
             string id = StringParser.GetCommandName(commandString);
             Type t = null;
-            _webDragTargets.TryGetValue(id, out t);
-            // Unknown command names give null rather than throwing.
+            // Unknown or missing command names give null rather than throwing.
+            if (id != null)
+                _webDragTargets.TryGetValue(id, out t);
             if (t == null)
             {
                 return null;

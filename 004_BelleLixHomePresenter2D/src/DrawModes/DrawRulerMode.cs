@@ -84,7 +84,6 @@ namespace BelleLix.HomePresenter2D.DrawModes
 
             if (!MouseProvider.IsMouseCaptured || _homeRuler == null || HomeViewport == null)
             {
-                base.MouseUp(e);
                 return;
             }
             // Switching back to point mode before the dialog means the modal MessageBox cannot

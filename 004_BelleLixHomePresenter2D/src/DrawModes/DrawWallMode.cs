@@ -163,6 +163,9 @@ namespace BelleLix.HomePresenter2D.DrawModes {
 					if(junctionList.Count() > 1) {
 						// 一度描画した線と交差した時、その線は削除して描画を終了する。
 						_wall.Remove();
+						_wall = null;
+						Abort();
+						return;
 					} else {
 						// Junction adds, the wall add and any room update go into one group, so
 						// one undo reverts them together.
