@@ -112,6 +112,10 @@ namespace BelleLix.HomeModel
         private WallJunction _start;
         private WallJunction _end;
 
+        // The container this wall listens to for WallHeight; not serialized, as its event is not.
+        [NonSerialized]
+        private WallContainer _wallContainer;
+
         public Wall(WallContainer parent, WallJunction start, WallJunction end)
         {
             // Runs before the junctions are assigned, so UpdateSurfaces returns early here. The
@@ -152,6 +156,11 @@ namespace BelleLix.HomeModel
             switch (e.PropertyName)
             {
                 case "Parent":
+                    if (_wallContainer != null)
+                    {
+                        _wallContainer.PropertyChanged -= wallContainer_PropertyChanged;
+                        _wallContainer = null;
+                    }
                     if (this.Parent != null)
                     {
                         WallContainer wallContainer = this.Parent as WallContainer;
@@ -160,6 +169,7 @@ namespace BelleLix.HomeModel
                             // Forwards the container's WallHeight changes as this wall's own
                             // WallHeight change, because the height is read from the container.
                             wallContainer.PropertyChanged += wallContainer_PropertyChanged;
+                            _wallContainer = wallContainer;
                         }
                     }
                     break;
@@ -227,6 +237,7 @@ namespace BelleLix.HomeModel
             switch (e.PropertyName)
             {
                 case "WallHeight":
+                    UpdateSurfaces();
                     NotifyPropertyChanged("WallHeight");
                     break;
             }
@@ -238,6 +249,10 @@ namespace BelleLix.HomeModel
             End.PropertyChanged -= JunctionPropertyChanged;
             Surface(0).PropertyChanged -= WallSurface_PropertyChanged;
             Surface(2).PropertyChanged -= WallSurface_PropertyChanged;
+            if (_wallContainer != null)
+            {
+                _wallContainer.PropertyChanged -= wallContainer_PropertyChanged;
+            }
             base.Cleanup();
         }
 
@@ -734,7 +749,8 @@ namespace BelleLix.HomeModel
             }
 
             // Remove must come after the new walls are created, or the shared junctions could lose
-            // their last wall ends first.
+            // their last wall ends first. The junctions' extension link to this wall goes first.
+            ExtendSide = ExtendSideType.None;
             Remove();
 
             if (backupWallSurfaceChildren)
