@@ -19,6 +19,9 @@ namespace BelleLix.HomeModel
         public List<WallSurface> Surfaces = new List<WallSurface>();
         private RoomSurface _floor;
         private Ceiling _ceiling;
+        // The wall container this room listens to for WallHeight; not serialized, as its event is not.
+        [NonSerialized]
+        private WallContainer _wallContainer;
         public Collection<Point3D> Contour
         {
             get
@@ -46,7 +49,8 @@ namespace BelleLix.HomeModel
             }
         }
         /// <summary>
-        /// When a room is removed, we have to clear the reference from its boundary surfaces
+        /// When a room is removed, we have to clear the reference from its boundary surfaces and
+        /// stop listening to the wall container.
         /// </summary>
         public override void Remove()
         {
@@ -54,11 +58,13 @@ namespace BelleLix.HomeModel
             {
                 ws.Room = null;
             }
+            UnhookWallContainer();
             base.Remove();
         }
 
         /// <summary>
-        /// When a room is removed, we have to clear the reference from its boundary surfaces.
+        /// When a room is removed, we have to clear the reference from its boundary surfaces and
+        /// stop listening to the wall container.
         /// </summary>
         public override void Cleanup()
         {
@@ -67,6 +73,7 @@ namespace BelleLix.HomeModel
                 ws.Room = null;
             }
             Surfaces.Clear();
+            UnhookWallContainer();
             base.Cleanup();
         }
 
@@ -159,14 +166,25 @@ namespace BelleLix.HomeModel
 
         private void HookWallContainer()
         {
+            UnhookWallContainer();
             if (this.World == null)
             {
                 return;
             }
+            _wallContainer = this.World.WallContainer;
             this.World.WallContainer.PropertyChanged += WallContainer_PropertyChanged;
             // Puts the ceiling at the current height straight away instead of waiting for the next
             // change.
             WallContainer_PropertyChanged(this.World.WallContainer, new PropertyChangedEventArgs("WallHeight"));
+        }
+
+        private void UnhookWallContainer()
+        {
+            if (_wallContainer != null)
+            {
+                _wallContainer.PropertyChanged -= WallContainer_PropertyChanged;
+                _wallContainer = null;
+            }
         }
 
         void WallContainer_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
