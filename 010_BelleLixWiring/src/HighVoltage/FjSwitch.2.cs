@@ -11,7 +11,7 @@ namespace BelleLix.Wiring.HighVoltage
 {
     [Serializable]
     [ProductClassPath("/Product/WiringFixture/Elec/Switch")]
-    public class FjSwitch : WiringFixture
+    public partial class FjSwitch : HighVoltageOutlet
     {
         /// <summary>
         /// Picks the on or off model at construction. A null Product skips the visual entirely.

@@ -6,7 +6,7 @@ namespace BelleLix.Wiring.HighVoltage
 {
     [Serializable]
     [ProductClassPath("/Product/WiringFixture/Outlet/HighVoltageOutlet/Switch")]
-    public class FjSwitch :  HighVoltageOutlet
+    public partial class FjSwitch :  HighVoltageOutlet
     {
         public int GroupId { get; set; }
 

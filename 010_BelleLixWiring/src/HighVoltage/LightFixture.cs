@@ -34,7 +34,7 @@ namespace BelleLix.Wiring.HighVoltage
         /// <summary>
         /// Raises IsOn on every set, even when the value is unchanged.
         /// </summary>
-        public bool IsOn
+        public virtual bool IsOn
         {
             get { return this._isOn; }
             set

@@ -30,27 +30,30 @@ namespace BelleLix.Wiring.HighVoltage
         /// <param name="e"></param>
         void Switches_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // On Reset the collection is already empty when this runs, so the loop finds nothing
-            // to unhook.
+            // On Reset the collection is already empty when this runs, so the switches hooked
+            // so far are kept in their own list to be unhooked.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
                     foreach (FjSwitch sw in e.NewItems)
                     {
                         sw.PropertyChanged += LightSwitchGroup_PropertyChanged;
+                        _hookedSwitches.Add(sw);
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     foreach (FjSwitch sw in e.OldItems)
                     {
                         sw.PropertyChanged -= LightSwitchGroup_PropertyChanged;
+                        _hookedSwitches.Remove(sw);
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:
-                    foreach (FjSwitch sw in Switches)
+                    foreach (FjSwitch sw in _hookedSwitches)
                     {
                         sw.PropertyChanged -= LightSwitchGroup_PropertyChanged;
                     }
+                    _hookedSwitches.Clear();
                     break;
             }
 
@@ -139,6 +142,8 @@ namespace BelleLix.Wiring.HighVoltage
         }
 
         private bool _isClosed = false;
+
+        private List<FjSwitch> _hookedSwitches = new List<FjSwitch>();
 
         /// <summary>
         /// Returns the wires of the current LightSwitchGroup.

@@ -37,10 +37,10 @@ namespace BelleLix.Wiring.HighVoltage
 
 
         /// <summary>
-        /// This hides any IsOn that LightFixture has. The group's light.IsOn assignment binds to
-        /// whichever one LightFixture declares.
+        /// Overrides LightFixture's IsOn, so the group's light.IsOn assignment swaps this light's
+        /// model too.
         /// </summary>
-        public bool IsOn
+        public override bool IsOn
         {
             get
             {

@@ -64,8 +64,7 @@ namespace BelleLix.Wiring.Plumbing
         }
 
         /// <summary>
-        /// The id entry is removed only when it holds one segment or none; larger groups are left
-        /// as they are.
+        /// The segment is taken out of its id group; the id entry goes when its group is empty.
         /// </summary>
         public void RemovePipeSegment(PipeSegment pipeSegment)
         {
@@ -73,7 +72,8 @@ namespace BelleLix.Wiring.Plumbing
             {
                 if(pipeSegment.Id==id)
                 {
-                    if(this._pipeSegmentList[id].Count>1)
+                    this._pipeSegmentList[id].Remove(pipeSegment);
+                    if(this._pipeSegmentList[id].Count>0)
                        return;
                     this._pipeSegmentList.Remove(id);
                     break;
