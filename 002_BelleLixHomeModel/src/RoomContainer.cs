@@ -562,9 +562,9 @@ namespace BelleLix.HomeModel
             for (int i = 0; i < rooms.Count; i++)
             {
                 Room oldRoom = rooms[i];
-                // Assumes every selected room recorded a surface; a room left null here would
-                // throw.
-                Room newRoom = roomSurfaceDic[oldRoom].Room;
+                // A room that recorded no surface touches no shared junction, so its walls were not
+                // rewired and it stays as it was.
+                Room newRoom = roomSurfaceDic[oldRoom] == null ? oldRoom : roomSurfaceDic[oldRoom].Room;
                 rooms[i] = newRoom;
             }
         }
