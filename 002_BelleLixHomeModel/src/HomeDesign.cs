@@ -85,7 +85,7 @@ namespace BelleLix.HomeModel
 
             //Directory Check
             string folderPath = Path.GetDirectoryName(path);
-            if (!Directory.Exists(folderPath))
+            if (!string.IsNullOrEmpty(folderPath) && !Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
