@@ -618,8 +618,13 @@ namespace Cyvivia.Common.XamlWriter
                     if (pathData.Length > 0)
                         pathData.Remove(pathData.Length - 1, 1);
 
-                    sb.Append(string.Format(" Data=\"{0}\"", pathData));
-                    objectWithAttchedGeometry = true;
+                    // A group with no path text (ellipses, rectangles, lines) is written as a
+                    // child element instead.
+                    if (pathData.Length > 0)
+                    {
+                        sb.Append(string.Format(" Data=\"{0}\"", pathData));
+                        objectWithAttchedGeometry = true;
+                    }
                 }
             }
             else if (obj is GeometryDrawing)
