@@ -264,7 +264,7 @@ namespace BelleLix.DesignFileIO
         static bool IsModelType(Type type)
         {
             return type != null && (type == typeof(Window) ||
-                type.Namespace == "System.Windows.Media" || type.Namespace.StartsWith("System.Windows.Media.") ||
+                type.Namespace == "System.Windows.Media" || (type.Namespace ?? "").StartsWith("System.Windows.Media.") ||
                 type.Namespace == "System.Windows.Shapes" ||
                 type == typeof(System.Windows.Controls.Viewbox) || type == typeof(System.Windows.Controls.Canvas) ||
                 type == typeof(System.Windows.Controls.Viewport3D) || type == typeof(System.Windows.Controls.TextBlock) ||
