@@ -30,6 +30,9 @@ namespace BelleLix.HomeModel
         /// </summary>
         private HomeMaterial _material;
         private WallSurface _sender;
+        // The wall whose WallHeight this surface follows; not serialized, as its event is not.
+        [NonSerialized]
+        private Wall _heightWall;
         private double _textureAngle;
         private Point _textureOffset;
         private Size _size;
@@ -43,16 +46,22 @@ namespace BelleLix.HomeModel
         { }
 
         /// <summary>
-        /// Each time the parent changes, the handler attaches to the new wall so the surface height
-        /// follows WallHeight. It never detaches from a former wall.
+        /// Each time the parent changes, the handler moves from the former wall to the new one so
+        /// the surface height follows WallHeight.
         /// </summary>
         protected override void HomeObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "Parent")
             {
+                if (_heightWall != null)
+                {
+                    _heightWall.PropertyChanged -= wall_PropertyChanged;
+                    _heightWall = null;
+                }
                 Wall wall = (Wall)Parent;
                 if (wall == null) return;
                 wall.PropertyChanged += new PropertyChangedEventHandler(wall_PropertyChanged);
+                _heightWall = wall;
             }
         }
 
@@ -218,6 +227,8 @@ namespace BelleLix.HomeModel
                 // cannot belong to two parents.
                 target.Material = (HomeMaterial)Material.Clone();
             }
+            // A colour the target already has runs no Material set there, so nothing else clears it.
+            target._sender = null;
         }
 
         /// <summary>
