@@ -237,7 +237,6 @@ namespace BelleLix.HomeModel
             switch (e.PropertyName)
             {
                 case "WallHeight":
-                    UpdateSurfaces();
                     NotifyPropertyChanged("WallHeight");
                     break;
             }
