@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -217,43 +215,6 @@ namespace BelleLix.HomeModel
             const double onepercentmore = 0.08;
             double extend = onepercentmore * Math.Max(bounds.Width, bounds.Height);
             return new Rect(bounds.X - extend, bounds.Y - extend, bounds.Width + extend * 2, bounds.Height + extend * 2);
-        }
-
-        /// <summary>
-        /// Lets a binary design file name only the types a saved world holds: the program's own
-        /// classes, the framework's generic collections, plain values and the WPF geometry
-        /// structs. Any other type stops the load.
-        /// </summary>
-        private sealed class DesignBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, name =>
-                    AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name.Name)
-                    ?? Assembly.Load(name), null, false);
-                if (type == null || !IsDesignType(type))
-                {
-                    throw new SerializationException("Type not allowed in a design file: " + typeName);
-                }
-                return type;
-            }
-
-            private static bool IsDesignType(Type type)
-            {
-                if (type.IsArray)
-                {
-                    return IsDesignType(type.GetElementType());
-                }
-                if (type.IsGenericType && !type.GetGenericArguments().All(IsDesignType))
-                {
-                    return false;
-                }
-                string ns = type.Namespace;
-                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
-                    || type.Assembly.GetName().Name.StartsWith("BelleLix")
-                    || ns == "System.Collections.Generic" || ns == "System.Collections.ObjectModel"
-                    || (type.IsValueType && (ns == "System.Windows" || ns == "System.Windows.Media.Media3D"));
-            }
         }
 
         #endregion

@@ -13,7 +13,8 @@ namespace BelleLix.Utilities.Serialization
     /// The design-file format: a [Serializable] object graph written as XML. Shared and cyclic
     /// references are kept, [NonSerialized] fields are skipped, and the serialization callbacks
     /// run. The framework's NetDataContractSerializer does the work; a class saved under a
-    /// DeprecatedClassName is read back as the class that now carries that attribute.
+    /// DeprecatedClassName is read back as the class that now carries that attribute, and a
+    /// file may name only the types DesignBinder lets through.
     /// </summary>
     public class XmlSerializer
     {
@@ -32,6 +33,7 @@ namespace BelleLix.Utilities.Serialization
         public object Deserialize(string xml)
         {
             var serializer = new NetDataContractSerializer();
+            serializer.Binder = new DesignBinder();
             var settings = new XmlReaderSettings { MaxCharactersInDocument = 0 };
             foreach (KeyValuePair<string, string> name in DeprecatedNamespaces)
             {
