@@ -125,6 +125,25 @@ namespace BelleLix.NetInterface
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             _cancel.Click += new RoutedEventHandler(_cancel_Click);
+
+            // The browser thread ends with the window that holds this control; the finalizer
+            // cannot run while that thread keeps the control reachable.
+            Window window = Window.GetWindow(this);
+            if (window != null)
+            {
+                window.Closed -= Window_Closed;
+                window.Closed += Window_Closed;
+            }
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            ((Window)sender).Closed -= Window_Closed;
+            if (_webDispatcher != null)
+            {
+                _webDispatcher.BeginInvokeShutdown(DispatcherPriority.Normal);
+                _webDispatcher = null;
+            }
         }
 
         private void _userControl_Unloaded(object sender, RoutedEventArgs e)
