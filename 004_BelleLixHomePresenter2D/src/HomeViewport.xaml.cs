@@ -809,14 +809,12 @@ namespace BelleLix.HomePresenter2D
         public abstract class DrawModeBase
         {
             private readonly HomeViewport _homeViewport;
-            private readonly IMouse _mouseProvider;
             private readonly DrawModeBase _parentMode;
             private readonly List<DrawModeBase> _childrenModes = new List<DrawModeBase>();
 
             public DrawModeBase(HomeViewport homeViewport, DrawModeBase parentMode)
             {
                 _homeViewport = homeViewport;
-                _mouseProvider = homeViewport.MouseProvider;
                 _parentMode = parentMode;
             }
 
