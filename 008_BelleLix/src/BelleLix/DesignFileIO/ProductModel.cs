@@ -242,7 +242,7 @@ namespace BelleLix.DesignFileIO
         /// A product file may come from outside, so its XAML is read only when every object in it
         /// is of a kind the XAML writer puts in a product model: the Window root, media, 3D and
         /// imaging types, shapes, and the panels, text and images a visual brush holds. Any other
-        /// type stops the load before an object is created.
+        /// type, or a member that could name one, stops the load before an object is created.
         /// </summary>
         static object ParseModelXaml(string xaml)
         {
@@ -254,11 +254,27 @@ namespace BelleLix.DesignFileIO
                 {
                     if (reader.NodeType == System.Xaml.XamlNodeType.StartObject && !IsModelType(reader.Type.UnderlyingType))
                         throw new XamlParseException("Type not allowed in a product model: " + reader.Type.Name);
+                    if (reader.NodeType == System.Xaml.XamlNodeType.StartMember && !IsModelMember(reader.Member))
+                        throw new XamlParseException("Member not allowed in a product model: " + reader.Member.Name);
                     nodes.Writer.WriteNode(reader);
                 }
             }
             nodes.Writer.Close();
             return XamlReader.Load(nodes.GetReader());
+        }
+
+        /// <summary>
+        /// Of the XAML language's own members only x:Name, x:Key, xml:base and the reader's content
+        /// members pass, so no x:FactoryMethod, x:Arguments or x:TypeArguments can name another
+        /// type; an attached property must belong to a model type, as Canvas.Left does.
+        /// </summary>
+        static bool IsModelMember(System.Xaml.XamlMember member)
+        {
+            if (member.IsDirective)
+                return member == System.Xaml.XamlLanguage.Name || member == System.Xaml.XamlLanguage.Key ||
+                    member == System.Xaml.XamlLanguage.Items || member == System.Xaml.XamlLanguage.Initialization ||
+                    member == System.Xaml.XamlLanguage.Base;
+            return !member.IsAttachable || IsModelType(member.DeclaringType.UnderlyingType);
         }
 
         static bool IsModelType(Type type)
