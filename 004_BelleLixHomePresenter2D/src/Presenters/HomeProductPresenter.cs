@@ -64,7 +64,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         void UpdateProductModel()
         {
             Body.Children.Clear();
-            if (_homeProduct.Product == null)
+            if (_homeProduct.Product == null || _homeProduct.Product.ProductModel == null)
                 return;
             global::BelleLix.DesignFileIO.ProductModel pm = _homeProduct.Product.ProductModel;
             // Without a "standard" 2D model the product is drawn as its 2D decal stretched over
@@ -102,10 +102,11 @@ namespace BelleLix.HomePresenter2D.Presenters
         {
             // Only the X axis is stretched: for example, an ActualLength of 2.4 with an XScaling
             // of 1.2 gives xRatio 2. A zero length keeps the model's own size, so there is no
-            // scaling to zero.
-            double xRatio = doubleEx.EqualsZero(_homeProduct.ActualLength) ?
+            // scaling to zero, and a product with no model is not scaled.
+            var pm = _homeProduct.Product == null ? null : _homeProduct.Product.ProductModel;
+            double xRatio = doubleEx.EqualsZero(_homeProduct.ActualLength) || pm == null ?
                 1.0 :
-                _homeProduct.ActualLength / _homeProduct.Product.ProductModel.Metadata.XScaling;
+                _homeProduct.ActualLength / pm.Metadata.XScaling;
             ScaleTransform scale = new ScaleTransform(xRatio, 1);
             // FlipY is applied as a negative X scale, mirroring the body across the vertical axis.
             int n = _homeProduct.FlipY ? -1 : 1;

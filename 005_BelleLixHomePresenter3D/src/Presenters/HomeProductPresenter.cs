@@ -52,7 +52,7 @@ namespace BelleLix.HomePresenter3D.Presenters
         /// </summary>
         private void UpdateProductModel()
         {
-            var p = _hp.Product.ProductModel;
+            var p = _hp.Product == null ? null : _hp.Product.ProductModel;
             if (p == null)
                 return;
 
@@ -86,9 +86,9 @@ namespace BelleLix.HomePresenter3D.Presenters
         protected override void UpdateTransformCore()
         {
             // Each scale is the set size over the model's own size, e.g. ActualLength 200 and
-            // XScaling 100 give 2. A zero set size, or a model not loaded yet, keeps the model's own
+            // XScaling 100 give 2. A zero set size, or no product or model, keeps the model's own
             // size (scale 1).
-            var pm = _hp.Product.ProductModel;
+            var pm = _hp.Product == null ? null : _hp.Product.ProductModel;
             double scaleX = _hp.ActualLength.EqualsZero() || pm == null ? 1 : _hp.ActualLength / pm.Metadata.XScaling;
             double scaleY = _hp.ActualWidth.EqualsZero() || pm == null ? 1 : _hp.ActualWidth / pm.Metadata.YScaling;
             double scaleZ = _hp.ActualHeight.EqualsZero() || pm == null ? 1 : _hp.ActualHeight / pm.Metadata.ZScaling;
