@@ -1,5 +1,5 @@
 // Stand-in for the Petzold.Media3D library, which is not served; written from its callers
-// (005_BelleLixHomePresenter3D WallPresenter and CarpetPresenter).
+// (BelleLix.HomePresenter3D WallPresenter and CarpetPresenter).
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
