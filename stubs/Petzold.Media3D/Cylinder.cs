@@ -1,5 +1,5 @@
 // Stand-in for the Petzold.Media3D library, which is not served; written from its caller
-// (013_BelleLixWiringPresenter3D WireSegmentPresenter).
+// (BelleLix.Wiring.Presenter3D WireSegmentPresenter).
 using System;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;

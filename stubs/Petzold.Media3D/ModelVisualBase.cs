@@ -1,5 +1,5 @@
 // Stand-in for the Petzold.Media3D library, which is not served; written from its callers
-// (BelleLix.HomePresenter3D WallPresenter and CarpetPresenter, 013_BelleLixWiringPresenter3D
+// (BelleLix.HomePresenter3D WallPresenter and CarpetPresenter, BelleLix.Wiring.Presenter3D
 // WireSegmentPresenter).
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
