@@ -1,5 +1,5 @@
 // Stand-in for the commercial docking controls, which are not served; written from their callers
-// (001_BelleLix MainWindow, RoomCreationWindow). Built on WPF's own ItemsControl, DockPanel,
+// (BelleLix MainWindow, RoomCreationWindow). Built on WPF's own ItemsControl, DockPanel,
 // TabControl and TabItem: panes dock to the sides of the site, dock windows show as tabs.
 using System.Windows;
 using System.Windows.Controls;

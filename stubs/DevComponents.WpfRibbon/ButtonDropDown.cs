@@ -1,5 +1,5 @@
 // Stand-in for the commercial ribbon buttons and commands, which are not served; written from their
-// callers (001_BelleLix MainCommands, MainWindow; BelleLix.HomePopup HomeTextCommands,
+// callers (BelleLix MainCommands, MainWindow; BelleLix.HomePopup HomeTextCommands,
 // HomeTextPopup). Built on WPF's own ToggleButton and RoutedUICommand.
 using System;
 using System.Collections.Generic;

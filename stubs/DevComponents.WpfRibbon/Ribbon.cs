@@ -1,5 +1,5 @@
 // Stand-in for the commercial ribbon controls, which are not served; written from their callers
-// (001_BelleLix MainWindow, RibbonBarPanelAd and views; BelleLix.HomePopup). Built on WPF's own
+// (BelleLix MainWindow, RibbonBarPanelAd and views; BelleLix.HomePopup). Built on WPF's own
 // Window, TabControl, TabItem and ItemsControl.
 using System.Windows;
 using System.Windows.Controls;

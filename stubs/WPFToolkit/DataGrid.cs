@@ -1,5 +1,5 @@
 // Stand-in for the WPF Toolkit assembly, which is not served; written from its callers
-// (001_BelleLix MainWindow.xaml: dg:DataGrid with x:Name and ItemsSource).
+// (BelleLix MainWindow.xaml: dg:DataGrid with x:Name and ItemsSource).
 namespace Microsoft.Windows.Controls
 {
     /// <summary>
