@@ -35,7 +35,7 @@ namespace BelleLix.HomeModel
         /// The default size of 0.5 is in model units, the same units used for LocalLocation in
         /// Bounds2D.
         /// </summary>
-        private double _textFontSize = 0.5;
+        private double _textFontSize = DefaultFontSize;
         private double _textAngle;
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace BelleLix.HomeModel
             Room room = new Room(startSurface);
             // A room with area between 0 and 0.1 is treated as degenerate and is removed. A room
             // with area 0 or below is still added.
-            if (room.Area > 0 && room.Area < 0.1)
+            if (room.Area > 0 && room.Area < Room.MinimalArea)
             {
                 room.Remove();
                 return null;
@@ -202,7 +202,7 @@ namespace BelleLix.HomeModel
                     loc.Z = 0;
                     foreach (Room room in createdRooms)
                     {
-                        if (room.Area < 0.1)
+                        if (room.Area < Room.MinimalArea)
                         {
                             continue;
                         }
@@ -221,7 +221,7 @@ namespace BelleLix.HomeModel
 
                     foreach (Room room in createdRooms)
                     {
-                        if (room.Area < 0.1)
+                        if (room.Area < Room.MinimalArea)
                         {
                             continue;
                         }
@@ -390,7 +390,7 @@ namespace BelleLix.HomeModel
                 Room room = wall.Surface(0).Room;
                 if (room != null
                    && !rooms.Contains(room)
-                    && room.Area > 0.1)
+                    && room.Area > Room.MinimalArea)
                 {
                     wallsPersisting.Add(wall);
                     continue;
@@ -399,7 +399,7 @@ namespace BelleLix.HomeModel
                 Room room2 = wall.Surface(2).Room;
                 if (room2 != null
                     && !rooms.Contains(room2)
-                    && room2.Area > 0.1)
+                    && room2.Area > Room.MinimalArea)
                 {
                     wallsPersisting.Add(wall);
                 }

@@ -133,7 +133,7 @@ namespace BelleLix.HomeModel
                 if (!filterOuts.Contains(wj))
                 {
                     double d = (wj.LocalLocation - position).Length;
-                    if (d <= 0.24 && d < distance)
+                    if (d <= Wall.MinimalWallLength && d < distance)
                     {
                         distance = d;
                         nearest = wj;

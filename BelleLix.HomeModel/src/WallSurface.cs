@@ -100,7 +100,7 @@ namespace BelleLix.HomeModel
         public bool IsInterior
         {
             // Rooms with an area of 0.1 or less count as exterior.
-            get { return this.Room != null && this.Room.Area > 0.1; }
+            get { return this.Room != null && this.Room.Area > Room.MinimalArea; }
         }
 
         private double _textureScale = 1.0;
