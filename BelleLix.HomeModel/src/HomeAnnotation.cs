@@ -47,10 +47,10 @@ namespace BelleLix.HomeModel
 
         public Color Color
         {
-            get { return (Color)_color; }
+            get { return _color; }
             set
             {
-                if (value != (Color)_color)
+                if (value != _color)
                 {
                     _color = value;
                     NotifyPropertyChanged("Color");

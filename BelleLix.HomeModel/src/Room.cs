@@ -218,7 +218,6 @@ namespace BelleLix.HomeModel
             {
                 AddSurface(current);
                 WallSurface nextSurface = current.NextSurface;
-                WallSurface prevSurface = nextSurface.PreviousSurface;
                 current = nextSurface;
             } while (current != startSurface);
 
@@ -412,10 +411,9 @@ namespace BelleLix.HomeModel
             {
                 return null;
             }
-            var corners = Contour;
             var sb = new System.Text.StringBuilder();
             sb.Append("a Room at ");
-            foreach (var p in corners)
+            foreach (var p in Contour)
             {
                 sb.Append(string.Format("({0}),", p.ToString()));
             }

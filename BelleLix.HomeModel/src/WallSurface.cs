@@ -332,14 +332,14 @@ namespace BelleLix.HomeModel
         /// </summary>
         public Color Color
         {
-            get { return (Color)_color; }
+            get { return _color; }
             set
             {
                 // When a material is present, the set goes ahead even with the same colour, so
                 // assigning a colour always removes the material.
-                if (value != (Color)_color || this.Material != null)
+                if (value != _color || this.Material != null)
                 {
-                    _color = (ColorSurrogate)value;
+                    _color = value;
                     this.Material = null;
                     NotifyPropertyChanged("Color");
                 }

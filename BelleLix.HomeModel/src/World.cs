@@ -214,7 +214,7 @@ namespace BelleLix.HomeModel
         /// </summary>
         public T GetContainer<T>() where T : HomeObject
         {
-            return (T)(Object)Children.Where(o => o.GetType() == typeof(T)).First();
+            return (T)Children.Where(o => o.GetType() == typeof(T)).First();
         }
 
         public WallJunctionContainer WallJunctionContainer
@@ -256,8 +256,7 @@ namespace BelleLix.HomeModel
 
         public override bool AddChild(HomeObject child)
         {
-            bool result = base.AddChild(child);
-            return result;
+            return base.AddChild(child);
         }
 
 

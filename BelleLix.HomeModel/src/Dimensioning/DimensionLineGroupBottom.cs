@@ -114,8 +114,7 @@ namespace BelleLix.HomeModel.Dimensioning
             // them in order along the bottom edge.
             WallJunctions.Sort(delegate(WallJunction lhs, WallJunction rhs)
             {
-                double result = lhs.WorldLocation.X;
-                return result.CompareTo(rhs.WorldLocation.X);
+                return lhs.WorldLocation.X.CompareTo(rhs.WorldLocation.X);
             });
 
             // Populate runs last, after Walls and WallJunctions are filtered and sorted.
