@@ -342,10 +342,10 @@ namespace BelleLix.HomeModel
             {
                 Wall wall = ws.Wall;
                 WallSurface oppSurface = wall.GetOppositeSurface(ws);
-                Room neighoborRoom = oppSurface.Room;
+                Room neighborRoom = oppSurface.Room;
                 // Walls are removed only if there is no room on the other side, or that room is
                 // smaller than MinimalArea, so walls shared with real rooms stay.
-                if ((neighoborRoom == null) || (neighoborRoom.Area < MinimalArea))
+                if ((neighborRoom == null) || (neighborRoom.Area < MinimalArea))
                 {
                     surroundingWalls.Add(wall);
                 }
@@ -363,7 +363,7 @@ namespace BelleLix.HomeModel
         // calculate the free area that the user can layout floor&wall tiles
         public double CalculateInsideSurfaceArea()
         {
-            double total = 0, forbit = 0, forbit2 = 0;
+            double total = 0, wallProductsArea = 0, surfaceProductsArea = 0;
             foreach (WallSurface ws in Surfaces)
             {
                 HomeObject wall = ws.Parent;
@@ -374,8 +374,7 @@ namespace BelleLix.HomeModel
                         if (o is HomeProduct)
                         {
                             var product = (HomeProduct)o;
-                            double f = product.Bounds2D.Width * product.Bounds2D.Height;
-                            forbit += f;
+                            wallProductsArea += product.Bounds2D.Width * product.Bounds2D.Height;
                         }
                     }
                 }
@@ -390,19 +389,17 @@ namespace BelleLix.HomeModel
                         // and on the wall itself are subtracted.
                         if (o is HomeMaterial)
                         {
-                            double t = ws.Size.Width * ws.Size.Height;
-                            total += t;
+                            total += ws.Size.Width * ws.Size.Height;
                         }
                         else
                         {
                             var product = (HomeProduct)o;
-                            double f2 = product.Bounds2D.Width * product.Bounds2D.Height;
-                            forbit2 += f2;
+                            surfaceProductsArea += product.Bounds2D.Width * product.Bounds2D.Height;
                         }
                     }
                 }
             }
-            return total - forbit - forbit2;
+            return total - wallProductsArea - surfaceProductsArea;
         }
 
         public override string ToString()

@@ -117,8 +117,8 @@ namespace BelleLix.HomeModel
                 rooms.Add(oldRoom, rc);
             }
 
-            List<HomeObject> persistentObjects = new List<HomeObject>();
-            List<HomeObject> persistentObjects2 = new List<HomeObject>();
+            List<HomeObject> floorObjects = new List<HomeObject>();
+            List<HomeObject> ceilingObjects = new List<HomeObject>();
             //清除无封式房间
             List<Room> invalidRooms = new List<Room>();
             try
@@ -135,32 +135,32 @@ namespace BelleLix.HomeModel
                 {
                     // Non-material floor and ceiling children are detached before room.Remove so
                     // they survive and can be moved into the new rooms.
-                    List<HomeObject> persistentObjects1 = new List<HomeObject>();
+                    List<HomeObject> roomFloorObjects = new List<HomeObject>();
                     foreach (HomeObject child in room.Floor.Children)
                     {
                         if (!(child is HomeMaterial))
                         {
-                            persistentObjects.Add(child);
-                            persistentObjects1.Add(child);
+                            floorObjects.Add(child);
+                            roomFloorObjects.Add(child);
                         }
                     }
 
-                    List<HomeObject> persistentObjects3 = new List<HomeObject>();
+                    List<HomeObject> roomCeilingObjects = new List<HomeObject>();
                     foreach (HomeObject child in room.Ceiling.Children)
                     {
                         if (!(child is HomeMaterial))
                         {
-                            persistentObjects2.Add(child);
-                            persistentObjects3.Add(child);
+                            ceilingObjects.Add(child);
+                            roomCeilingObjects.Add(child);
                         }
                     }
 
-                    foreach (HomeObject child in persistentObjects1)
+                    foreach (HomeObject child in roomFloorObjects)
                     {
                         room.Floor.RemoveChild(child);
                     }
 
-                    foreach (HomeObject child in persistentObjects3)
+                    foreach (HomeObject child in roomCeilingObjects)
                     {
                         room.Ceiling.RemoveChild(child);
                     }
@@ -194,7 +194,7 @@ namespace BelleLix.HomeModel
 
                 #region  重新给房间内的家具和平顶分配大小和位置
 
-                foreach (HomeObject ho in persistentObjects)
+                foreach (HomeObject ho in floorObjects)
                 {
                     Point3D loc = ho.LocalLocation;
                     // Floor items are tested in 2D by dropping Z; ceiling items below keep their
@@ -215,7 +215,7 @@ namespace BelleLix.HomeModel
                     }
                 }
 
-                foreach (HomeObject ho in persistentObjects2)
+                foreach (HomeObject ho in ceilingObjects)
                 {
                     Point3D loc = ho.LocalLocation;
 
@@ -251,20 +251,20 @@ namespace BelleLix.HomeModel
                             fitWallSurface = ws;
                         }
                     }
-                    Room oldRoom1 = null;
-                    foreach (Room orId in rooms.Keys)
+                    Room matchedRoom = null;
+                    foreach (Room oldRoom in rooms.Keys)
                     {
-                        RoomContent rc = rooms[orId];
+                        RoomContent rc = rooms[oldRoom];
                         //如找到WallSurface的对应，那么地板和顶面的材质一致
                         if (rc.WallSurfs.Contains(fitWallSurface))
                         {
-                            oldRoom1 = orId;
+                            matchedRoom = oldRoom;
                             break;
                         }
                     }
-                    if (oldRoom1 != null)
+                    if (matchedRoom != null)
                     {
-                        RoomContent rc = rooms[oldRoom1];
+                        RoomContent rc = rooms[matchedRoom];
                         //设定地板材质
                         if (rc.FloorMaterial == null)
                         {
@@ -576,7 +576,7 @@ namespace BelleLix.HomeModel
         /// 计算房间内房屋总面积
         /// </summary>
         /// <returns></returns>
-        public double CanculateMeshAreaInRoom()
+        public double CalculateMeshAreaInRoom()
         {
             double totalMeshArea = 0;
             foreach (HomeObject roomObj in this.Children)
