@@ -170,9 +170,9 @@ namespace BelleLix.HomeModel
         {
             Rect bounds = Rect.Empty;
 
-            foreach (WallJunction wallUnit in World.WallJunctionContainer.Children)
+            foreach (WallJunction junction in World.WallJunctionContainer.Children)
             {
-                bounds.Union(wallUnit.Bounds2D);
+                bounds.Union(junction.Bounds2D);
             }
             if (World.DimensionContainer.Children.Count > 0 && !bounds.IsEmpty)
             {
@@ -193,8 +193,8 @@ namespace BelleLix.HomeModel
                 return new Rect();
             }
 
-            const double onepercentmore = 0.08;
-            double extend = onepercentmore * Math.Max(bounds.Width, bounds.Height);
+            const double extendRatio = 0.08;
+            double extend = extendRatio * Math.Max(bounds.Width, bounds.Height);
             return new Rect(bounds.X - extend, bounds.Y - extend, bounds.Width + extend * 2, bounds.Height + extend * 2);
         }
 
@@ -202,9 +202,9 @@ namespace BelleLix.HomeModel
         {
             Rect bounds = Rect.Empty;
 
-            foreach (WallJunction wallUnit in World.WallJunctionContainer.Children)
+            foreach (WallJunction junction in World.WallJunctionContainer.Children)
             {
-                bounds.Union(wallUnit.Bounds2D);
+                bounds.Union(junction.Bounds2D);
             }
 
             if (bounds.IsEmpty)
@@ -212,8 +212,8 @@ namespace BelleLix.HomeModel
                 return new Rect();
             }
 
-            const double onepercentmore = 0.08;
-            double extend = onepercentmore * Math.Max(bounds.Width, bounds.Height);
+            const double extendRatio = 0.08;
+            double extend = extendRatio * Math.Max(bounds.Width, bounds.Height);
             return new Rect(bounds.X - extend, bounds.Y - extend, bounds.Width + extend * 2, bounds.Height + extend * 2);
         }
 

@@ -587,18 +587,18 @@ namespace BelleLix.HomeModel
                     if (e.NewItems[0] is WallFixture)
                     {
                         doNotify = true;
-                        WallFixture der = (WallFixture)e.NewItems[0];
-                        der.PropertyChanged += new PropertyChangedEventHandler(wallFixture_PropertyChanged);
+                        WallFixture fixture = (WallFixture)e.NewItems[0];
+                        fixture.PropertyChanged += new PropertyChangedEventHandler(wallFixture_PropertyChanged);
                     }
                     break;
                 case Con.NotifyCollectionChangedAction.Remove:
                     if (e.OldItems[0] is WallFixture)
                     {
                         doNotify = true;
-                        WallFixture der = (WallFixture)e.OldItems[0];
+                        WallFixture fixture = (WallFixture)e.OldItems[0];
                         // Removing a handler with a new delegate works, because delegates for the
                         // same method and target compare equal.
-                        der.PropertyChanged -= new PropertyChangedEventHandler(wallFixture_PropertyChanged);
+                        fixture.PropertyChanged -= new PropertyChangedEventHandler(wallFixture_PropertyChanged);
                     }
                     break;
                 // Replace, Reset and Move always notify the wall, since the set of fixtures may
