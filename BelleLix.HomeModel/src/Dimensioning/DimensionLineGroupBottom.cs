@@ -96,15 +96,15 @@ namespace BelleLix.HomeModel.Dimensioning
 
             //筛除接点
             //把同一直线的两个墙中间的节点去掉
-            foreach (WallJunction wj2 in wjs)
+            foreach (WallJunction wj in wjs)
             {
                 foreach (Wall wall in walls)
                 {
                     // A junction lying on some wall's bottom segment sits between collinear walls
                     // and is dropped from the dimension chain.
-                    if (PartiallyCover(wall, wj2))
+                    if (PartiallyCover(wall, wj))
                     {
-                        WallJunctions.Remove(wj2);
+                        WallJunctions.Remove(wj);
                         break;
                     }
                 }

@@ -35,17 +35,17 @@ namespace BelleLix.HomeModel.Dimensioning
             #region Sort out the relevant Walls and WallJunctions
 
             // wallset, windowwset (MarkSet)
-            List<WallJunction> wj = DimensionContainer.WallJunctions;
-            List<Wall> wall = DimensionContainer.Walls;
+            List<WallJunction> wjs = DimensionContainer.WallJunctions;
+            List<Wall> walls = DimensionContainer.Walls;
 
             // Add all walls
-            foreach (Wall w in wall)
+            foreach (Wall w in walls)
             {
                 this.Walls.Add(w);
             }
 
             // Discard overlapped walls or walls with no ground object
-            foreach (Wall w in wall)
+            foreach (Wall w in walls)
             {
                 // Only walls running along Y are kept; any non-zero X component removes the wall.
                 if (Math.Abs(w.WallVector.X) > double.Epsilon)
@@ -53,7 +53,7 @@ namespace BelleLix.HomeModel.Dimensioning
                     this.Walls.Remove(w);
                 }
 
-                foreach (Wall w2 in wall)
+                foreach (Wall w2 in walls)
                 {
                     // A wall with another wall to its left is dropped, leaving the leftmost walls.
                     if (w != w2 && PartiallyCover(w2, w))
@@ -72,17 +72,17 @@ namespace BelleLix.HomeModel.Dimensioning
             }
 
             // Add all wallJunctions
-            foreach (WallJunction mark in wj)
+            foreach (WallJunction mark in wjs)
             {
                 this.WallJunctions.Add(mark);
             }
 
             // Discard the wall junction being the endpoint of the left wall
-            foreach (WallJunction mark in wj)
+            foreach (WallJunction mark in wjs)
             {
                 // Junctions lying to the left of any wall are dropped, leaving those on the left
                 // edge.
-                foreach (Wall w in wall)
+                foreach (Wall w in walls)
                 {
                     if (PartiallyCover(w, mark))
                     {

@@ -29,17 +29,17 @@ namespace BelleLix.HomeModel.Dimensioning
 			: base(ds)
 		{
 			// wallset, windowwset (MarkSet)
-			List<WallJunction> wj = DimensionContainer.WallJunctions;
-			List<Wall> wall = DimensionContainer.Walls;
+			List<WallJunction> wjs = DimensionContainer.WallJunctions;
+			List<Wall> walls = DimensionContainer.Walls;
 
 			// Add all walls
-			foreach (Wall w in wall)
+			foreach (Wall w in walls)
 			{
 				this.Walls.Add(w);
 			}
 
 			// Discard overlapped walls or walls with no ground object
-			foreach (Wall w in wall)
+			foreach (Wall w in walls)
 			{
 				// Any wall with a non-zero X component is dropped, so only walls running along Y
 				// are kept for this side.
@@ -48,7 +48,7 @@ namespace BelleLix.HomeModel.Dimensioning
 					this.Walls.Remove(w);
 				}
 
-				foreach (Wall w2 in wall)
+				foreach (Wall w2 in walls)
 				{
 					// A wall is dropped once any other wall lies to its right, so only the
 					// rightmost walls remain.
@@ -69,17 +69,17 @@ namespace BelleLix.HomeModel.Dimensioning
 			}
 
 			// Add all wallJunctions
-			foreach (WallJunction mark in wj)
+			foreach (WallJunction mark in wjs)
 			{
 				this.WallJunctions.Add(mark);
 			}
 
 			// Discard the wall junction being the endpoint of the right wall
-			foreach (WallJunction mark in wj)
+			foreach (WallJunction mark in wjs)
 			{
 				// A junction lying to the right of any wall is dropped, leaving only the junctions
 				// on the right edge.
-				foreach (Wall w in wall)
+				foreach (Wall w in walls)
 				{
 					if (PartiallyCover(w, mark))
 					{
