@@ -7,7 +7,7 @@ namespace BelleLix.HomePresenter2D.Presenters
 {
     public class Star
     {
-        private GeometryDrawing _drawBlack;
+        private GeometryDrawing _shape;
 
         private DrawingGroup _draw;
         private PathGeometry _pg;
@@ -16,7 +16,7 @@ namespace BelleLix.HomePresenter2D.Presenters
 
         public Star()
         {
-            this._drawBlack = new GeometryDrawing();
+            this._shape = new GeometryDrawing();
             this._draw = new DrawingGroup();
         }
 
@@ -35,9 +35,9 @@ namespace BelleLix.HomePresenter2D.Presenters
             this._pg.Figures.Add(this._pf);
 
             // 第一筆形狀
-            this._drawBlack.Brush = Brushes.Red;
+            this._shape.Brush = Brushes.Red;
 
-            this._draw.Children.Add(this._drawBlack);
+            this._draw.Children.Add(this._shape);
 
             double r = 0.2;
             double cx = 0.1;
@@ -45,20 +45,19 @@ namespace BelleLix.HomePresenter2D.Presenters
 
             const double Pi = System.Math.PI;
 
-            // Despite their names, these use 36 and 72 degrees, the angles between five-pointed
-            // star vertices.
-            double s72 = System.Math.Sin(2 * Pi / 10);
-            double s144 = System.Math.Sin(2 * Pi / 5);
-            double c72 = System.Math.Cos(2 * Pi / 10);
-            double c144 = System.Math.Cos(2 * Pi / 5);
+            // These use 36 and 72 degrees, the angles between five-pointed star vertices.
+            double s36 = System.Math.Sin(2 * Pi / 10);
+            double s72 = System.Math.Sin(2 * Pi / 5);
+            double c36 = System.Math.Cos(2 * Pi / 10);
+            double c72 = System.Math.Cos(2 * Pi / 5);
 
             // Starts at the top point and visits every second vertex, so the path crosses itself
             // into a five-pointed star.
             this._pf.StartPoint = new Point(cx, cy - r);
-            this._pls.Points.Add(new Point(cx + r * s72, cy + r * c72));
-            this._pls.Points.Add(new Point(cx - r * s144, cy - r * c144));
-            this._pls.Points.Add(new Point(cx + r * s144, cy - r * c144));
-            this._pls.Points.Add(new Point(cx - r * s72, cy + r * c72));
+            this._pls.Points.Add(new Point(cx + r * s36, cy + r * c36));
+            this._pls.Points.Add(new Point(cx - r * s72, cy - r * c72));
+            this._pls.Points.Add(new Point(cx + r * s72, cy - r * c72));
+            this._pls.Points.Add(new Point(cx - r * s36, cy + r * c36));
             this._pls.Points.Add(new Point(cx, cy - r));
 
             this._pf.Segments.Add(this._pls);
@@ -68,7 +67,7 @@ namespace BelleLix.HomePresenter2D.Presenters
             this._pg.FillRule = FillRule.Nonzero;
             this._pg.Figures.Add(this._pf);
 
-            this._drawBlack.Geometry = this._pg;
+            this._shape.Geometry = this._pg;
         }
     }
 }

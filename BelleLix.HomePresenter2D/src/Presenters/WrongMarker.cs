@@ -12,12 +12,12 @@ namespace BelleLix.HomePresenter2D.Presenters
         DrawingGroup _draw = new DrawingGroup();
         public Drawing Drawing { get { return _draw; } }
 
-        GeometryDrawing _drawBlack = new GeometryDrawing();
+        GeometryDrawing _shape = new GeometryDrawing();
 
         public WrongMarker()
         {
-            _drawBlack.Pen = new Pen(Brushes.Red, 0.02);
-            _draw.Children.Add(_drawBlack);
+            _shape.Pen = new Pen(Brushes.Red, 0.02);
+            _draw.Children.Add(_shape);
 
             EllipseGeometry e = new EllipseGeometry();
             e.Center = new Point(0, 0);
@@ -31,7 +31,7 @@ namespace BelleLix.HomePresenter2D.Presenters
             GeometryGroup gg = new GeometryGroup();
             gg.Children.Add(e);
             gg.Children.Add(lg);
-            _drawBlack.Geometry = gg;
+            _shape.Geometry = gg;
         }
     }
 }
