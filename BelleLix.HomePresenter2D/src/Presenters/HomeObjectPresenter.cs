@@ -573,7 +573,7 @@ namespace BelleLix.HomePresenter2D.Presenters
             dg.Children.Add(gd);
 
             Rect bounds = textGeom.Bounds;
-            dg.Transform = GetTextTranform(x,y,angle,bounds, centered);
+            dg.Transform = GetTextTransform(x,y,angle,bounds, centered);
 
             drawGroup.Children.Add(dg);
         }
@@ -583,7 +583,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// Then it is centred (or centred on x only), rotated by angle degrees, and moved to (x,
         /// y).
         /// </summary>
-        private TransformGroup GetTextTranform(double x, double y, double angle, 
+        private TransformGroup GetTextTransform(double x, double y, double angle, 
                                                 Rect geometryRect, bool centered)
         {
             Point center = geometryRect.GetCenter();

@@ -85,7 +85,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// Flips the text about its own centre so the flipped plan axis does not show it mirrored,
         /// then moves it down by its height.
         /// </summary>
-        private TransformGroup GetTextTranform(Rect geometryRect)
+        private TransformGroup GetTextTransform(Rect geometryRect)
         {
             TransformGroup tg = new TransformGroup();
             
@@ -110,23 +110,23 @@ namespace BelleLix.HomePresenter2D.Presenters
 
             Brush brush = new SolidColorBrush(_homeText.Color);
 
-            FormattedText _formattedText = new FormattedText(
+            FormattedText formattedText = new FormattedText(
                 _homeText.Text, System.Globalization.CultureInfo.CurrentCulture,
                 FlowDirection.LeftToRight, typeface, _homeText.FontSize,
                 brush);
 
             // Long text wraps or is cut at 10 wide and 20 high in plan units.
-            _formattedText.MaxTextWidth = 10;
-            _formattedText.MaxTextHeight = 20;
+            formattedText.MaxTextWidth = 10;
+            formattedText.MaxTextHeight = 20;
 
             // The text is built at the object's local origin so the drawing follows its location.
             Point3D origin =
                 _homeText.TransformToLocal(_homeText.LocalLocation);
 
-            Geometry geomety =
-                _formattedText.BuildGeometry(origin.ToPoint());
+            Geometry geometry =
+                formattedText.BuildGeometry(origin.ToPoint());
 
-            Rect geometryRect = geomety.Bounds;
+            Rect geometryRect = geometry.Bounds;
 
             // The hit rectangle takes the same bounds that the flip is based on, so both stay
             // aligned.
@@ -135,11 +135,11 @@ namespace BelleLix.HomePresenter2D.Presenters
             _hittingGeometryDrawing.Geometry = _hittingRect;
             _hittingGeometryDrawing.Brush = Brushes.Transparent;
 
-            _geometryDrawing.Geometry = geomety;
+            _geometryDrawing.Geometry = geometry;
             _geometryDrawing.Brush = brush;
 
             //反轉
-            _drawingGroup.Transform = GetTextTranform(geometryRect);
+            _drawingGroup.Transform = GetTextTransform(geometryRect);
         }
         #endregion
 

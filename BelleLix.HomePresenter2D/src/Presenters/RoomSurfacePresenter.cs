@@ -159,11 +159,11 @@ namespace BelleLix.HomePresenter2D.Presenters
             myPathFigure.IsClosed = true;// 增加關閉的封套
             var cnt = points.Count();
             // Create a LineSegment.
-            for (var rf = 1; rf < cnt; rf++)
+            for (var i = 1; i < cnt; i++)
             {
-                var arcSegment = new LineSegment();
-                arcSegment.Point = points.ElementAt(rf).ToPoint();
-                myPathFigure.Segments.Add(arcSegment);
+                var lineSegment = new LineSegment();
+                lineSegment.Point = points.ElementAt(i).ToPoint();
+                myPathFigure.Segments.Add(lineSegment);
             }
 
             // Add the PathFigure to the PathGeometry.

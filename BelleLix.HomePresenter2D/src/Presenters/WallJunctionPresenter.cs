@@ -55,7 +55,7 @@ namespace BelleLix.HomePresenter2D.Presenters
         /// A lazily built shared prototype: two closed triangles pointing out along ±x, tips at
         /// ±0.25. Each instance clones it, so the shared one is never changed.
         /// </summary>
-        static GeometryDrawing _ArrowPrototype
+        static GeometryDrawing ArrowPrototype
         {
             get
             {
@@ -106,7 +106,7 @@ namespace BelleLix.HomePresenter2D.Presenters
             // The arrow group is built once and only added or removed from the content later. Its
             // rotation lives in _arrowTxfm.
             _arrow = GenerateArrow();
-            _arrowGroup.Children.Add(_arrow as Drawing);
+            _arrowGroup.Children.Add(_arrow);
             _arrowGroup.Transform = _arrowTxfm;
         }
 
@@ -134,7 +134,7 @@ namespace BelleLix.HomePresenter2D.Presenters
                     {
                         if (_arrowAdded == true)
                         {
-                            ContentUnderChildren.Children.Remove(_arrowGroup as Drawing);
+                            ContentUnderChildren.Children.Remove(_arrowGroup);
                             _arrowAdded = false;
                         }
                     }
@@ -142,7 +142,7 @@ namespace BelleLix.HomePresenter2D.Presenters
                     {
                         if (_arrowAdded == false)
                         {
-                            ContentUnderChildren.Children.Add(_arrowGroup as Drawing);
+                            ContentUnderChildren.Children.Add(_arrowGroup);
                             _arrowAdded = true;
                         }
                         Wall w = _wj.ExtensionWall;
@@ -156,8 +156,7 @@ namespace BelleLix.HomePresenter2D.Presenters
                 default:
 
                     // Any other hint rebuilds the snap circle, radius 0.08, at the local origin.
-                    Geometry snapGeom = GenerateEllipseGeom(new Point(0, 0), 0.08);
-                    _drawSnap.Geometry = snapGeom;
+                    _drawSnap.Geometry = GenerateEllipseGeom(new Point(0, 0), 0.08);
                     break;
             }
             
@@ -191,14 +190,12 @@ namespace BelleLix.HomePresenter2D.Presenters
 
         Geometry GenerateEllipseGeom(Point location, double radius)
         {
-            EllipseGeometry geom = new EllipseGeometry(location, radius, radius);
-
-            return geom;
+            return new EllipseGeometry(location, radius, radius);
         }
 
         private GeometryDrawing GenerateArrow()
         {
-            return _ArrowPrototype.Clone();
+            return ArrowPrototype.Clone();
         }
         #endregion
         #endregion
