@@ -40,12 +40,12 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
                         .GetSurfacesChildrenObjects()
                         .Where(ho => ho is WallFixture);
 
-                double similarWallStart =
+                double wallStart =
                     System.Math.Min(
                         wall.Start.WorldLocation.Y,
                         wall.End.WorldLocation.Y);
 
-                double similarWallEnd =
+                double wallEnd =
                     System.Math.Max(
                         wall.Start.WorldLocation.Y,
                         wall.End.WorldLocation.Y);
@@ -53,34 +53,34 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
                 GeometryDrawing gd = new GeometryDrawing();
                 LineGeometry lg = new LineGeometry();
                 lg.StartPoint =
-                    new Point(start.X, similarWallStart - 0.1);
+                    new Point(start.X, wallStart - 0.1);
                 // The line runs 0.1 past each end of the wall.
                 lg.EndPoint =
-                    new Point(start.X, similarWallEnd + 0.1);
+                    new Point(start.X, wallEnd + 0.1);
                 gd.Geometry = lg;
                 gd.Pen = new Pen(Brushes.Blue, 0.01);
                 DrawingGroup.Children.Add(gd);
 
                 // Fixtures are taken in Y order so each gap is measured from where the previous
                 // one ended.
-                var orderByYAws =
+                var orderedFixtures =
                     relatedFixtures.OrderBy(wf => wf.WorldLocation.Y);
 
-                start.Y = similarWallStart;
+                start.Y = wallStart;
 
-                foreach (var and in orderByYAws)
+                foreach (var fixture in orderedFixtures)
                 {
                     AddSlash(start);
 
-                    var objBounds = and.Bounds;
+                    var objBounds = fixture.Bounds;
                     // The fixture's extent starts at its location plus the X of its bounds, and
                     // its Size.X is used as its length along the wall.
-                    double andStart = and.WorldLocation.Y + objBounds.X;
-                    double distance = andStart - start.Y;
+                    double fixtureStart = fixture.WorldLocation.Y + objBounds.X;
+                    double distance = fixtureStart - start.Y;
 
                     AddDimensionText(distance, start);
 
-                    start.Y = andStart;
+                    start.Y = fixtureStart;
                     AddTick(start);
 
                     AddSlash(start);
@@ -93,12 +93,11 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
                 }
 
                 AddSlash(start);
-                double similarWallEnd2 = similarWallEnd;
                 // Closing gap, e.g. a wall from 0 to 5 with one fixture covering 1 to 2 gives
                 // labels 1, 1 and 3.
-                double endDistance = similarWallEnd2 - start.Y;
+                double endDistance = wallEnd - start.Y;
                 AddDimensionText(endDistance, start);
-                start.Y = similarWallEnd2;
+                start.Y = wallEnd;
                 AddSlash(start);
             }
         }

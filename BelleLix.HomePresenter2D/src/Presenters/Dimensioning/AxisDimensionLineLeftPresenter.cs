@@ -30,15 +30,15 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
         {
             DrawingGroup.Children.Clear();
             DrawingGroup.Children.Add(_boneLine);
-            var achs = (AxisDimensionLineLeft)HomeObject;
-            var group = achs.LineGroup;
+            var axisLine = (AxisDimensionLineLeft)HomeObject;
+            var group = axisLine.LineGroup;
             var dc = group.DimensionContainer;
-            var loc = dc.Bound;
+            var bound = dc.Bound;
             var pos = new Point(group.Position-0.5, 0);
             
             var l = new LineGeometry();
-            l.StartPoint = new Point(pos.X, loc.Location.Y - 0.1);
-            l.EndPoint = new Point(pos.X, loc.Location.Y + loc.Height + 0.1);
+            l.StartPoint = new Point(pos.X, bound.Location.Y - 0.1);
+            l.EndPoint = new Point(pos.X, bound.Location.Y + bound.Height + 0.1);
             _boneLine.Geometry = l;
 
             // Throws if the group has no wall junctions.

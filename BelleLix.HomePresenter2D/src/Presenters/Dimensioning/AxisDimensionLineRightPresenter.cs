@@ -33,18 +33,18 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
         {
             DrawingGroup.Children.Clear();
             DrawingGroup.Children.Add(_boneLine);
-            var achs = (AxisDimensionLineRight)HomeObject;
-            var group = achs.LineGroup;
+            var axisLine = (AxisDimensionLineRight)HomeObject;
+            var group = axisLine.LineGroup;
             var dc = group.DimensionContainer;
-            var loc = dc.Bound;
+            var bound = dc.Bound;
             // X is fixed for the whole run; only Y moves from junction to junction.
             var pos = new Point(group.Position+0.5, 0);
             
             var l = new LineGeometry();
             // The bone overhangs the container bound by 0.1 at both ends so the outer ticks sit on
             // the line, not at its tips.
-            l.StartPoint = new Point(pos.X, loc.Location.Y - 0.1);
-            l.EndPoint = new Point(pos.X, loc.Location.Y + loc.Height + 0.1);
+            l.StartPoint = new Point(pos.X, bound.Location.Y - 0.1);
+            l.EndPoint = new Point(pos.X, bound.Location.Y + bound.Height + 0.1);
             _boneLine.Geometry = l;
 
             // Throws if the group has no wall junctions; with exactly one, only a single tick and

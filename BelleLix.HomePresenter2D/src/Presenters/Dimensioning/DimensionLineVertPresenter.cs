@@ -41,11 +41,11 @@ namespace BelleLix.HomePresenter2D.Presenters.Dimensioning
 
         protected override void AddDimensionTextCore( double dist, Point loc )
         {
-            string strDoor = string.Format( "{0:F2}{1}", dist, Properties.Resource.MeterUnit );
+            string text = string.Format( "{0:F2}{1}", dist, Properties.Resource.MeterUnit );
 
             // The label sits halfway along the measured length and is rotated 90 degrees to run
             // with the line; dist 3.2 puts it at loc.Y + 1.6.
-            AddText( DrawingGroup, strDoor, loc.X, loc.Y + dist / 2, 90 );
+            AddText( DrawingGroup, text, loc.X, loc.Y + dist / 2, 90 );
         }
 
     }
