@@ -46,8 +46,7 @@ namespace BelleLix.HomePresenter2D.Commands
             ConstructorInfo info = t.GetConstructor(new Type[] { typeof(World) });
             try
             {
-                WebDragTarget target = (WebDragTarget)info.Invoke(new object[] { world });
-                return target;
+                return (WebDragTarget)info.Invoke(new object[] { world });
             }
             catch (Exception)
             {

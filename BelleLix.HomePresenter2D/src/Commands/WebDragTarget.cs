@@ -103,9 +103,8 @@ namespace BelleLix.HomePresenter2D.Commands
                 return commandString;
             }
 
-            string cmdStr2handle = commandString.Substring(
+            return commandString.Substring(
                 commandName.Length + 1, commandString.Length - commandName.Length - 2);
-            return cmdStr2handle;
         }
     }
 }
