@@ -47,7 +47,7 @@ namespace BelleLix.HomePresenter2D.DrawModes {
 			} else if(_movingObject is HomeAnnotation) {
 				// Annotations keep a location local to their parent, so the world point is
 				// converted and placement below is skipped.
-				_movingObject.LocalLocation = (_movingObject.Parent as HomeObject).TransformToLocal(_movingObject.WorldLocation);
+				_movingObject.LocalLocation = _movingObject.Parent.TransformToLocal(_movingObject.WorldLocation);
 				return;
 			}
 

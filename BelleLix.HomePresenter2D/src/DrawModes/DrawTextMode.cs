@@ -32,7 +32,7 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 Point pt = MouseProvider.MouseLocation;
                 string s = PresenterResourceDictionary.Instance.SampleText;
                 _homeText = new HomeText(s);
-                _homeText.LocalLocation = (Point3D)PointEx.ToPoint3D(pt);
+                _homeText.LocalLocation = PointEx.ToPoint3D(pt);
                 // The text is added to the container directly on press. The undoable transaction
                 // is created only on release.
                 _container.AddChild(_homeText);

@@ -178,14 +178,14 @@ namespace BelleLix.HomePresenter2D.DrawModes
                     {
                         var tg = new TransactionGroup ( );
                         // New objects without a parent are given the temporary container so that
-                        // MovingTransation can still record and restore a parent.
+                        // MovingTransaction can still record and restore a parent.
                         if (this.HomeViewport.ObjectDragging.Parent == null)
                         {
                             this.HomeViewport.ObjectDragging.Parent = this.HomeViewport.World.TemporaryContainer;
                         }
                         // The new state reuses the original's Obj, because SetStatus does nothing
                         // when Obj is null.
-                        var tx = new MovingTransation (this.HomeViewport.ObjectDragging, _original, new ObjectStatus {Obj = _original.Obj, LocalCoordinateSystem = this.HomeViewport.ObjectDragging.LocalCoordinateSystem, Parent = this.HomeViewport.ObjectDragging.Parent});
+                        var tx = new MovingTransaction (this.HomeViewport.ObjectDragging, _original, new ObjectStatus {Obj = _original.Obj, LocalCoordinateSystem = this.HomeViewport.ObjectDragging.LocalCoordinateSystem, Parent = this.HomeViewport.ObjectDragging.Parent});
                         tg.Insert ( 0, tx );
                         TransactionManager.Execute (tg);
                         _original = new ObjectStatus ( );
@@ -289,7 +289,7 @@ namespace BelleLix.HomePresenter2D.DrawModes
             if (_abort && _isDraggingObject)
             {
                 ExecuteRollBack();
-                TransactionManager.Execute(new MovingTransation(this.HomeViewport.ObjectDragging, _original, _original));
+                TransactionManager.Execute(new MovingTransaction(this.HomeViewport.ObjectDragging, _original, _original));
                 _original = new ObjectStatus();
                 this.HomeViewport.ActiveObject = this.HomeViewport.ObjectDragging;
                 this.HomeViewport.ObjectDragging = null;
@@ -838,7 +838,7 @@ namespace BelleLix.HomePresenter2D.DrawModes
                     pt.X = _wjStartLocation.X;
                 }
 
-                Point3D p, adjuested;
+                Point3D p, adjusted;
 
                 // Each end is offset from its own start position and snapped to the grid
                 // separately, so both ends stay aligned along the wall's fixed axis.
@@ -846,35 +846,35 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 {
                     p       = _wjStartLocation;
                     p.X     = pt.X;
-                    this.HomeViewport.AdjustToGrid ( p, out adjuested );
+                    this.HomeViewport.AdjustToGrid ( p, out adjusted );
                     if (_startHasOtherWall)
-                        _wjStart2.LocalLocation = adjuested;
+                        _wjStart2.LocalLocation = adjusted;
                     else
-                        _wjStart.LocalLocation  = adjuested;
+                        _wjStart.LocalLocation  = adjusted;
                     p     = _wjEndLocation;
                     p.X   = pt.X;
-                    this.HomeViewport.AdjustToGrid ( p, out adjuested );
+                    this.HomeViewport.AdjustToGrid ( p, out adjusted );
                     if (_endHasOtherWall)
-                        _wjEnd2.LocalLocation = adjuested;
+                        _wjEnd2.LocalLocation = adjusted;
                     else
-                        _wjEnd.LocalLocation   = adjuested;
+                        _wjEnd.LocalLocation   = adjusted;
                 }
                 else
                 {
                     p       = _wjStartLocation;
                     p.Y     = pt.Y;
-                    this.HomeViewport.AdjustToGrid ( p, out adjuested );
+                    this.HomeViewport.AdjustToGrid ( p, out adjusted );
                     if (_startHasOtherWall)
-                        _wjStart2.LocalLocation = adjuested;
+                        _wjStart2.LocalLocation = adjusted;
                     else
-                        _wjStart.LocalLocation  = adjuested;
+                        _wjStart.LocalLocation  = adjusted;
                     p       = _wjEndLocation;
                     p.Y     = pt.Y;
-                    this.HomeViewport.AdjustToGrid ( p, out adjuested );
+                    this.HomeViewport.AdjustToGrid ( p, out adjusted );
                     if (_endHasOtherWall)
-                        _wjEnd2.LocalLocation     = adjuested;
+                        _wjEnd2.LocalLocation     = adjusted;
                     else
-                        _wjEnd.LocalLocation      = adjuested;
+                        _wjEnd.LocalLocation      = adjusted;
                 }
             }
 
@@ -1284,12 +1284,12 @@ namespace BelleLix.HomePresenter2D.DrawModes
             }
         }
 
-        class MovingTransation : Transaction
+        class MovingTransaction : Transaction
         {
             ObjectStatus originalStatus { get; set; }
             ObjectStatus newStatus { get; set; }
             HomeObject _object { get; set; }
-            public MovingTransation ( HomeObject homeObject, ObjectStatus originalStatus, ObjectStatus newStatus )
+            public MovingTransaction ( HomeObject homeObject, ObjectStatus originalStatus, ObjectStatus newStatus )
             {
                 this.originalStatus = originalStatus;
                 this.newStatus = newStatus;
@@ -1374,7 +1374,7 @@ namespace BelleLix.HomePresenter2D.DrawModes
                 var roomContainer = _world.RoomContainer;
                 _roomMementos = roomContainer.GetRoomMementos ( );
 
-                _wjtBuilder.HomeObject = (HomeObject)_wj;
+                _wjtBuilder.HomeObject = _wj;
                 _wjtBuilder.FromPos = _wjStartLocation = _wj.LocalLocation;
                 MouseProvider.CaptureMouse ( );
             }
