@@ -36,10 +36,10 @@ namespace BelleLix.MathEx
 		public static Vector Rotate(this Vector vector, double degree)
 		{
 			double angle = (degree * Math.PI) / 180;
-			double cos  = Math.Sin(angle);
-			double sin = Math.Cos(angle);
-			return new Vector(sin * vector.X - cos * vector.Y,
-							  cos * vector.X + sin * vector.Y);
+			double sin = Math.Sin(angle);
+			double cos = Math.Cos(angle);
+			return new Vector(cos * vector.X - sin * vector.Y,
+							  sin * vector.X + cos * vector.Y);
 		}
 
 
