@@ -44,7 +44,7 @@ namespace BelleLix.MathEx
             var ymax = Math.Min(Math.Max(Start.Y, End.Y), Math.Max(ls.Start.Y, ls.End.Y));
             var ymin = Math.Max(Math.Min(Start.Y, End.Y), Math.Min(ls.Start.Y, ls.End.Y));
 			//no visible conditions.
-			if(ymax - ymin < 0.00001) return false;
+			if(ymax - ymin < doubleEx.Epsilon) return false;
 
             var x11 = GetHorizontalProjection(ymax);
             var x12 = GetHorizontalProjection(ymin);
@@ -81,7 +81,7 @@ namespace BelleLix.MathEx
             var ymin = Math.Max(Math.Min(Start.Y, End.Y), Math.Min(ls.Start.Y, ls.End.Y));
 
 			//no visible conditions.
-			if(ymax - ymin < 0.00001) return false;
+			if(ymax - ymin < doubleEx.Epsilon) return false;
 
             var x11 = GetHorizontalProjection(ymax);
             var x12 = GetHorizontalProjection(ymin);
@@ -121,7 +121,7 @@ namespace BelleLix.MathEx
             var xmax = Math.Min(Math.Max(Start.X, End.X), Math.Max(ls.Start.X, ls.End.X));
             var xmin = Math.Max(Math.Min(Start.X, End.X), Math.Min(ls.Start.X, ls.End.X));
 			//no visible conditions.
-			if(xmax - xmin < 0.00001) return false;
+			if(xmax - xmin < doubleEx.Epsilon) return false;
 
             var y11 = GetVerticalProjection(xmax);
             var y12 = GetVerticalProjection(xmin);
@@ -153,7 +153,7 @@ namespace BelleLix.MathEx
             var xmin = Math.Max(Math.Min(Start.X, End.X), Math.Min(ls.Start.X, ls.End.X));
 
 			//no visible conditions.
-			if(xmax - xmin < 0.00001) return false;
+			if(xmax - xmin < doubleEx.Epsilon) return false;
 
             var y11 = GetVerticalProjection(xmax);
             var y12 = GetVerticalProjection(xmin);
