@@ -16,8 +16,7 @@ namespace BelleLix.MathEx {
         public Point3D Transform(Point3D point) {
             // Rotation comes before the offset. Reversing the order would rotate Location as well.
             var transformed = point.Rotate(Rotation);
-            var offset = Location;
-            transformed.Offset(offset.X, Location.Y, Location.Z);
+            transformed.Offset(Location.X, Location.Y, Location.Z);
             return transformed;
         }
         // local coordinate system => world coordinate system
@@ -29,10 +28,9 @@ namespace BelleLix.MathEx {
         // unTransform is the inverse operation of Transform
         // world coordinate system => local coordinate system
         public Point3D Untransform(Point3D point) {
-            var temp = Location;
             // This undoes Transform in reverse order: remove the offset first, then apply the
             // inverse rotation.
-            point.Offset(-temp.X, -Location.Y, -Location.Z);
+            point.Offset(-Location.X, -Location.Y, -Location.Z);
             return point.RotateC(Rotation);
         }
         // unTransform is the inverse operation of Transform
