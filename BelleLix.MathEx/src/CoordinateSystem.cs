@@ -31,12 +31,12 @@ namespace BelleLix.MathEx {
             // This undoes Transform in reverse order: remove the offset first, then apply the
             // inverse rotation.
             point.Offset(-Location.X, -Location.Y, -Location.Z);
-            return point.RotateC(Rotation);
+            return point.InverseRotate(Rotation);
         }
         // unTransform is the inverse operation of Transform
         // world coordinate system => local coordinate system
         public Vector3D Untransform(Vector3D vec) {
-            return vec.RotateC(Rotation);
+            return vec.InverseRotate(Rotation);
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace BelleLix.MathEx
         /// <summary>
         /// Inverse of Rotate; the argument is a copy.
         /// </summary>
-        public static Point3D RotateC(this Point3D point, Quaternion quaternion)
+        public static Point3D InverseRotate(this Point3D point, Quaternion quaternion)
 		{
             quaternion.Invert();
 			return point.Rotate(quaternion);

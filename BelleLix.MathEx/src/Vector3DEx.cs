@@ -21,10 +21,10 @@ namespace BelleLix.MathEx
         /// <summary>
         /// Uses a copy, so inverting it does not affect the caller; this undoes Rotate.
         /// </summary>
-        public static Vector3D RotateC(this Vector3D point, Quaternion quaternion)
+        public static Vector3D InverseRotate(this Vector3D vec, Quaternion quaternion)
 		{
             quaternion.Invert();
-			return point.Rotate(quaternion);
+			return vec.Rotate(quaternion);
 		}
 
 		public static Vector ToVector(this Vector3D vec)

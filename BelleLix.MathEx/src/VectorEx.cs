@@ -24,7 +24,7 @@ namespace BelleLix.MathEx
 		/// The quaternion is a struct copy, so inverting it leaves the caller's value unchanged;
 		/// this undoes Rotate.
 		/// </summary>
-		public static Vector RotateC(this Vector vector, Quaternion quaternion)
+		public static Vector InverseRotate(this Vector vector, Quaternion quaternion)
 		{
 			quaternion.Invert();
 			return vector.Rotate(quaternion);

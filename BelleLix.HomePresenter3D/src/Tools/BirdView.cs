@@ -87,7 +87,7 @@ namespace BelleLix.HomePresenter3D.Tools
 			// The screen offset is turned by the current view rotation, so panning follows the
 			// view; 10 pixels move 1 unit.
 			Quaternion q = new Quaternion(_rotation.Axis, _rotation.Angle);
-			vector = vector.RotateC(q);
+			vector = vector.InverseRotate(q);
 			_translate.OffsetX -= vector.X * 0.1;
 			_translate.OffsetY += vector.Y * 0.1;
 		}
