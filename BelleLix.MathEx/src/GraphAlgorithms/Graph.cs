@@ -11,20 +11,20 @@ namespace BelleLix.MathEx.GraphAlgorithms
         /// Dijkstra search. Edges are returned in start-to-target order, and Cost is the summed
         /// Weight. If the target is unreachable, the result is an empty path with infinite Cost.
         /// </summary>
-        public static Path<Edge> DijkstraSearch(INode startINode, INode targetINode)
+        public static Path<Edge> DijkstraSearch(INode startNode, INode targetNode)
         {
-            var reval = new Path<Edge>();
+            var result = new Path<Edge>();
             // Infinite cost signals "no path". PrimSearch relies on it, since an infinite cost
             // never wins its minimum.
-            reval.Cost = double.PositiveInfinity;
-            var setSearchingFor = new EdgeSet<INode, double>(double.PositiveInfinity);
+            result.Cost = double.PositiveInfinity;
+            var distances = new EdgeSet<INode, double>(double.PositiveInfinity);
             var previousNodes = new AdvancedDictionary<INode, INode>();
 
             var extended = new HashSet<INode>();
-            extended.Add(startINode);
-            // Tentative distances are keyed (startINode, node); pairs never set read back as
+            extended.Add(startNode);
+            // Tentative distances are keyed (startNode, node); pairs never set read back as
             // positive infinity.
-            setSearchingFor[startINode, startINode] = 0;
+            distances[startNode, startNode] = 0;
             INode newNode = null;
             var minValue = double.PositiveInfinity;
             do{
@@ -33,14 +33,13 @@ namespace BelleLix.MathEx.GraphAlgorithms
                 // closest outside node.
                 foreach (var from in extended)
                 {
-                    var nNeighbours = from.Neighbours as IEnumerable<INode>;
-                    foreach (var to in nNeighbours.Where(n => ! extended.Contains(n)))
+                    foreach (var to in from.Neighbours.Where(n => ! extended.Contains(n)))
                     {
                         //Find the minimum tag value of the node outside the set from the node inside the set.
-                        if ((setSearchingFor[startINode, from] + from.CostTo(to).Weight) < minValue)
+                        if ((distances[startNode, from] + from.CostTo(to).Weight) < minValue)
                         {
-                            minValue = setSearchingFor[startINode, from] + from.CostTo(to).Weight;
-                            setSearchingFor[startINode, to] = minValue;
+                            minValue = distances[startNode, from] + from.CostTo(to).Weight;
+                            distances[startNode, to] = minValue;
                             newNode = to;
                             // Predecessor links let the path be rebuilt backwards once the target
                             // is settled.
@@ -50,7 +49,7 @@ namespace BelleLix.MathEx.GraphAlgorithms
                 }
                 extended.Add(newNode);
 
-                if (newNode == targetINode)
+                if (newNode == targetNode)
                 {
                     // Walks back from the target; AddFirst keeps the edges in forward order, and a
                     // null predecessor ends the walk.
@@ -58,16 +57,16 @@ namespace BelleLix.MathEx.GraphAlgorithms
                     newNode = previousNodes[newNode];
                     while (newNode != null)
                     {
-                        reval.AddFirst(new Edge(newNode, previousNode, newNode.CostTo(previousNode)));
+                        result.AddFirst(new Edge(newNode, previousNode, newNode.CostTo(previousNode)));
             			previousNode = newNode; 
             			newNode = previousNodes[newNode];
                     }
-                    reval.Cost = minValue;
-                    return reval;
+                    result.Cost = minValue;
+                    return result;
                 }
             }while(minValue < double.MaxValue);
 
-            return reval;
+            return result;
         }
 
         public static List<Path<Edge>> PrimSearch(IEnumerable<INode> nodes)
