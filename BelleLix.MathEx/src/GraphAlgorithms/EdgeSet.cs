@@ -21,8 +21,8 @@ namespace BelleLix.MathEx.GraphAlgorithms
                     return _dict[pair];
                 // When a default was given at construction, unknown pairs read as that default and
                 // nothing is thrown.
-                if (nullValueSet)
-                    return nullValue;
+                if (defaultValueSet)
+                    return defaultValue;
                 throw new ArgumentException("The pair of " + typeof(TNodes).ToString() + " is not assigned.");
             }
             set
@@ -52,13 +52,13 @@ namespace BelleLix.MathEx.GraphAlgorithms
         /// <summary>
         /// Only this constructor exists, so the default is always set and the getter never throws.
         /// </summary>
-        public EdgeSet(TEdge nullValue)
+        public EdgeSet(TEdge defaultValue)
         {
-            this.nullValue = nullValue;
-            nullValueSet = true;
+            this.defaultValue = defaultValue;
+            defaultValueSet = true;
         }
 
-        TEdge nullValue;
-        bool nullValueSet;
+        TEdge defaultValue;
+        bool defaultValueSet;
     }
 }
