@@ -23,10 +23,10 @@ namespace BelleLix.MathEx
 			A = a;
 			B = b;
 			C = c;
-			double mo = Math.Sqrt(A * A + B * B);
-			A /= mo;
-			B /= mo;
-			C /= mo;
+			double length = Math.Sqrt(A * A + B * B);
+			A /= length;
+			B /= length;
+			C /= length;
 		}
 
 		public Line(Point point1, Point point2)
@@ -38,13 +38,13 @@ namespace BelleLix.MathEx
 			A = point2.Y - point1.Y;
 			B = point1.X - point2.X;
 			C = (point2.X - point1.X) * point1.Y - (point2.Y - point1.Y) * point1.X;
-			double mo = Math.Sqrt(A * A + B * B);
-			A /= mo;
-			B /= mo;
-			C /= mo;
+			double length = Math.Sqrt(A * A + B * B);
+			A /= length;
+			B /= length;
+			C /= length;
 		}
 
-		bool LineConstructorTest1Helper(Point point)
+		bool Contains(Point point)
 		{
 			double value = A * point.X + B * point.Y + C;
 			return doubleEx.EqualsZero(value);
@@ -81,19 +81,19 @@ namespace BelleLix.MathEx
 			return false;
 		}
 
-		public static Point Intersection(Line Line1, Line Line2)
+		public static Point Intersection(Line line1, Line line2)
 		{
 			// Exact field-wise equality returns (NaN, NaN). Parallel lines, including negated
 			// copies, return infinity.
-			if(Line1.Equals(Line2))
+			if(line1.Equals(line2))
 				return new Point(double.NaN, double.NaN);
 			
-			double mo = (Line1.A * Line2.B - Line1.B * Line2.A) ;
-			if(doubleEx.EqualsZero(mo))
+			double determinant = (line1.A * line2.B - line1.B * line2.A) ;
+			if(doubleEx.EqualsZero(determinant))
 				return new Point(double.PositiveInfinity, double.PositiveInfinity);
 
-			double x =     (Line2.B * Line1.C - Line2.C * Line1.B) / -mo;
-			double y = 	   (Line2.A * Line1.C - Line2.C * Line1.A) /  mo;
+			double x =     (line2.B * line1.C - line2.C * line1.B) / -determinant;
+			double y = 	   (line2.A * line1.C - line2.C * line1.A) /  determinant;
 
 			var  intersection = new Point(x, y);
 			return intersection;
