@@ -13,12 +13,12 @@ namespace BelleLix.MathEx
 	    public static IEnumerable<Point> PointsOnCircumference(Point centreOfCircle, double radius, int countOfSteps) 
 	    {
 	        var radian = 0.0;
-	        var lengthOfSetup = Math.PI*2/countOfSteps;
+	        var lengthOfStep = Math.PI*2/countOfSteps;
 	        // Counting the steps keeps rounding from adding a last point that repeats the first.
 	        for (var step = 0; radian < Math.PI*2 && (step < countOfSteps || step == 0); step++) 
 	        {
 	            yield return new Point(radius*Math.Cos(radian)+centreOfCircle.X, radius * Math.Sin(radian)+ centreOfCircle.Y);
-	            radian += lengthOfSetup;
+	            radian += lengthOfStep;
 	        }
 	    }
 
