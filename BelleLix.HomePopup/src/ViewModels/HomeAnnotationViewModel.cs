@@ -41,7 +41,7 @@ namespace BelleLix.HomePopup.ViewModels
 
             // The displayed width counts rounded steps of 0.05 model units, so a model width of
             // 0.1 shows as 2.
-            LineWidth = (int)Math.Round(_homeAnnotation.LineWidth / 0.05);
+            LineWidth = (int)Math.Round(_homeAnnotation.LineWidth / HomeAnnotation.DefaultWidth);
             Color = _homeAnnotation.Color;
             // Setting LineWidth and Color above can fire OnPropertyChanged and mark them dirty, so
             // these flags must be cleared afterwards, not before.
@@ -94,7 +94,7 @@ namespace BelleLix.HomePopup.ViewModels
             // Only the fields the user changed are written back. A width of 4 becomes 0.2.
             if (LineWidthIsDirty)
             {
-                _homeAnnotation.LineWidth = LineWidth * .05;
+                _homeAnnotation.LineWidth = LineWidth * HomeAnnotation.DefaultWidth;
             }
             if (ColorIsDirty)
             {
