@@ -41,21 +41,21 @@ namespace BelleLix.HomePopup
             Background = System.Windows.Media.Brushes.Transparent;
             ShowInTaskbar = false;
             // With no title bar, pressing the left button anywhere on the window drags it.
-            MouseLeftButtonDown += (sender, e1) => DragMove();
+            MouseLeftButtonDown += (sender, e) => DragMove();
             // A typed field reaches the view model only when it loses focus. Typing already counts
             // as an edit, so OK is enabled at once; Enter (OK's key, which moves no focus) first
             // hands the field's text on.
-            AddHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler((sender, e1) =>
+            AddHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler((sender, e) =>
             {
                 var vm = DataContext as ViewModelBase;
-                if (vm != null && ((UIElement)e1.OriginalSource).IsKeyboardFocused)
+                if (vm != null && ((UIElement)e.OriginalSource).IsKeyboardFocused)
                     vm.IsDirty = true;
             }));
-            PreviewKeyDown += (sender, e1) =>
+            PreviewKeyDown += (sender, e) =>
             {
-                var textBox = e1.OriginalSource as TextBox;
+                var textBox = e.OriginalSource as TextBox;
                 var binding = textBox == null ? null : textBox.GetBindingExpression(TextBox.TextProperty);
-                if (e1.Key == Key.Enter && binding != null)
+                if (e.Key == Key.Enter && binding != null)
                     binding.UpdateSource();
             };
         }
