@@ -12,11 +12,11 @@ namespace BelleLix.HomePopup
     /// Maps a home object type to its popup window type; a repeat registration replaces the earlier
     /// entry.
     /// </summary>
-    private static readonly Dictionary<Type, Type> _ho2pop = new Dictionary<Type, Type>();
+    private static readonly Dictionary<Type, Type> _popupTypes = new Dictionary<Type, Type>();
 
     public static void RegisterPopup(Type hoType, Type popType)
     {
-      _ho2pop[hoType] = popType;
+      _popupTypes[hoType] = popType;
     }
 
     public static Window CreatePopup(object dataContext, HomeObject homeObject)
@@ -25,7 +25,7 @@ namespace BelleLix.HomePopup
       // Walks up the base types until one is registered, so a subclass with no popup of its own
       // gets its parent's popup.
       for (Type homeObjectType = homeObject.GetType();
-           homeObjectType != null && !_ho2pop.TryGetValue(homeObjectType, out popupType);
+           homeObjectType != null && !_popupTypes.TryGetValue(homeObjectType, out popupType);
            homeObjectType = homeObjectType.BaseType)
       {
       }
