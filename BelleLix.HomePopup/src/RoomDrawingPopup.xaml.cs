@@ -9,7 +9,7 @@ namespace BelleLix.HomePopup
         /// Takes a room's junctions and walls rather than one HomeObject, and sets no tracked
         /// current object.
         /// </summary>
-        public RoomDrawingPopup(object mainVM, BelleLix.HomeModel.WallJunction[] roomWjs, BelleLix.HomeModel.Wall[] roomWalls)
+        public RoomDrawingPopup(object mainVM, WallJunction[] roomWjs, Wall[] roomWalls)
         {
             InitializeComponent();
             var viewModel = new RoomDrawingViewModel(mainVM, roomWjs, roomWalls, this);
