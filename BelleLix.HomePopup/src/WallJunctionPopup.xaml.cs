@@ -25,8 +25,8 @@ namespace BelleLix.HomePopup
 
             // The "as" cast yields null when the data context is not an IHomeObjectTracker, so the
             // next line then throws; callers must pass a tracker.
-            IHomeObjectTracker ct = dataContext as IHomeObjectTracker;
-            ct.CurrentHomeObject = _object;
+            IHomeObjectTracker tracker = dataContext as IHomeObjectTracker;
+            tracker.CurrentHomeObject = _object;
         }
 
         public  HomeObject  HomeObject
