@@ -169,9 +169,6 @@ namespace BelleLix.HomePresenter2D
             var world = HomeDesign.Instance.World;
             var wp = HomeObjectPresenter.GetHomePresenter(world) as WorldPresenter;
             wp.GridSpace = GridSpace;
-            var captureBorder = _trackport.GetCaptureBorder();
-            var worldSize = new Size(captureBorder.ActualWidth/TrackBall.ScaleFactor,
-                captureBorder.ActualHeight/TrackBall.ScaleFactor);
             wp.GridVisible = IsGridVisible;
         }
         #endregion
@@ -744,7 +741,6 @@ namespace BelleLix.HomePresenter2D
         /// </summary>
         public void SetPopupLocation(Window popup)
         {
-            var ho = ObjectHovering ?? ObjectDragging;
             Point posMouseInHost = MouseProvider.MouseLocation;
             Point posScreen = _trackport.Host.PointToScreen(posMouseInHost);
             PopupLocationHelper.AdjustPopupLocation(popup, posScreen);
@@ -1135,7 +1131,6 @@ namespace BelleLix.HomePresenter2D
             public override void HandleFirstLeftMouseDown(MouseButtonEventArgs e)
             {
                 _mouseHandleDragging = HomeViewport.MouseHandle;
-                Point mouseLoc = HomeViewport.MouseProvider.MouseLocation;
                 _mouseHandleDragging.MouseDown(e);
                 _ho = HomeViewport.ActiveObject;
                 if (_ho != null)
@@ -1160,7 +1155,6 @@ namespace BelleLix.HomePresenter2D
                 {
                     return;
                 }
-                Point mouseLoc = HomeViewport.MouseProvider.MouseLocation;
                 _mouseHandleDragging.MouseMove(e);
             }
 
@@ -1914,7 +1908,6 @@ namespace BelleLix.HomePresenter2D
                 // keeps its Y, and any other wall keeps its X, so the wall moves sideways without
                 // changing its length.
                 Point3D locEnd = PointEx.ToPoint3D(HomeViewport.MouseProvider.MouseLocation) + _vecOffset;
-                Vector3D vec = _wall.WallVector;
                 if (_wallIsVertical)
                 {
                     locEnd.Y = _wjStartLocation.Y;
@@ -3061,7 +3054,6 @@ namespace BelleLix.HomePresenter2D
                 Point3D locP3 = PointEx.ToPoint3D(loc);
                 locP3 = HomeViewport.AdjustLocation(locP3);
 
-                Point3D end = HomeViewport.ObjectDragging.LocalLocation;
                 HomeViewport.ObjectDragging.LocalLocation = locP3;
                 _roomWjs[1].LocalLocation = new Point3D(locP3.X, _roomWjs[0].LocalLocation.Y, 0);
                 _roomWjs[2].LocalLocation = new Point3D(_roomWjs[0].LocalLocation.X, locP3.Y, 0);
@@ -3653,8 +3645,6 @@ namespace BelleLix.HomePresenter2D
 
             public void HandleNextLeftMouseUp(MouseButtonEventArgs e)
             {
-                var world = HomeViewport.World;
-                var ac = world.AnnotationContainer;
                 var x = _homeRuler.EndPoint.X - _homeRuler.StartPoint.X;
                 var y = _homeRuler.EndPoint.Y - _homeRuler.StartPoint.Y;
                 var distance = Math.Sqrt(Math.Pow(x, 2) + Math.Pow(y, 2));
@@ -3942,7 +3932,6 @@ namespace BelleLix.HomePresenter2D
 
             public void HandleNextLeftMouseUp(MouseButtonEventArgs e)
             {
-                Point location = HomeViewport.MouseProvider.MouseLocation;
                 // A product released over nothing stays captured and keeps following the mouse.
                 if ((HomeViewport.ObjectHovering == null || HomeViewport.ObjectHovering is TemporaryContainer) && _copy is HomeProduct)
                 {
@@ -3955,7 +3944,6 @@ namespace BelleLix.HomePresenter2D
                 tc.Clear();
                 if (_copy is Wall)
                 {
-                    var w = (Wall) _copy;
                     var wc = world.WallContainer;
                     wc.SplitWalls();
                     world.RoomContainer.UpdateRooms();
