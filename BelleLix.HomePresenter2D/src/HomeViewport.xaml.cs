@@ -2297,7 +2297,7 @@ namespace BelleLix.HomePresenter2D
                 TargetWallJunction = ho;
                 if (_wjSnap != null)
                 {
-                    vecOffset += ((HomeObject)TargetWallJunction).WorldLocation - (_wjSnap).WorldLocation;
+                    vecOffset += TargetWallJunction.WorldLocation - _wjSnap.WorldLocation;
                     MoveRoom(vecOffset);
                     wp.ResetGridSnap();
                 }
@@ -2560,7 +2560,7 @@ namespace BelleLix.HomePresenter2D
                 }
                 else
                 {
-                    _vecOffset = (HomeViewport.ObjectDragging as HomeObject).WorldLocation -
+                    _vecOffset = HomeViewport.ObjectDragging.WorldLocation -
                                  PointEx.ToPoint3D(HomeViewport.MouseProvider.MouseLocation);
                 }
 
@@ -2598,8 +2598,7 @@ namespace BelleLix.HomePresenter2D
                 var locEnd = PointEx.ToPoint3D(HomeViewport.MouseProvider.MouseLocation) + _vecOffset;
                 if (HomeViewport.ObjectDragging is Man)
                 {
-                    var man = (Man) HomeViewport.ObjectDragging;
-                    man.LocalLocation = locEnd;
+                    HomeViewport.ObjectDragging.LocalLocation = locEnd;
                 }
                     
                 else if (HomeViewport.ObjectDragging is HomeAnnotation)
