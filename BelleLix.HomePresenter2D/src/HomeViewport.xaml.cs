@@ -2196,7 +2196,7 @@ namespace BelleLix.HomePresenter2D
                         }
                         // Rooms with an area below 0.1 are skipped and neither moved nor walked
                         // through.
-                        if (oppRoom.Area < 0.1) // Ignore invalid rooms
+                        if (oppRoom.Area < Room.MinimalArea) // Ignore invalid rooms
                         {
                             continue;
                         }
@@ -3432,7 +3432,7 @@ namespace BelleLix.HomePresenter2D
             public void HandleNextLeftMouseDown(MouseButtonEventArgs e)
             {
                 // Segments shorter than 0.24 units end the drawing sequence instead of being kept.
-                if (_wall.Length < 0.24)
+                if (_wall.Length < Wall.MinimalWallLength)
                 {
                     Abort();
                     return;
