@@ -1138,7 +1138,7 @@ namespace BelleLix.HomePresenter2D
                     _startRotation = _ho.LocalRotation;
                 }
                 HomeViewport.MouseProvider.CaptureMouse();
-                HomeViewport.RootDrawMode.CapturedMode.MoveMouseHandlerMode.SetCurrent();
+                HomeViewport.RootDrawMode.CapturedMode.MoveMouseHandleMode.SetCurrent();
             }
 
             public void HandleNextLeftMouseUp(MouseButtonEventArgs e)
@@ -1583,7 +1583,7 @@ namespace BelleLix.HomePresenter2D
             private readonly MoveWallMode _moveWallMode;
             private readonly MoveWallJunctionMode _moveWallJunctionMode;
             private readonly MoveRoomMode _moveRoomMode;
-            private readonly MoveMouseHandleMode _moveMouseHandlerMode;
+            private readonly MoveMouseHandleMode _moveMouseHandleMode;
             private readonly MoveOtherObjectMode _moveOtherObjectMode;
             private readonly DragProductMode _dragProductMode;
             private readonly DragRoomPolyMode _dragRoomPolyMode;
@@ -1607,8 +1607,8 @@ namespace BelleLix.HomePresenter2D
                 AddChildMode(_moveWallJunctionMode);
                 _moveRoomMode = new MoveRoomMode(homeViewport, this);
                 AddChildMode(_moveRoomMode);
-                _moveMouseHandlerMode = new MoveMouseHandleMode(homeViewport, this);
-                AddChildMode(_moveMouseHandlerMode);
+                _moveMouseHandleMode = new MoveMouseHandleMode(homeViewport, this);
+                AddChildMode(_moveMouseHandleMode);
                 _moveOtherObjectMode = new MoveOtherObjectMode(homeViewport, this);
                 AddChildMode(_moveOtherObjectMode);
                 _dragProductMode = new DragProductMode(homeViewport, this);
@@ -1654,9 +1654,9 @@ namespace BelleLix.HomePresenter2D
                 get { return _moveRoomMode; }
             }
 
-            public MoveMouseHandleMode MoveMouseHandlerMode
+            public MoveMouseHandleMode MoveMouseHandleMode
             {
-                get { return _moveMouseHandlerMode; }
+                get { return _moveMouseHandleMode; }
             }
 
             public MoveOtherObjectMode MoveOtherObjectMode
@@ -3224,9 +3224,9 @@ namespace BelleLix.HomePresenter2D
             public override void LeftMouseDown(MouseButtonEventArgs e)
             {
                 Point loc = MouseProvider.MouseLocation;
-                string testStr = Properties.Resource.SampleText;
+                string sampleText = Properties.Resource.SampleText;
 
-                var homeText = new HomeText(testStr);
+                var homeText = new HomeText(sampleText);
                 homeText.LocalLocation = PointEx.ToPoint3D(loc);
 
                 World world = HomeViewport.World;
