@@ -120,8 +120,8 @@ namespace BelleLix.DesignFileIO
                 var imageMapJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(ImageMap3D);
 
                 var imageMapEncoded = Encoding.UTF8.GetBytes(imageMapJsonString);
-                var xmlPath = Path.Combine(directoryName, "imagemap3d.json");
-                using (Stream stream = new FileStream(xmlPath, FileMode.Create, FileAccess.Write))
+                var jsonPath = Path.Combine(directoryName, "imagemap3d.json");
+                using (Stream stream = new FileStream(jsonPath, FileMode.Create, FileAccess.Write))
                 {
                     stream.Write(imageMapEncoded, 0, imageMapEncoded.Length);
                 }
@@ -181,8 +181,8 @@ namespace BelleLix.DesignFileIO
                 var imageMapJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(ImageMap2D);
 
                 var imageMapEncoded = Encoding.UTF8.GetBytes(imageMapJsonString);
-                var xmlPath = Path.Combine(directoryName, "imagemap2d.json");
-                using (Stream stream = new FileStream(xmlPath, FileMode.Create, FileAccess.Write))
+                var jsonPath = Path.Combine(directoryName, "imagemap2d.json");
+                using (Stream stream = new FileStream(jsonPath, FileMode.Create, FileAccess.Write))
                 {
                     stream.Write(imageMapEncoded, 0, imageMapEncoded.Length);
                 }

@@ -47,8 +47,8 @@ namespace BelleLix.DesignFileIO
             mpWriter.OriginalFileName = "file.3ds";
             mpWriter.XamlNamespace = "xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"";
 			// Save it to Zip OutputStream
-            ZipOutputStream output2 = new ZipOutputStream(output);
-            output2.SetLevel(6);
+            ZipOutputStream zipStream = new ZipOutputStream(output);
+            zipStream.SetLevel(6);
 
             string designXaml = mpWriter.Save(Model3D);
             Dictionary<string, string> imageMap = new Dictionary<string, string>();
@@ -69,8 +69,8 @@ namespace BelleLix.DesignFileIO
                     var entry = new ZipEntry(key);
                     entry.Size = fs.Length;
                     fs.Close();
-                    output2.PutNextEntry(entry);
-                    output2.Write(buffer, 0, buffer.Length);
+                    zipStream.PutNextEntry(entry);
+                    zipStream.Write(buffer, 0, buffer.Length);
                 }
             }
             // The standard 2D drawing is written here, so its images join Mh3dImageMap before the
@@ -86,16 +86,16 @@ namespace BelleLix.DesignFileIO
                     imageMap.Add(path, key);
 
                     Uri path_uri = new Uri(path);
-                    string path2 = path_uri.LocalPath.TrimStart('/', '\\');
-                    path2 = Path.Combine(Path2DFile, path2);
-                    var fs = File.OpenRead(path2);
+                    string filePath = path_uri.LocalPath.TrimStart('/', '\\');
+                    filePath = Path.Combine(Path2DFile, filePath);
+                    var fs = File.OpenRead(filePath);
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
                     var entry = new ZipEntry(key);
                     entry.Size = fs.Length;
                     fs.Close();
-                    output2.PutNextEntry(entry);
-                    output2.Write(buffer, 0, buffer.Length);
+                    zipStream.PutNextEntry(entry);
+                    zipStream.Write(buffer, 0, buffer.Length);
                 }
             }
             Metadata.ImageMap.Clear();
@@ -109,20 +109,20 @@ namespace BelleLix.DesignFileIO
                 // write model metadata
                 var entry = new ZipEntry("metadata.json");
                 entry.Size = metaBuffer.Length;
-                output2.PutNextEntry(entry);
-                output2.Write(metaBuffer, 0, metaBuffer.Length);
+                zipStream.PutNextEntry(entry);
+                zipStream.Write(metaBuffer, 0, metaBuffer.Length);
             }
 
             {
 
 
                 // write 3d model data
-                var _3dBuffer = Encoding.UTF8.GetBytes(designXaml);
+                var xamlBuffer = Encoding.UTF8.GetBytes(designXaml);
                 {
                     var entry = new ZipEntry("3d_model.xaml");
-                    entry.Size = _3dBuffer.Length;
-                    output2.PutNextEntry(entry);
-                    output2.Write(_3dBuffer, 0, _3dBuffer.Length);
+                    entry.Size = xamlBuffer.Length;
+                    zipStream.PutNextEntry(entry);
+                    zipStream.Write(xamlBuffer, 0, xamlBuffer.Length);
                 }
 
                 // write 2d thumbnail data
@@ -130,25 +130,25 @@ namespace BelleLix.DesignFileIO
                 {
                     Decal2DStream.Seek(0, SeekOrigin.Begin);
                     var entry = new ZipEntry("model_image.png");
-                    output2.PutNextEntry(entry);
+                    zipStream.PutNextEntry(entry);
 
                     var buffer = new byte[1024];
                     var count = 0;
                     while ((count = Decal2DStream.Read(buffer, 0, buffer.Length)) != 0)
                     {
-                        output2.Write(buffer, 0, count);
+                        zipStream.Write(buffer, 0, count);
                     }
                 }
                 else
                 {
-                    _3dBuffer = Encoding.UTF8.GetBytes(_2dString);
+                    xamlBuffer = Encoding.UTF8.GetBytes(_2dString);
                     var entry = new ZipEntry("2d_model.xaml");
-                    entry.Size = _3dBuffer.Length;
-                    output2.PutNextEntry(entry);
-                    output2.Write(_3dBuffer, 0, _3dBuffer.Length);
+                    entry.Size = xamlBuffer.Length;
+                    zipStream.PutNextEntry(entry);
+                    zipStream.Write(xamlBuffer, 0, xamlBuffer.Length);
                 }
-                output2.Finish();
-                output2.Close();
+                zipStream.Finish();
+                zipStream.Close();
             }
         }
         public void Load(Stream input)
