@@ -468,7 +468,7 @@ namespace Cyvivia.Common.XamlWriter
                                         // space, so the list ends with a trailing space.
                                         var oneValueFormatString = string.Format("{{0:{0}}},{{1:{0}}} ", this._numberFormatString);
 
-                                        foreach (Point p in Enumerable.AsEnumerable(pc))
+                                        foreach (Point p in pc)
                                             pcStringBuilder.Append(string.Format(CultureInfo.InvariantCulture, oneValueFormatString, p.X, p.Y));
 
                                         valueStr = pcStringBuilder.ToString();
@@ -507,7 +507,7 @@ namespace Cyvivia.Common.XamlWriter
                                         System.Windows.Media.Media3D.Point3DCollection pc = mp.Value as System.Windows.Media.Media3D.Point3DCollection;
                                         StringBuilder pcStringBuilder = new StringBuilder();
                                         var oneValueFormatString = string.Format("{{0:{0}}},{{1:{0}}},{{2:{0}}} ", this._numberFormatString);
-                                        foreach (System.Windows.Media.Media3D.Point3D p in Enumerable.AsEnumerable(pc))
+                                        foreach (System.Windows.Media.Media3D.Point3D p in pc)
                                             pcStringBuilder.Append(string.Format(CultureInfo.InvariantCulture, oneValueFormatString, p.X, p.Y, p.Z));
                                         valueStr = pcStringBuilder.ToString();
                                     }
@@ -537,20 +537,20 @@ namespace Cyvivia.Common.XamlWriter
                                 }
                                 else if (mp.Value is ushort[])
                                 {
-                                    valueStr = string.Join(" ", Enumerable.ToArray(Enumerable.Select(mp.Value as ushort[], i => i.ToString())));
+                                    valueStr = string.Join(" ", (mp.Value as ushort[]).Select(i => i.ToString()).ToArray());
                                 }
                                 else if (mp.Name == "GlyphOffsets" && mp.Value is IList<Point>)
                                 {
                                     var oneValueFormatString = string.Format("{{0:{0}}},{{1:{0}}}", this._numberFormatString);
                                     var joinSign = " ";
                                     var list = mp.Value as IList<Point>;
-                                    valueStr = string.Join(joinSign, Enumerable.ToArray(Enumerable.Select(list, p => string.Format(CultureInfo.InvariantCulture, oneValueFormatString, p.X, p.Y))));
+                                    valueStr = string.Join(joinSign, list.Select(p => string.Format(CultureInfo.InvariantCulture, oneValueFormatString, p.X, p.Y)).ToArray());
                                 }
                                 else if (mp.Value is IList<double>)
                                 {
                                     var joinSign = " ";
                                     var list = mp.Value as IList<double>;
-                                    valueStr = string.Join(joinSign, Enumerable.ToArray(Enumerable.Select(list, i => i.ToString(this._numberFormatString))));
+                                    valueStr = string.Join(joinSign, list.Select(i => i.ToString(this._numberFormatString)).ToArray());
                                 }
                                 else
                                     valueStr = mp.Value.ToString();
