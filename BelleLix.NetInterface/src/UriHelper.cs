@@ -41,8 +41,7 @@ namespace BelleLix.NetInterface
         /// <returns>The uri</returns>
         public static Uri Create(string domain)
         {
-            var uriBuilder = new UriBuilder(ServerScheme, domain, ServerPort);
-            return uriBuilder.Uri;
+            return new UriBuilder(ServerScheme, domain, ServerPort).Uri;
         }
 
         public static Uri GetRootUri(Uri uri)
@@ -84,21 +83,18 @@ namespace BelleLix.NetInterface
         {
             get
             {
-                var uriBuilder = new UriBuilder(ServerScheme, ServerHost, ServerPort);
-                return uriBuilder.Uri;
+                return new UriBuilder(ServerScheme, ServerHost, ServerPort).Uri;
             }
         }
 
         public static Uri BuildUri(string path)
         {
-            UriBuilder builder = new UriBuilder(ServerScheme, ServerHost, ServerPort, path);
-            return builder.Uri;
+            return new UriBuilder(ServerScheme, ServerHost, ServerPort, path).Uri;
         }
 
         public static Uri BuildUri(string path, string extra)
         {
-            UriBuilder builder = new UriBuilder(ServerScheme, ServerHost, ServerPort, path, extra);
-            return builder.Uri;
+            return new UriBuilder(ServerScheme, ServerHost, ServerPort, path, extra).Uri;
         }
     }
 }

@@ -86,8 +86,7 @@ namespace BelleLix.NetInterface.NetOperators
                 rsp = HttpWrapper.UploadFileByPost("client/design/save/", file, filePath, parameters);
             }
 
-            var result = new UploadResult(JsonResponse.Create(rsp));
-            return result;
+            return new UploadResult(JsonResponse.Create(rsp));
         }
 
         /// <summary>

@@ -62,8 +62,7 @@ namespace BelleLix.NetInterface.NetOperators
             var parameters = new NameValueCollection();
             parameters.Add("ids", idParameter);
             var result = HttpWrapper.GetStringByPost("/client/product/model/urls/", parameters);
-            var urls = JsonConvert.DeserializeObject<Dictionary<int, string>>(result);
-            return urls;
+            return JsonConvert.DeserializeObject<Dictionary<int, string>>(result);
         }
 
         /// <summary>
@@ -84,8 +83,7 @@ namespace BelleLix.NetInterface.NetOperators
                 rsp = HttpWrapper.UploadFileByPost(uri, file, filePath, parameters);
             }
 
-            var result = new UploadResult(JsonResponse.Create(rsp));
-            return result;
+            return new UploadResult(JsonResponse.Create(rsp));
         }
 
         public int Id { get; private set; }
@@ -106,8 +104,7 @@ namespace BelleLix.NetInterface.NetOperators
 
             var js = new JsonSerializer();
             var reader = new JTokenReader(JObject.Parse(product));
-            var response = (RetrieveProductResponse)js.Deserialize(reader, typeof(RetrieveProductResponse));
-            return response;
+            return (RetrieveProductResponse)js.Deserialize(reader, typeof(RetrieveProductResponse));
         }
 
         public string Description { get; set; }
