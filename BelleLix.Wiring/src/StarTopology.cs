@@ -10,7 +10,7 @@ namespace BelleLix.Wiring
         public override void MakeWiring(WireSet wireSet)
 		{
             // Without a main panel there is no target for any run, so no wires are made.
-            if ((object)_circuit.MainPanel == null)
+            if (_circuit.MainPanel == null)
                 return;
 
             foreach (Outlet outlet in _circuit.Outlets)

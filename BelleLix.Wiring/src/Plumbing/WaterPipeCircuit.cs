@@ -47,8 +47,7 @@ namespace BelleLix.Wiring.Plumbing
 
         public PipeSegment CreatePipeSegment()
         {
-            PipeSegment pipeSegment = new PipeSegment();
-            return pipeSegment;
+            return new PipeSegment();
         }
 
         /// <summary>

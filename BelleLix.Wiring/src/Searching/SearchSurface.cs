@@ -167,10 +167,7 @@ namespace BelleLix.Wiring.Searching
         /// </summary>
         protected double WeightBetween(WiringNode node1, WiringNode node2)
         {
-            double weight;
-
-            weight = Price.PricePerUnit * (node1.Location - node2.Location).Length + this.Price.InitPrice;
-            return weight;
+            return Price.PricePerUnit * (node1.Location - node2.Location).Length + this.Price.InitPrice;
         }
     }
 }
