@@ -22,7 +22,7 @@ namespace BelleLix.Wiring
         /// </summary>
         static ElectricTypeHelper()
         {
-            for (int i = 0; i <= 7; i++)
+            for (int i = 0; i <= (int)ElectricType.Plumbing; i++)
             {
                 _offset[(ElectricType)i] = OffsetCoefficient * (i + 1);
             }
