@@ -139,21 +139,21 @@ namespace BelleLix.Wiring
                             // Each node set holds the fixture node and its projections onto the
                             // neighbouring surfaces, the corner and the ceiling, each added to the
                             // matching search surface.
-                            foreach (NodeSetOnWallSurface nsoses in Mapping.GetNodes(wallSurface, OffSet, wfs))
+                            foreach (NodeSetOnWallSurface nodeSet in Mapping.GetNodes(wallSurface, OffSet, wfs))
                             {
-                                WiringNode searchNode = nsoses[RelationShip.Self];
+                                WiringNode searchNode = nodeSet[RelationShip.Self];
 
                                 res.Add(searchNode);
 
-                                PutNodesAndOppositeNodes(_surfaces[wallSurface], _surfaces[wallSurface.OppositeSurface], nsoses.GetArray());
-                                PutNodesAndOppositeNodes(_surfaces[wallSurface.NextSurface], _surfaces[wallSurface.NextSurface.OppositeSurface], new WiringNode[] { nsoses[RelationShip.Right] });
-                                PutNodesAndOppositeNodes(_surfaces[wallSurface.PreviousSurface], _surfaces[wallSurface.PreviousSurface.OppositeSurface], new WiringNode[] { nsoses[RelationShip.Left] });
+                                PutNodesAndOppositeNodes(_surfaces[wallSurface], _surfaces[wallSurface.OppositeSurface], nodeSet.GetArray());
+                                PutNodesAndOppositeNodes(_surfaces[wallSurface.NextSurface], _surfaces[wallSurface.NextSurface.OppositeSurface], new WiringNode[] { nodeSet[RelationShip.Right] });
+                                PutNodesAndOppositeNodes(_surfaces[wallSurface.PreviousSurface], _surfaces[wallSurface.PreviousSurface.OppositeSurface], new WiringNode[] { nodeSet[RelationShip.Left] });
                                 // The Bottom node is shared by the corner surface and the floor,
                                 // linking them.
-                                PutNodesAndOppositeNodes(_surfaceCorner[wallSurface], _surfaceCorner[wallSurface.OppositeSurface], new WiringNode[] { nsoses[RelationShip.Bottom] });
+                                PutNodesAndOppositeNodes(_surfaceCorner[wallSurface], _surfaceCorner[wallSurface.OppositeSurface], new WiringNode[] { nodeSet[RelationShip.Bottom] });
 
-                                _surfacesCeiling[wallSurface.Room.Ceiling].AddNodes(nsoses[RelationShip.Top]);
-                                _surfacesFloor[wallSurface.Room].AddNodes(nsoses[RelationShip.Bottom]);
+                                _surfacesCeiling[wallSurface.Room.Ceiling].AddNodes(nodeSet[RelationShip.Top]);
+                                _surfacesFloor[wallSurface.Room].AddNodes(nodeSet[RelationShip.Bottom]);
                             }
                         }
                     }
@@ -177,7 +177,7 @@ namespace BelleLix.Wiring
                 foreach (WiringFixture wf in wfs.Where(b => ce.Children.Contains(b)))
                 {
                     Point3D wfLocation = wf.WorldLocation;
-                    Point _2dwfLocation = wfLocation.ToPoint();
+                    Point wfLocation2D = wfLocation.ToPoint();
                     WiringNode wiringNode = new WiringNode(
                                 wfLocation,
                                 wf,
@@ -194,20 +194,20 @@ namespace BelleLix.Wiring
                     // then places a matching wall node at height 0.
                     foreach (WallSurface surface in room.Surfaces)
                     {
-                        Point footofPerp = surfaceLines[surface].GetFootofPerpendicular(_2dwfLocation);
+                        Point footofPerp = surfaceLines[surface].GetFootofPerpendicular(wfLocation2D);
 
-                        WiringNode floorNode = new WiringNode(
+                        WiringNode ceilingEdgeNode = new WiringNode(
                                         footofPerp.ToPoint3D(ce.WorldLocation.Z),
                                         wf,
                                         NodeType.Virtual
                                     );
 
                         _surfacesCeiling[ce].AddNodes(
-                            floorNode
+                            ceilingEdgeNode
                         );
                         // On the wall too, so the wall's vertical rule joins it to the node at
                         // height 0 below: the ceiling is then reachable from the corners.
-                        _surfaces[surface].AddNodes(floorNode);
+                        _surfaces[surface].AddNodes(ceilingEdgeNode);
 
 
                         WiringNode sideNode = new WiringNode(
@@ -257,17 +257,17 @@ namespace BelleLix.Wiring
             return SearchSurface.CreateAFloorSurface(null, PriceOnFloor);
         }
 
-        private void PutNodesAndOppositeNodes(SearchSurface searchSurface, SearchSurface oppSearchSuface, params WiringNode[] nodes)
+        private void PutNodesAndOppositeNodes(SearchSurface searchSurface, SearchSurface oppSearchSurface, params WiringNode[] nodes)
         {
             searchSurface.AddNodes(nodes);
-            PutOppositeNodes(searchSurface, oppSearchSuface, nodes);
+            PutOppositeNodes(searchSurface, oppSearchSurface, nodes);
         }
 
         /// <summary>
         /// Each node gets a twin on the opposite face, joined in both directions at the fixed
         /// wall-crossing cost with no per-length price.
         /// </summary>
-        private void PutOppositeNodes(SearchSurface searchSurface, SearchSurface oppSearchSuface, params WiringNode[] nodes)
+        private void PutOppositeNodes(SearchSurface searchSurface, SearchSurface oppSearchSurface, params WiringNode[] nodes)
         {
             foreach (WiringNode node in nodes)
             {
@@ -275,7 +275,7 @@ namespace BelleLix.Wiring
                 WiringCost weight = new WiringCost(PriceCrossingWall.InitPrice, ConnectionMode.CrossingWall);
                 opp.AddNeighbour(node, weight);
                 node.AddNeighbour(opp, weight);
-                oppSearchSuface.AddNodes(opp);
+                oppSearchSurface.AddNodes(opp);
             }
         }
     }

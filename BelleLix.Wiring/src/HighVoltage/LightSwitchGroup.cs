@@ -179,13 +179,13 @@ namespace BelleLix.Wiring.HighVoltage
 
             // Get wires
             SearchHelper helper = new SearchHelper(ElectricType.Switch);
-            IEnumerable<Path<Edge>> paths_ps
+            IEnumerable<Path<Edge>> paths
                 = helper.MSTSearch(existFixtures, outletGroup.ToArray());
             
             
             // Genrate wires
             
-            foreach (Path<Edge> p in paths_ps)
+            foreach (Path<Edge> p in paths)
             {
                 Wire w = new Wire(ElectricType.Switch);
                 w.Path = p;

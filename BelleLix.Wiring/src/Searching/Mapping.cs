@@ -31,17 +31,17 @@ namespace BelleLix.Wiring.Searching
         /// </returns>
         internal static List<NodeSetOnWallSurface> GetNodes(this WallSurface surface, double zOffset, IEnumerable<WiringFixture> wiringFixtures)
         {
-            List<NodeSetOnWallSurface> leftNodes = new List<NodeSetOnWallSurface>();
+            List<NodeSetOnWallSurface> nodeSets = new List<NodeSetOnWallSurface>();
             
             foreach (WiringFixture wf in surface.Children.Intersect(wiringFixtures))
             {
                 NodeSetOnWallSurface nodesOfWf = wf.GetNodes(zOffset);
                 if (nodesOfWf != null)
                 {
-                    leftNodes.Add(nodesOfWf);
+                    nodeSets.Add(nodesOfWf);
                 }
             }
-            return leftNodes;
+            return nodeSets;
         }
 
         /// <summary>
@@ -60,28 +60,28 @@ namespace BelleLix.Wiring.Searching
             NodeSetOnWallSurface nodeSet = new NodeSetOnWallSurface();
             
             // The location of the center of the mapped wiringFixture
-            Point3D wfLocationWet = wiringFixture.LocalLocation;
+            Point3D wfLocalLocation = wiringFixture.LocalLocation;
 
             WallSurface surf = wiringFixture.Surface;
 
             //  Create center node, at the wire's depth zOffset like the top and bottom nodes, so the
             //  wall surface (which links only nodes straight above each other) joins them.
-            nodeSet[RelationShip.Self] = new WiringNode(surf.TransformToWorld(new Point3D(wfLocationWet.X, wfLocationWet.Y, wfLocationWet.Z + zOffset)), wiringFixture, NodeType.Self);
+            nodeSet[RelationShip.Self] = new WiringNode(surf.TransformToWorld(new Point3D(wfLocalLocation.X, wfLocalLocation.Y, wfLocalLocation.Z + zOffset)), wiringFixture, NodeType.Self);
 
             // Create bound nodes
             //  Left bound node;
-            Point3D leftBound = new Point3D(surf.SurfaceStart, wfLocationWet.Y, 0.01);
+            Point3D leftBound = new Point3D(surf.SurfaceStart, wfLocalLocation.Y, 0.01);
             // The node at the surface start is stored under Right and the one at the far end under
             // Left. Any code that reads these keys depends on this swapped mapping.
             nodeSet[RelationShip.Right] = new WiringNode(surf.TransformToWorld(leftBound), wiringFixture, NodeType.Virtual);
             //  Right bound node:
-            Point3D rightBound = new Point3D(surf.Size.Width + surf.SurfaceEnd, wfLocationWet.Y, 0.01);
+            Point3D rightBound = new Point3D(surf.Size.Width + surf.SurfaceEnd, wfLocalLocation.Y, 0.01);
             nodeSet[RelationShip.Left] = new WiringNode(surf.TransformToWorld(rightBound), wiringFixture, NodeType.Virtual);
             //  Bottom bound node:
-            Point3D bottomBound = new Point3D(wfLocationWet.X, 0.0 + _sOffset, wfLocationWet.Z + zOffset);
+            Point3D bottomBound = new Point3D(wfLocalLocation.X, 0.0 + _sOffset, wfLocalLocation.Z + zOffset);
             nodeSet[RelationShip.Bottom] = new WiringNode(surf.TransformToWorld(bottomBound), wiringFixture, NodeType.Virtual);
             //  Top bound node:
-            Point3D topBound = new Point3D(wfLocationWet.X, surf.Wall.WallHeight - _sOffset, wfLocationWet.Z + zOffset);
+            Point3D topBound = new Point3D(wfLocalLocation.X, surf.Wall.WallHeight - _sOffset, wfLocalLocation.Z + zOffset);
             nodeSet[RelationShip.Top] = new WiringNode(surf.TransformToWorld(topBound), wiringFixture, NodeType.Virtual);
 
             return nodeSet;
