@@ -99,7 +99,7 @@ namespace BelleLix.Wiring.Plumbing
             {
                 return;
             }
-            PipeType type = waterPipeCircuit.P_Type;
+            PipeType type = waterPipeCircuit.PipeType;
             if (type.Equals(PipeType.Cold))
             {
                 _coldWaterPipeCircuit.Add(room, waterPipeCircuit);
@@ -119,7 +119,7 @@ namespace BelleLix.Wiring.Plumbing
             {
                 return;
             }
-            PipeType type = circuit.P_Type;
+            PipeType type = circuit.PipeType;
             Dictionary<int, List<PipeSegment>> dic = circuit.PipeSegmentList;
             if (type.Equals(PipeType.Hot))
             {
@@ -139,7 +139,7 @@ namespace BelleLix.Wiring.Plumbing
                     return;
                 }
 
-                switch (circuit.P_Type)
+                switch (circuit.PipeType)
                 {
                     case PipeType.Cold: 
                         _coldWaterPipeCircuit.Remove(Key);

@@ -23,7 +23,7 @@ namespace BelleLix.Wiring.Plumbing
 
         private PipeType _type;
 
-        public PipeType P_Type
+        public PipeType PipeType
         {
             get
             {
