@@ -59,26 +59,26 @@ namespace BelleLix.HomePresenter3D
                              : HomeProduct.ActualHeight/HomeProduct.Product.ProductModel.Metadata.ZScaling;
 
 
-                var t1 = new ScaleTransform3D(sx, sy, sz, 0, 0, HomeProduct.Bounds.Z);
-                group.Children.Add(t1);
+                var scale = new ScaleTransform3D(sx, sy, sz, 0, 0, HomeProduct.Bounds.Z);
+                group.Children.Add(scale);
 
-                var zk = ver > 0 ? 1 : -1;
-                // FlipY mirrors the x axis; zk is -1 only for version 0 or lower.
-                var t3 = new ScaleTransform3D(HomeProduct.FlipY ? -1 : 1, zk, 1);
+                var yScale = ver > 0 ? 1 : -1;
+                // FlipY mirrors the x axis; yScale is -1 only for version 0 or lower.
+                var flip = new ScaleTransform3D(HomeProduct.FlipY ? -1 : 1, yScale, 1);
 
-                group.Children.Add(t3);
+                group.Children.Add(flip);
 
 
-                var t4 = new RotateTransform3D
+                var rotation = new RotateTransform3D
                              {
                                  Rotation =
                                      new QuaternionRotation3D(new Quaternion(new Vector3D(1, 0, 0), -90))
                              };
-                group.Children.Add(t4);
+                group.Children.Add(rotation);
 
                 group.Children.Add(InitialTransform);
 
-                Visual3D.Transform = @group;
+                Visual3D.Transform = group;
             }
             else
                 base.UpdateTransformCore();
