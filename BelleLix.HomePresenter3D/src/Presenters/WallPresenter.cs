@@ -456,8 +456,8 @@ namespace BelleLix.HomePresenter3D.Presenters {
       // from the skirting height down to 0.
       Point3D[][] points3d = new Point3D[2 + wfs.Count()*2][];
       // Strip height. The bottom value is the Z of every point, where the wall face mesh uses Z 0.
-      var height = .15;
-      var bottom = .01;
+      var height = Skirting.Height;
+      var bottom = Skirting.Thickness;
       var wallLength = _wall.Length;
       if (_wall.GetSideOfSurface(_wall.Start, ws) == Side.Right) {
         wfs = wfs.OrderBy(wf=> {
@@ -534,10 +534,10 @@ namespace BelleLix.HomePresenter3D.Presenters {
       WallSurface ws = (WallSurface)wallSurfacePresenter.HomeObject;
       WallSurface surf0 = _wall.Surface(0);
       WallSurface surf2 = _wall.Surface(2);
-      var height = .15;
+      var height = Skirting.Height;
       var wallThickness = _wall.Thickness;
       var hw = wallThickness / 2;
-      var bottom = .01;
+      var bottom = Skirting.Thickness;
       var points3d = new List<Point3D[]>();
       if (ws == _wall.Surface(1)) {
         if (surf2.SurfaceEnd.EqualsZero()) {
