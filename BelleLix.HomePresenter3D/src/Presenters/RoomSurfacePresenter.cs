@@ -107,7 +107,7 @@ namespace BelleLix.HomePresenter3D.Presenters
                         Content.Content = null;
 
                         // A surface with area at or below 1e-5 gets no polygon.
-                        if (_roomSurf.Area > 1e-5)
+                        if (_roomSurf.Area > doubleEx.Epsilon)
                         {
                             var points = new ObservableCollection<Point3D>();
                             for (int i = 0; i < _roomSurf.Contour.Count(); i++)
