@@ -5,13 +5,12 @@ using System.Windows.Media;
 using BelleLix.HomePresenter3D.Tools;
 using BelleLix.MathEx;
 using BelleLix.HomeModel;
-using HomeObject = BelleLix.HomeModel.HomeObject;
 using System.Windows;
 using System.Collections.ObjectModel;
 
 namespace BelleLix.HomePresenter3D.Presenters
 {
-    [global::BelleLix.HomePresenter3D.Tools.HomeObject(typeof(global::BelleLix.HomeModel.RoomSurface))]
+    [HomeObject(typeof(RoomSurface))]
     public class RoomSurfacePresenter : HomeObjectPresenter
     {
         readonly RoomSurface _roomSurf;
