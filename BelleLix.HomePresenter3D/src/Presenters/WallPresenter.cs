@@ -123,8 +123,7 @@ namespace BelleLix.HomePresenter3D.Presenters {
     #endregion
 
     WallSurface Surface(int i) {
-      var ws = HomeObject.Children[i] as WallSurface;
-      return ws;
+      return HomeObject.Children[i] as WallSurface;
     }
     public MeshGeometry3D PopulateMesh(WallSurfacePresenter surfP) {
       var ws = surfP.HomeObject as WallSurface;
@@ -379,8 +378,7 @@ namespace BelleLix.HomePresenter3D.Presenters {
         }
       }
       if (points3d.Count == 0) return null;
-      var points3darray = points3d.ToArray();
-      return WallMeshBuilder.BuildMesh(points3darray);
+      return WallMeshBuilder.BuildMesh(points3d.ToArray());
     }
     private void UpdateSurfaces() {
       // All four surface presenters are refreshed, since one fixture change alters the openings on
@@ -583,8 +581,7 @@ namespace BelleLix.HomePresenter3D.Presenters {
         }
       }
       if (points3d.Count == 0) return null;
-      var points3darray = points3d.ToArray();
-      return WallMeshBuilder.BuildMesh(points3darray);
+      return WallMeshBuilder.BuildMesh(points3d.ToArray());
     }
   }
 }

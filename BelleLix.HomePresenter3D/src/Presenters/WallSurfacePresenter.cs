@@ -156,9 +156,7 @@ namespace BelleLix.HomePresenter3D.Presenters
 		{
 			WallPresenter wp = (WallPresenter)Parent;
 
-			MeshGeometry3D mesh = wp.PopulateSkirtingMesh(this);
-
-			return mesh;
+			return wp.PopulateSkirtingMesh(this);
 		}
 	}
 }
