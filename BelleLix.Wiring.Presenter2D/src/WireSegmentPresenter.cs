@@ -53,9 +53,7 @@ namespace BelleLix.Wiring.Presenter2D
             Point to = _wireSegment.EndLocation.ToPoint();
 
             
-            Geometry g = new LineGeometry(from, to);
-
-            _draw.Geometry = g;
+            _draw.Geometry = new LineGeometry(from, to);
         }
 
         protected override void UpdateHomeObjectState()
