@@ -33,8 +33,8 @@ namespace BelleLix.HomePresenter3D.Presenters
                 {
                     // Reuses the existing presenter for each wall instead of creating new visuals
                     // on every camera move.
-                    var visual = (WallPresenter) GetHomePresenter(wall);
-                    ChildrenContent.Children.Add(visual.Visual3D);
+                    var presenter = (WallPresenter) GetHomePresenter(wall);
+                    ChildrenContent.Children.Add(presenter.Visual3D);
                 }
             }
             catch

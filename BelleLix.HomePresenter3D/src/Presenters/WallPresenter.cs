@@ -385,8 +385,8 @@ namespace BelleLix.HomePresenter3D.Presenters {
       // both long faces.
       for (int i=0; i<4; i++) {
         var s = Surface(i);
-        var wp = HomeObjectPresenter.GetHomePresenter(s) as WallSurfacePresenter;
-        wp.UpdateContentRecursive();
+        var surfacePresenter = HomeObjectPresenter.GetHomePresenter(s) as WallSurfacePresenter;
+        surfacePresenter.UpdateContentRecursive();
       }
 
       // Cleared first so frames of removed or moved fixtures do not pile up on each refresh.
