@@ -48,7 +48,7 @@ namespace BelleLix.HomePresenter3D.Tools
 		{
 			int pointsCount = 0;
 			int triangleCount = 0;
-			bool lowFlag = true;
+			bool isFan = true;
 			// The first row never updates this, so the offsets assume that row holds exactly two
 			// points.
 			int previousPointCount = 2;
@@ -64,7 +64,7 @@ namespace BelleLix.HomePresenter3D.Tools
 					// Row pairs alternate between a fan (rows 0-1) and a strip (rows 1-2), and so
 					// on. A fan adds one triangle per point after the first in each row. For
 					// example, 2 and 4 points give 4 triangles.
-					if (lowFlag)
+					if (isFan)
 					{
 						// interior fan
 						triangleCount += pointCount + previousPointCount - 2;
@@ -75,7 +75,7 @@ namespace BelleLix.HomePresenter3D.Tools
 						triangleCount += (pointCount - 2) * 2;
 					}
 
-					lowFlag = !lowFlag;
+					isFan = !isFan;
 					previousPointCount = pointCount;
 				}
 			}
@@ -86,7 +86,7 @@ namespace BelleLix.HomePresenter3D.Tools
 
 			// Reset to the same start as the counting pass, so each row pair gets the
 			// triangulation that was counted.
-			lowFlag = true;
+			isFan = true;
 			previousPointCount = 2;
 			int previousOffset = 0;
 			int offset = 0;
@@ -106,7 +106,7 @@ namespace BelleLix.HomePresenter3D.Tools
 					offset += previousPointCount;
 					int pointCount = data[i].Length;
 
-					if (lowFlag)
+					if (isFan)
 					{
 						int previousPointOffset = 0;
 						int pointOffset = 0;
@@ -191,7 +191,7 @@ namespace BelleLix.HomePresenter3D.Tools
 						}
 					}
 
-					lowFlag = !lowFlag;
+					isFan = !isFan;
 					previousPointCount = pointCount;
 					previousOffset = offset;
 				}
