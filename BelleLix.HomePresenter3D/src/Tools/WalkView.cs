@@ -39,7 +39,7 @@ namespace BelleLix.HomePresenter3D.Tools
             _timer.Stop();
             Trackport = trackport;
             // The look panel's Value is an absolute tilt. Every change to it re-tilts the camera
-            // through RotateRight.
+            // through Tilt.
             Trackport.LookDirectionPanel.PropertyChanged += LookDirectionPanel_PropertyChanged;
         }
 
@@ -54,10 +54,10 @@ namespace BelleLix.HomePresenter3D.Tools
         {
             if (e.PropertyName != "Value") return;
             double angle = Trackport.LookDirectionPanel.Value;
-            RotateRight(angle);
+            Tilt(angle);
         }
 
-        private void RotateRight(double degree)
+        private void Tilt(double degree)
         {
             Vector3D dir = CurrentCamera.LookDirection;
             Vector3D right = GetCameraRight();
