@@ -7,10 +7,10 @@ using BelleLix.Wiring.HighVoltage;
 
 namespace BelleLix.Wiring.Presenter3D
 {
-	[HomeObject(typeof (BelleLix.Wiring.HighVoltage.LightFixture))]
+	[HomeObject(typeof (LightFixture))]
 	public class LightFixturePresenter : HomeProductPresenter
 	{
-		private readonly BelleLix.Wiring.HighVoltage.LightFixture _light;
+		private readonly LightFixture _light;
 
 		/// <summary>
 		/// Конструктор
@@ -18,7 +18,7 @@ namespace BelleLix.Wiring.Presenter3D
 		public LightFixturePresenter(HomeObject homeObject)
 			: base(homeObject)
 		{
-			_light = (BelleLix.Wiring.HighVoltage.LightFixture) homeObject;
+			_light = (LightFixture) homeObject;
 		}
 
 		/// <summary>
