@@ -37,7 +37,7 @@ namespace BelleLix
 
         /// <summary>
         /// Initializes a new instance of the SelectTool, which implements
-        /// the IDrawingTool interface.
+        /// the IDrawTool interface.
         /// </summary>
         public SelectTool()
         {
@@ -64,10 +64,8 @@ namespace BelleLix
             // ones at the same point.
             int count = drawingCanvas.GraphicsList.Count;
 
-            //step 1
             for (int i = count - 1; i >= 0; --i)
             {
-                //step 1
                 shape = drawingCanvas.GraphicsList[i] as GraphicsBase;
                 // This loop needs every item to be a GraphicsBase. Only selected shapes are tested
                 // for handles.
@@ -91,10 +89,8 @@ namespace BelleLix
 
             if (_selectMode == SelectionMode.None)
             {
-                //step 3
                 for (int i = count - 1; i >= 0; --i)
                 {
-                    //step 3
                     shape = drawingCanvas.GraphicsList[i] as GraphicsBase;
 
                     if (shape != null)
