@@ -18,7 +18,7 @@ namespace BelleLix
     /// </summary>
     public class App : Application
     {
-        const int WS_SHOWNORMAL = 1;
+        const int SW_SHOWNORMAL = 1;
 
         private bool _contentLoaded;
 
@@ -31,10 +31,10 @@ namespace BelleLix
                 System.Threading.Thread.CurrentThread.CurrentCulture = ci;
             }
 
-            string culturUIVal = ConfigurationManager.AppSettings["UICulture"];
-            if (!string.IsNullOrEmpty(culturUIVal))
+            string cultureUIVal = ConfigurationManager.AppSettings["UICulture"];
+            if (!string.IsNullOrEmpty(cultureUIVal))
             {
-                System.Globalization.CultureInfo cui = new System.Globalization.CultureInfo(culturUIVal);
+                System.Globalization.CultureInfo cui = new System.Globalization.CultureInfo(cultureUIVal);
                 System.Threading.Thread.CurrentThread.CurrentUICulture = cui;
             }
 
@@ -47,7 +47,7 @@ namespace BelleLix
             if (webServerPort != null)
             {
                 int port;
-                if (int.TryParse(webServerPort.ToString(), out port))
+                if (int.TryParse(webServerPort, out port))
                 {
                     UriHelper.ServerPort = port;
                 }
@@ -312,7 +312,7 @@ namespace BelleLix
 
         private static void HandleRunningInstance(Process instance)
         {
-            ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
+            ShowWindowAsync(instance.MainWindowHandle, SW_SHOWNORMAL);
             SetForegroundWindow(instance.MainWindowHandle);
         }
 
