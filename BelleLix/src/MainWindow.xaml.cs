@@ -76,7 +76,7 @@ namespace BelleLix
             // the handlers that use VM are attached.
             VM = new MainViewModel(this);
             _assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version;
-            _todayDate = ConfigurationManager.AppSettings["ReleaseDate"];
+            _releaseDate = ConfigurationManager.AppSettings["ReleaseDate"];
 
             // start timer
             _timer = new System.Windows.Threading.DispatcherTimer();
@@ -428,11 +428,10 @@ namespace BelleLix
 
         private void SaveBomCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            string html = MainWindowLoc.PrinterFileDescription;
-            var all = MainWindowLoc.FileDisplayAll;
-            string displayHtml = MainWindowLoc.PrinterDisplayHtml;
-            var fd = FileDialog.CreateDialog(html, "*.csv");
-            fd.Filter.Add(new FilterEntry(displayHtml, "*.html"));
+            string csvDescription = MainWindowLoc.PrinterFileDescription;
+            string htmlDescription = MainWindowLoc.PrinterDisplayHtml;
+            var fd = FileDialog.CreateDialog(csvDescription, "*.csv");
+            fd.Filter.Add(new FilterEntry(htmlDescription, "*.html"));
             if (fd.ShowSave(this))
             {
                 string data = string.Empty;
@@ -693,10 +692,10 @@ namespace BelleLix
             if (product is null) return;
 
             var pointed = View3D.PointHit;
-            var hitted = View3D.LastMouseObject.HomeObject;
+            var hitObject = View3D.LastMouseObject.HomeObject;
             // PointHit is local to the hit object. It is converted to world coordinates before
             // products are placed.
-            pointed = hitted.TransformToWorld(pointed);
+            pointed = hitObject.TransformToWorld(pointed);
 
             if (product is HomeProduct)
             {
@@ -706,16 +705,16 @@ namespace BelleLix
                 if (product is HomeMaterial)
                 {
                     var material = (HomeMaterial)product;
-                    if (hitted is IMaterial)
+                    if (hitObject is IMaterial)
                     {
-                        var hittedMatObj = (IMaterial)hitted;
-                        hittedMatObj.Material = material;
+                        var hitMaterial = (IMaterial)hitObject;
+                        hitMaterial.Material = material;
                     }
                     HomeDesign.Instance.TransactionHistory.Record();
                     return;
                 }
 
-                VM.AddProduct((HomeProduct)product, pointed, hitted);
+                VM.AddProduct((HomeProduct)product, pointed, hitObject);
             }
         }
 
@@ -766,7 +765,7 @@ namespace BelleLix
 
             if (product is WiringFixture)
             {
-                ((HomeObject)product).IsNew = VM.IsNew;
+                product.IsNew = VM.IsNew;
             }
             try
             {
@@ -850,18 +849,17 @@ namespace BelleLix
         {
             // The two fixed rows (wires and pipes, ProductId Int32.MaxValue) are no products.
             var ids = VM.Products.Select(product => product.ProductId).Where(id => id != Int32.MaxValue).ToArray();
-            var productIdNetVerMap = new Dictionary<int, string>();
             var productIdUrlMap = ProductOperator.GetModelUrls(ids);
-            var updatedProducs = ProductManager.GetUpdatedProducts(productIdUrlMap);
+            var updatedProducts = ProductManager.GetUpdatedProducts(productIdUrlMap);
             // No dialog is shown when the server returns no URLs or nothing has changed.
-            if (productIdUrlMap is null || productIdUrlMap.Count == 0 || updatedProducs.Count == 0)
+            if (productIdUrlMap is null || productIdUrlMap.Count == 0 || updatedProducts.Count == 0)
             {
                 var noModelUpdatedException = MainWindowLoc.NoModelUpdatedException;
                 MessageBox.Show(noModelUpdatedException);
                 return;
             }
 
-            var updateModelDialog = new CheckUpdateModelDialog(updatedProducs)
+            var updateModelDialog = new CheckUpdateModelDialog(updatedProducts)
             {
                 Owner = this
             };
@@ -1103,7 +1101,7 @@ namespace BelleLix
         private HelpWindow _helpWindow;
         private System.Windows.Threading.DispatcherTimer _timer;
         private readonly Version _assemblyVersion;
-        private readonly string _todayDate;
+        private readonly string _releaseDate;
         private MruManager _mruManager;
         private MainViewModel _vm;
         private RoomCreationWindow _roomCreationWnd;
@@ -1160,7 +1158,7 @@ namespace BelleLix
             }
             else if (command == MainCommands.FAQHelp)
             {
-                var armString = ConfigurationManager.AppSettings["FAQUrl"];
+                var faqUrlFormat = ConfigurationManager.AppSettings["FAQUrl"];
                 var assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version;
                 var major = assemblyVersion.Major;
                 var minor = assemblyVersion.Minor;
@@ -1168,7 +1166,7 @@ namespace BelleLix
                 // The FAQUrl setting is a format string: {0} is the major version, {1} the minor
                 // version and {2} the lower-cased UI culture name. For example, version 2.1 under
                 // zh-CN yields "2", "1" and "zh-cn".
-                var formattedFaqUrl = string.Format(armString, major, minor, language);
+                var formattedFaqUrl = string.Format(faqUrlFormat, major, minor, language);
                 SetDockWindow(MainWindowLoc.FAQHelp, formattedFaqUrl, _faqDockWindow);
             }
             else if (command == MainCommands.ShowHomePage)
@@ -1185,7 +1183,7 @@ namespace BelleLix
                 try
                 {
                     about.VM.Version = _assemblyVersion.ToString();
-                    about.VM.PublishDate = _todayDate;
+                    about.VM.PublishDate = _releaseDate;
                     about.VM.HomePageUrl = UriHelper.CurrentHostUri.ToString();
                     about.Owner = this;
                     about.ShowDialog();
