@@ -641,7 +641,7 @@ namespace BelleLix
             }
         }
 
-        private void _view2d_Drop(object sender, DragEventArgs e)
+        private void View2D_Drop(object sender, DragEventArgs e)
         {
             // Command states are refreshed on every drop, including ones that are ignored below.
             CommandManager.InvalidateRequerySuggested();
@@ -673,7 +673,7 @@ namespace BelleLix
             OpenFileCommand(filePath);
         }
 
-        private void _view3d_Drop(object sender, DragEventArgs e)
+        private void View3D_Drop(object sender, DragEventArgs e)
         {
             // A drop counts only where the 3D view has an object under the mouse. Drops on empty
             // space are ignored.
@@ -1116,7 +1116,7 @@ namespace BelleLix
 
             if (SelectedDockWindow == View2DDockWin)
             {
-                VM.StatusbarInfoVisiblity = Visibility.Visible;
+                VM.StatusbarInfoVisibility = Visibility.Visible;
                 // Selecting a view tab switches the ribbon to the matching tab. Selecting the BOM
                 // or a web page leaves the ribbon as it is.
                 RibbonTabDrawing.IsSelected = true;
@@ -1124,7 +1124,7 @@ namespace BelleLix
             else if (SelectedDockWindow == View3DDockWin)
             {
 
-                VM.StatusbarInfoVisiblity = Visibility.Hidden;
+                VM.StatusbarInfoVisibility = Visibility.Hidden;
                 // The 3D view is refitted on every activation, but only in bird view.
                 if (View3D.Trackport.CameraView == CameraViewMode.Bird)
                 {
@@ -1134,7 +1134,7 @@ namespace BelleLix
             }
             else
             {
-                VM.StatusbarInfoVisiblity = Visibility.Hidden;
+                VM.StatusbarInfoVisibility = Visibility.Hidden;
             }
         }
 

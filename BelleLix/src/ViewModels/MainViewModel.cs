@@ -30,7 +30,7 @@ namespace BelleLix.ViewModels
         private ScriptBridge _scriptBridge;
         private string _title;
         private string _commandHelperInformation;
-        private Visibility _statusbarInfoVisiblity = Visibility.Visible;
+        private Visibility _statusbarInfoVisibility = Visibility.Visible;
         private bool _isDimensionVisible;
         private bool _isWiringVisible;
         private readonly List<LightSwitchGroup> _lightSwitchGroups = new List<LightSwitchGroup>();
@@ -105,10 +105,10 @@ namespace BelleLix.ViewModels
             set { _commandHelperInformation = value; NotifyPropertyChanged("CommandHelperInformation"); }
         }
 
-        public Visibility StatusbarInfoVisiblity
+        public Visibility StatusbarInfoVisibility
         {
-            get { return _statusbarInfoVisiblity; }
-            set { _statusbarInfoVisiblity = value; NotifyPropertyChanged("StatusbarInfoVisiblity"); }
+            get { return _statusbarInfoVisibility; }
+            set { _statusbarInfoVisibility = value; NotifyPropertyChanged("StatusbarInfoVisibility"); }
         }
 
         /// <summary>
