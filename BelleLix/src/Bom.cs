@@ -66,7 +66,7 @@ namespace BelleLix
                 {
                     foreach (var obj in item.Value)
                     {
-                        obj.PropertyChanged -= wallSurfaceMaterial_PropertyChanged;
+                        obj.PropertyChanged -= HomeProduct_PropertyChanged;
                     }
                 }
                 Product2CountMap.Clear();
@@ -318,12 +318,12 @@ namespace BelleLix
 
         }
 
-        public void wallSurfaceMaterial_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        public void HomeProduct_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            HomeProduct homePoduct = null;
+            HomeProduct homeProduct = null;
             if (sender is HomeProduct)
             {
-                homePoduct = (HomeProduct)(sender);
+                homeProduct = (HomeProduct)(sender);
             }
 
 
@@ -332,7 +332,7 @@ namespace BelleLix
             switch (e.PropertyName)
             {
                 case "Mesh":
-                    UpdateMesh(homePoduct);
+                    UpdateMesh(homeProduct);
                     break;
    
             }
@@ -352,7 +352,7 @@ namespace BelleLix
             }
 
             // Unsubscribed again in RemoveHomeProduct and in the World setter.
-            homeProduct.PropertyChanged += wallSurfaceMaterial_PropertyChanged;
+            homeProduct.PropertyChanged += HomeProduct_PropertyChanged;
 
             // Instances are grouped by ProductId so that UpdateMesh can sum them. Lists that
             // become empty stay in the dictionary.
@@ -391,7 +391,7 @@ namespace BelleLix
                 if (list.Contains(homeProduct))
                 {
                     list.Remove(homeProduct);
-                    homeProduct.PropertyChanged -= wallSurfaceMaterial_PropertyChanged;
+                    homeProduct.PropertyChanged -= HomeProduct_PropertyChanged;
                 }
             }
         }
