@@ -24,7 +24,7 @@ namespace BelleLix.ViewModels
         /// WPF bindings use the registered name "DesignList", not the field name, so it must stay
         /// equal to the DesignList wrapper property.
         /// </summary>
-        private static readonly DependencyProperty FileListProperty = DependencyProperty.Register("DesignList", typeof(List<DesignOperator>), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(null));
+        private static readonly DependencyProperty DesignListProperty = DependencyProperty.Register("DesignList", typeof(List<DesignOperator>), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(null));
         private static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(String.Empty));
         private static readonly DependencyProperty DescriptionProperty = DependencyProperty.Register("Description", typeof(string), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(String.Empty));
         private static readonly DependencyProperty PublicProperty = DependencyProperty.Register("Public", typeof(bool), typeof(OnlineDesignsViewModel), new UIPropertyMetadata(false));
@@ -54,8 +54,8 @@ namespace BelleLix.ViewModels
 
         public List<DesignOperator> DesignList
         {
-            get { return (List<DesignOperator>)GetValue(FileListProperty); }
-            set { SetValue(FileListProperty, value); }
+            get { return (List<DesignOperator>)GetValue(DesignListProperty); }
+            set { SetValue(DesignListProperty, value); }
         }
         public string Title
         {
@@ -126,13 +126,13 @@ namespace BelleLix.ViewModels
 
             // The plan is saved to a fresh temp file. The returned stream may be null, and the
             // upload then still happens but this method returns false.
-            string TempPlanfileName = FileHelper.GetRandomFileNameIn(AppFolders.Temp);
-            Stream BillofMaterialsStream = _mainViewModel.FileSaveWithSnapshot(TempPlanfileName);
+            string tempPlanFileName = FileHelper.GetRandomFileNameIn(AppFolders.Temp);
+            Stream snapshotStream = _mainViewModel.FileSaveWithSnapshot(tempPlanFileName);
             try
             {
                 _mainViewModel.DesignTitle = Title;
                 _mainViewModel.Description = Description;
-                var designOperator = DesignOperator.Create(Title, Description, TempPlanfileName);
+                var designOperator = DesignOperator.Create(Title, Description, tempPlanFileName);
 
                 var result = designOperator.Upload(Recipients, Public);
                 // The not-found message appears only when the first entry is non-empty, e.g. ["",
@@ -142,9 +142,9 @@ namespace BelleLix.ViewModels
                     System.Windows.Forms.MessageBox.Show(LocResources.MainWindow.NotResister + String.Join(", \n", result.UsersNotFound));
                 }
                 // Recipients are kept when no snapshot was uploaded, so a retry reuses them.
-                if (result.DidSucceed && BillofMaterialsStream != null)
+                if (result.DidSucceed && snapshotStream != null)
                 {
-                    designOperator.UploadSnapshot(BillofMaterialsStream);
+                    designOperator.UploadSnapshot(snapshotStream);
                     Recipients = String.Empty; // Clean the recipient list if design uploaded
                     return true; // true only if uploading is successful
                 }
@@ -155,9 +155,9 @@ namespace BelleLix.ViewModels
             {
                 // Runs on every path, including exceptions from Upload, so the stream is always
                 // released.
-                if (BillofMaterialsStream != null)
+                if (snapshotStream != null)
                 {
-                    BillofMaterialsStream.Dispose();
+                    snapshotStream.Dispose();
                 }
             }
         }

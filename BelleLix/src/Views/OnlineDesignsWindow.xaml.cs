@@ -9,15 +9,15 @@ namespace BelleLix.Views
     /// </summary>
     public partial class OnlineDesignsWindow
     {
-        internal OnlineDesignsWindow(OnlineDesignsViewModel onlineFilesViewModel)
+        internal OnlineDesignsWindow(OnlineDesignsViewModel onlineDesignsViewModel)
         {
             InitializeComponent();
 
-            DataContext = onlineFilesViewModel;
+            DataContext = onlineDesignsViewModel;
             FileBrowser.Source = UriHelper.BuildUri("client/design/list/");
             // Script in the page calls back through this downloader, which wraps the same view
             // model used as DataContext, to fetch a design.
-            FileBrowser.ObjectForScripting = new OnlineDesignsViewModel.UserDesignDownloader(onlineFilesViewModel);
+            FileBrowser.ObjectForScripting = new OnlineDesignsViewModel.UserDesignDownloader(onlineDesignsViewModel);
         }
 
         internal void OpenSelectedDesign()

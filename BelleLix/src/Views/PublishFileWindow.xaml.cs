@@ -16,11 +16,11 @@ namespace BelleLix.Views
         /// Internal, so only this assembly opens it. The given online designs view model becomes
         /// the DataContext.
         /// </summary>
-        internal PublishDesignWindow(ViewModels.OnlineDesignsViewModel onlineFilesViewModel)
+        internal PublishDesignWindow(ViewModels.OnlineDesignsViewModel onlineDesignsViewModel)
         {
             InitializeComponent();
 
-            base.DataContext = onlineFilesViewModel;
+            base.DataContext = onlineDesignsViewModel;
         }
     }
 }
