@@ -8,7 +8,7 @@ using DevComponents.WpfDock;
 namespace BelleLix.Views
 {
     /// <summary>
-    /// Interaction logic for PublishFileWindow.xaml
+    /// Interaction logic for PublishDesignWindow.xaml
     /// </summary>
     public partial class PublishDesignWindow : AdvWindow
     {
