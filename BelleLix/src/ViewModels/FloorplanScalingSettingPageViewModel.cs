@@ -84,7 +84,6 @@ namespace BelleLix.ViewModels
                 // Owner.ImagePath.
                 var bitmap = new BitmapImage(new Uri(Owner.ImagePath));
                 var scale = LineLength * (bitmap.PixelWidth / ScalingImage.ActualWidth) / ActualLength;
-                bitmap = null;
                 return scale;
             }
         }
